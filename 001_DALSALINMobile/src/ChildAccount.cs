@@ -1,0 +1,9 @@
+namespace DALSALIN.Mobile
+{
+    public class ChildAccount
+    {
+        public ChildAccount()
+        {
+        }
+    }
+}

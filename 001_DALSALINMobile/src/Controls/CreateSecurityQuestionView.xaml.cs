@@ -1,0 +1,22 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using DALSALIN.Mobile.ViewModel;
+
+namespace DALSALIN.Mobile.Controls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CreateSecurityQuestionView : ContentView
+    {
+        CreateSecurityQuestionViewModal CreateSecurityQuestionViewModal;
+        public CreateSecurityQuestionView()
+        {
+            InitializeComponent();
+
+            CreateSecurityQuestionViewModal = App.Locator.CreateSecurityQuestionViewModal;
+            // Set after InitializeComponent so the bindings declared in XAML resolve against this
+            // view model.
+            BindingContext = CreateSecurityQuestionViewModal;
+        }
+    }
+}

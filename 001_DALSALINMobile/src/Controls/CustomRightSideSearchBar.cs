@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace DALSALIN.Mobile.Controls
+{
+    /// <summary>
+    /// Adds no members; exists only as a type distinct from SearchBar.
+    /// </summary>
+    public class CustomRightSideSearchBar : SearchBar
+    {
+       
+    }
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+
+namespace DALSALIN.Mobile.CustomControls
+{
+    public class BorderlessPicker : Xamarin.Forms.Picker
+    {
+
+        public BorderlessPicker()
+        {
+
+        }
+    }
+}

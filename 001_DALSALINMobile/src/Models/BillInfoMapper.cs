@@ -1,0 +1,16 @@
+using DALSALIN.Mobile.Enums;
+using DALSALIN.Mobile.Adapters;
+using System;
+
+namespace DALSALIN.Mobile.Models
+{
+    /// <summary>
+    /// Pairs a statement with its account number and a BillViewType.
+    /// </summary>
+    public class BillInfoMapper
+    {
+        public BillViewType BillType { get; set; }
+        public String AccountNumber { get; set; }
+        public Statement BillInfo { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DALSALIN.Mobile.Models
+{
+    public class StatementCurrentCharges
+    {
+        public string ChargeType { get; set; }
+        public double? Amount { get; set; }
+
+    }
+}

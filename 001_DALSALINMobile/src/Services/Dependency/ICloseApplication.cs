@@ -1,0 +1,10 @@
+namespace DALSALIN.Mobile.Services.Dependency
+{
+    /// <summary>
+    /// application Closed
+    /// </summary>
+    public interface ICloseApplication
+    {
+        void closeApplication();
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALSALIN.Mobile.Services
+{
+    public interface IDependencyService
+    {
+        T Get<T>() where T : class;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace DALSALIN.Mobile.Services
+{
+    public interface IPlatformService
+    {
+        void Alert(string title,string message,List<AlertOption> options=null);
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace DALSALIN.Mobile.Services
+{
+    public interface ISessionIdResponse
+    {
+        string sessionId { get; set; }
+    }
+
+}

@@ -1,0 +1,13 @@
+namespace DALSALIN.Mobile.Services
+{
+    public class PremisesModel
+    {
+        public AddressResponse serviceAddress { get; set; }
+
+        public string installationAccountNumber { get; set; }
+
+        public string contractAccountStartDate { get; set; }
+
+        public string contractAccountEndDate { get; set; }
+    }
+}

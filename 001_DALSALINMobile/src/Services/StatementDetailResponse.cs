@@ -1,0 +1,9 @@
+using DALSALIN.Mobile.Models;
+
+namespace DALSALIN.Mobile.Services
+{
+    public class StatementDetailResponse
+    {
+        public StatementDetail statementDetail { get; set; }
+    }
+}

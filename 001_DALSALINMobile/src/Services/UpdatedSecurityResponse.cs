@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DALSALIN.Mobile.Services
+{
+    public class UpdatedSecurityResponse
+    {
+        public List<SetSecurityModel> response { get; set; }
+    }
+}

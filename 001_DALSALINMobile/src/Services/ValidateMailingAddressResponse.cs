@@ -1,0 +1,10 @@
+using DALSALIN.Mobile.Models;
+
+namespace DALSALIN.Mobile.Services
+{
+    public class ValidateMailingAddressResponse
+    {
+        public MailingAddressModel address { get; set; }
+        public bool isValid { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALSALIN.Mobile.Services
+{
+    public class ValidatePersonalIdentifierResponse
+    {
+        public bool piiMatch { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DALSALIN.Mobile.Utilities.TimerActivities
+{
+    public enum ActivityPriority
+    {
+        Critical,
+        High,
+        Medium,
+        Low
+    }
+}

@@ -1,0 +1,29 @@
+using DALSALIN.Mobile.Validations.Core;
+using DALSALIN.Mobile.Constants;
+using DALSALIN.Mobile.Extensions;
+
+namespace DALSALIN.Mobile.Validations.Common
+{
+    public class MinimumLengthValidationRule<T> : IMinimumLengthValidationRule<T>
+    {
+        public int MinimumLength { get; set; }
+
+        /// <summary>
+        /// Gets or sets the validation message
+        /// </summary>
+        public string ValidationMessage { get; set; }
+
+        public bool Check(T value)
+        {
+            if (value == null)
+            {
+                return false;
+            }
+
+            var valueToCheck = value as string;
+
+            return valueToCheck?.Length >= this.MinimumLength;
+
+        }
+    }
+}

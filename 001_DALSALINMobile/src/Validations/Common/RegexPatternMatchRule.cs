@@ -1,0 +1,25 @@
+using DALSALIN.Mobile.Validations.Core;
+using DALSALIN.Mobile.Validations.Helpers;
+
+namespace DALSALIN.Mobile.Validations.Common
+{
+    public class RegexPatternMatchRule<T> : IRegexPatternMatchRule<T>
+    {
+        public string RegexPatternTobeMatched { get; set; }
+
+        /// <summary>
+        /// Gets or sets the validation message
+        /// </summary>
+        public string ValidationMessage { get; set; }
+
+        public bool Check(T value)
+        {
+            if (value == null || string.IsNullOrEmpty(this.RegexPatternTobeMatched))
+            {
+                return false;
+            }
+
+            return RegexPatternChecker.IsMatched(value as string, this.RegexPatternTobeMatched);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using DALSALIN.Mobile.Constants;
+using DALSALIN.Mobile.Validations.Core;
+using DALSALIN.Mobile.Validations.Helpers;
+
+namespace DALSALIN.Mobile.Validations.Common
+{
+    public class ZipCodeValidationRule<T> : IValidationRule<T>
+    {
+        public string RegexPatternTobeMatched { get; set; }
+
+        /// <summary>
+        /// Gets or sets the validation message
+        /// </summary>
+        public string ValidationMessage { get; set; }
+
+        public bool Check(T value)
+        {
+            if (value == null || string.IsNullOrEmpty(this.RegexPatternTobeMatched))
+            {
+                return false;
+            }
+
+            return RegexPatternChecker.IsMatched((RegexPatternChecker.GetDigitsFromString(value as string)), this.RegexPatternTobeMatched);
+        }
+    }
+}

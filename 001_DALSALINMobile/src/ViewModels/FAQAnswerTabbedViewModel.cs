@@ -1,0 +1,4 @@
+namespace DALSALIN.Mobile.ViewModels
+{
+    public delegate void FAQAnswerOnWebViewDelegate(object sender);
+}

@@ -1,0 +1,7 @@
+namespace DALSALIN.Mobile.ViewModels
+{
+    public class ServiceName
+    {
+        public string Name { get; set; }
+    }
+}

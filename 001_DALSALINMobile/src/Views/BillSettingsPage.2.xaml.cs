@@ -1,0 +1,15 @@
+using DALSALIN.Mobile.Resources;
+using DALSALIN.Mobile.Services;
+using DALSALIN.Mobile.Services.Web;
+using DALSALIN.Mobile.ViewModels;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DALSALIN.Mobile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class BillSettingsPage : BaseContentPage
+    {
+    }
+}

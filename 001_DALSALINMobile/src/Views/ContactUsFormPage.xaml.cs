@@ -1,0 +1,52 @@
+using DALSALIN.Mobile.Controls;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace DALSALIN.Mobile.Views
+{
+    public partial class ContactUsFormPage : BaseContentPage
+    {
+        private DataTemplate CreateQuestionTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var questionLayout = new StackLayout();
+                var nameScope = new NameScope();
+                NameScope.SetNameScope(questionLayout, nameScope);
+
+                var questView = new AccordionSectionView();
+                nameScope.RegisterName("QuestView", questView);
+                if (questView.StyleId == null)
+                {
+                    questView.StyleId = "QuestView";
+                }
+                questView.SetBinding(AccordionSectionView.HeaderFormattedTextProperty, new Binding("QuestionTitle"));
+                questView.SetBinding(AccordionSectionView.IsBodyVisibleProperty, new Binding("IsAnsVisible"));
+                questView.SetValue(AccordionSectionView.HeaderBackgroundColorProperty, Color.White);
+                questView.SetValue(AccordionSectionView.HeaderOpenedBackgroundColorProperty, Color.White);
+                questView.SetValue(AccordionSectionView.HeaderTextColorProperty, Color.Black);
+                questView.SetValue(AccordionSectionView.BodyTextColorProperty, Color.Black);
+                questView.SetBinding(AccordionSectionView.BodyFormattedTextProperty, new Binding("Answer"));
+                questionLayout.Children.Add(questView);
+
+                var separator = new Grid
+                {
+                    HeightRequest = 1.5,
+                    Margin = new Thickness(10, 0, 10, 0),
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+                Grid.SetRow(separator, 1);
+
+                object greyColor;
+                if (!Resources.TryGetValue("GlobalGreyColor", out greyColor))
+                {
+                    Application.Current.Resources.TryGetValue("GlobalGreyColor", out greyColor);
+                }
+                separator.BackgroundColor = (Color)greyColor;
+                questionLayout.Children.Add(separator);
+
+                return questionLayout;
+            });
+        }
+    }
+}

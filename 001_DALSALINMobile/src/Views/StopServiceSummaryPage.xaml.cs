@@ -1,0 +1,23 @@
+using DALSALIN.Mobile.Controls;
+using DALSALIN.Mobile.Enums;
+using DALSALIN.Mobile.ViewModels;
+using DALSALIN.Mobile.Views.MyAccount;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DALSALIN.Mobile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class StopServiceSummaryPage : BaseContentPage
+    {
+        private StopServiceSummaryViewModel stopServiceSummaryViewModel;
+        public StopServiceSummaryPage()
+        {
+            InitializeComponent();
+            CurrentNavIcon = NavigationBarIconType.MyAccount;
+            stopServiceSummaryViewModel = App.Locator.StopServiceSummaryViewModel;
+            BindingContext = stopServiceSummaryViewModel;
+            stopServiceSummaryViewModel.OnLoadAsync();
+        }
+    }
+}

@@ -25,7 +25,6 @@ using Application = Xamarin.Forms.Application;
 
 namespace DALSALIN.Mobile
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         private NavigationService navigationService;
@@ -103,18 +102,18 @@ namespace DALSALIN.Mobile
     
                 // Register a Dataservice to be used throught the application
                 if (UseMockDataStore)
-                    DependencyService.Register<MockDataStore>();
+                    Xamarin.Forms.DependencyService.Register<MockDataStore>();
                 else
-                    DependencyService.Register<CloudDataStore>();
+                    Xamarin.Forms.DependencyService.Register<CloudDataStore>();
 
                 switch (Device.RuntimePlatform)
                 {
                     case Device.iOS:
-                        AppSession.AppVersion = DependencyService.Get<IDevicePlatform>().GetAppVersion();
+                        AppSession.AppVersion = Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion();
                         AppSession.AppVersion = AppSession.AppVersion.Split('.')[0];
                         break;
                     case Device.Android:
-                        AppSession.AppVersion = DependencyService.Get<IDevicePlatform>().GetAppVersion();
+                        AppSession.AppVersion = Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion();
                         AppSession.AppVersion = AppSession.AppVersion.Split('.')[0];
                         break;
                 }
@@ -136,6 +135,24 @@ namespace DALSALIN.Mobile
 
         private async Task NavigateToDefaultPageAsync(Page navigationPageKey)
         {
+            Telemetry.Debug($"Navigate To: {navigationPageKey?.GetType().Name}", GetType());
+
+            if (SitecoreContent is null)
+            {
+                await Locator.SitecoreContentService.LoadStormBasedContentAsync();
+                SitecoreContent = await Locator.AppManager.GetSitecoreContentAsync();
+            }
+
+            if (navigationService.NavigationPage is null)
+            {
+                var navigationView = new CustomNavigationView(navigationPageKey);
+                navigationService.Initialize(navigationView);
+                dialogService.Initialize(navigationView);
+                MainPage = navigationView;
+                MainPage.SetValue(NavigationPage.BarTextColorProperty, Color.White);
+                return;
+            }
+
             await navigationService.NavigateToAsync(navigationPageKey);
         }
 
@@ -409,7 +426,7 @@ namespace DALSALIN.Mobile
                     Version droidMinVersion = new Version("1.0.0");
                     Version.TryParse(appsupport.minSupportedVersion.iOS, out iOSminVersion);
                     Version.TryParse(appsupport.minSupportedVersion.android, out droidMinVersion);
-                    Version.TryParse(DependencyService.Get<IDevicePlatform>().GetAppVersion(), out currentAppVersion);
+                    Version.TryParse(Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion(), out currentAppVersion);
 
                     switch (Device.RuntimePlatform)
                     {

@@ -13,7 +13,6 @@ using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Utilities;
 using Xamarin.Forms;
 using System.Windows.Input;
-using TinyIoC;
 using System.IdentityModel.Tokens.Jwt;
 using DALSALIN.Mobile.Services.DTO;
 
@@ -179,7 +178,7 @@ namespace DALSALIN.Mobile
 
         public async Task<ErrorResponse> CheckIfAPIReachable(IGeneralInformationService generalInfoService)
         {
-            HealthcheckResponse healthcheckResp = await generalInfoService.PingMicroserviceHealthCheck(1);
+            Models.MicroserviceNetworkHealthCheckResponse healthcheckResp = await generalInfoService.PingMicroserviceHealthCheck(1);
 
             return GeneralInformationService.ErrorFromMicroserviceNetworkHealthCheckResponse(healthcheckResp);
         }
@@ -222,7 +221,7 @@ namespace DALSALIN.Mobile
         /// <param name="title"></param>
         /// <param name="callback"></param>
         /// <returns></returns>
-        public async Task ShowAlertDialog(string mesage, string buttonConfirmText, string buttonCancelText, string title = "", Action<bool> callback = null)
+        public async Task ShowAlertDialog(string mesage, string buttonConfirmText, string buttonCancelText, string title, Action<bool> callback)
         {
 
             if (string.IsNullOrEmpty(title))
@@ -288,7 +287,7 @@ namespace DALSALIN.Mobile
 
                     Version.TryParse(appSupportResponse.minSupportedVersion.iOS, out minSupportedVersioniOS);
                     Version.TryParse(appSupportResponse.minSupportedVersion.android, out minSupportedVersionAndroid);
-                    Version.TryParse(DependencyService.Get<IDevicePlatform>().GetAppVersion(), out appVersion);
+                    Version.TryParse(Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion(), out appVersion);
 
                     bool isSupportedVersion = true;
 

@@ -20,11 +20,11 @@ namespace DALSALIN.Mobile.Controls
             BindableProperty.Create("HeaderTextColor", typeof(Color), typeof(AccordionSectionView), Color.Black, BindingMode.OneWay, null,
             (bindable, oldVal, newVal) => { ((AccordionSectionView)bindable).UpdateHeaderTextColor((Color)newVal); });
 
-        public static readonly BindableProperty HeaderTextProperty = BindableProperty.Create("HeaderTextProperty", typeof(string), typeof(AccordionSectionView), null, BindingMode.OneWay, null,
+        public static readonly BindableProperty HeaderTextProperty = BindableProperty.Create(nameof(HeaderText), typeof(string), typeof(AccordionSectionView), null, BindingMode.OneWay, null,
             (bindable, oldVal, newVal) => { ((AccordionSectionView)bindable).UpdateHeaderText((string)newVal); });
 
         public static readonly BindableProperty HeaderFormattedTextProperty = 
-            BindableProperty.Create("HeaderFormattedTextProperty", typeof(FormattedString), typeof(AccordionSectionView),  null, BindingMode.OneWay, propertyChanged: 
+            BindableProperty.Create(nameof(HeaderFormattedText), typeof(FormattedString), typeof(AccordionSectionView),  null, BindingMode.OneWay, propertyChanged: 
             (bindable, oldVal, newVal) => { ((AccordionSectionView)bindable).UpdateHeaderFormattedText((FormattedString)newVal); });
 
         public static readonly BindableProperty BodyTextColorProperty =
@@ -103,6 +103,23 @@ namespace DALSALIN.Mobile.Controls
         {
             get { return (bool)GetValue(ShouldOpenAnswerOnWebProperty); }
             set { SetValue(ShouldOpenAnswerOnWebProperty, value); }
+        }
+
+        /// <summary>
+        /// Raised after a tap has opened or closed the section.
+        /// </summary>
+        public event EventHandler AccordionClickEvent;
+
+        public string Title
+        {
+            get { return HeaderText; }
+            set { HeaderText = value; }
+        }
+
+        public bool IsOpen
+        {
+            get { return IsBodyVisible; }
+            set { IsBodyVisible = value; UpdateHeaderBackgroundColor(); }
         }
 
         public AccordionSectionView()
@@ -235,6 +252,7 @@ namespace DALSALIN.Mobile.Controls
                 // state is stored.
                 IsBodyVisible = !IsBodyVisible;
                 UpdateHeaderBackgroundColor();
+                AccordionClickEvent?.Invoke(this, EventArgs.Empty);
             }
         }
     }

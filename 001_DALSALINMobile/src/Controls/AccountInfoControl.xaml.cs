@@ -44,7 +44,7 @@ namespace DALSALIN.Mobile.Controls
             BindableProperty.Create(nameof(BalanceTitle), typeof(string), typeof(AccountInfoControl), string.Empty);
 
         public static readonly BindableProperty ShouldDisplayCreditTextProperty =
-            BindableProperty.Create(nameof(ShouldDisplayCreditTextProperty), typeof(string), typeof(AccountInfoControl), string.Empty);
+            BindableProperty.Create(nameof(ShouldDisplayCreditText), typeof(string), typeof(AccountInfoControl), string.Empty);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AccountInfoControl"/> class.

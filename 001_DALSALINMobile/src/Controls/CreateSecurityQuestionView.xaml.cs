@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using DALSALIN.Mobile.ViewModel;
-
 namespace DALSALIN.Mobile.Controls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

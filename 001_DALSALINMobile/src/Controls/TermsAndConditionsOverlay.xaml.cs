@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using DALSALIN.Mobile.Utilities;
+using DALSALIN.Mobile.Services;
 using AppResources = DALSALIN.Mobile.Resx.AppResources;
 
 namespace DALSALIN.Mobile.Controls

@@ -41,6 +41,11 @@ namespace DALSALIN.Mobile.Enums
         /// </summary>
         ZTAXID,
 
-        ZUBI
+        ZUBI,
+
+        /// <summary>
+        /// An identifier whose number is a date; it is sent as MM/dd/yyyy.
+        /// </summary>
+        SSB_ID
     }
 }

@@ -12,7 +12,7 @@ namespace DALSALIN.Mobile.Interfaces
         /// </summary>
         Task<List<ServiceAddress>> GetElectricServiceList(string address1, string address2, string city, string postalCode);
 
-        Task<VerifyOutageAddressResponse> VerifyOutageReport(VerifyAddressRequest requestbody);
+        Task<VerifyOutageAddressResponse> VerifyOutageReport(LegacyVerifyAddressInfo requestbody);
 
         Task<ServiceAddressResponse> ValidateAddress(string address1, string address2, string city, string postalCode);
 

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Xamarin.Forms;
 
 namespace DALSALIN.Mobile.Interfaces
 {
@@ -8,6 +9,8 @@ namespace DALSALIN.Mobile.Interfaces
         /// The name or unique identifer of the page to which DALSALIN is currently in navigation
         /// </summary>
         string CurrentPageKey { get; }
+
+        NavigationPage NavigationPage { get; }
 
         Task GoBackAsync();
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static DALSALIN.Mobile.Enums.AppConstants;
 
 namespace DALSALIN.Mobile.Interfaces
 {

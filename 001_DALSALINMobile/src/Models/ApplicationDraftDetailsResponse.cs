@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using DALSALIN.Mobile.Services;
 using System;
 using System.Collections.Generic;
-using static DALSALIN.Mobile.Models.UserPreference;
+using DALSALIN.Mobile.Models.UserPreference;
 
 namespace DALSALIN.Mobile.Models
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DALSALIN.Mobile.Constants;
 using DALSALIN.Mobile.Exceptions;
 using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;

@@ -1,5 +1,4 @@
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Adapters;
 using System;
 
 namespace DALSALIN.Mobile.Models

@@ -12,7 +12,7 @@ namespace DALSALIN.Mobile.Models
         public int SecurityQuestionID { get; set; }
         public string SecurityQuestion { get; set; }
         public string SecurityQuestionAnswer { get; set; }
-        public List<SecurityQuestionResponses> SecurityModel { get; set; }
+        public List<UpdateSecurityModel> SecurityModel { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
         public string EmailID { get; set; }

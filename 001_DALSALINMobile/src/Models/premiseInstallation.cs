@@ -1,4 +1,3 @@
-using DALSALIN.Mobile.Constants;
 using System.Collections.Generic;
 
 namespace DALSALIN.Mobile.Models

@@ -1841,6 +1841,18 @@ namespace DALSALIN.Mobile.Resx {
             }
         }
         
+        internal static string BillingAlertsAmountValidationMessage {
+            get {
+                return ResourceManager.GetString("BillingAlertsAmountValidationMessage", resourceCulture);
+            }
+        }
+        
+        internal static string SuggestedThresholdMessage {
+            get {
+                return ResourceManager.GetString("SuggestedThresholdMessage", resourceCulture);
+            }
+        }
+        
         internal static string AccountSecurityText {
             get {
                 return ResourceManager.GetString("AccountSecurityText", resourceCulture);

@@ -8,6 +8,7 @@ using DALSALIN.Mobile.Services.DTO.Response;
 using DALSALIN.Mobile.Utilities;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace DALSALIN.Mobile.Services
@@ -62,7 +63,7 @@ namespace DALSALIN.Mobile.Services
             {
                 lstStatementHistory = MicroAPIToLegacyMapper.Map(microResponse.history);
             }
-            return lstStatementHistory;
+            return maxCount > 0 ? lstStatementHistory.Take(maxCount).ToList() : lstStatementHistory;
         }
 
         public async Task<List<Payment>> GetPaymentHistoryAsync(string accountNumber, int maxCount, string token, bool useCache = true)
@@ -74,7 +75,7 @@ namespace DALSALIN.Mobile.Services
             {
                 lstPayment = MicroAPIToLegacyMapper.Map(microResponse.history);
             }
-            return lstPayment;
+            return maxCount > 0 ? lstPayment.Take(maxCount).ToList() : lstPayment;
         }
 
         public async Task<PaymentTokenResponse> GetPaymentTokenAsync(List<string> contractAccountIds, string selectedAccount)

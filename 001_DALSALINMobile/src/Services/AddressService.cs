@@ -60,7 +60,7 @@ namespace DALSALIN.Mobile.Services
 		        url = GlobalSetting.Instance.ServiceAddressQASearchAutocompleteEndpoint;
 		    }
 		    
-			var uri = new UriBuilder(url + searchString);
+			var uri = new UriBuilder(url + Uri.EscapeDataString(searchString));
 			var shareInformation = await _requestProvider.GetAsyncWithNoToken<ServiceAddressSuggestionResponse>(uri.ToString(),false);
 			return shareInformation;
 		}
@@ -107,7 +107,7 @@ namespace DALSALIN.Mobile.Services
 			return query;
 		}
 
-		public async Task<VerifyOutageAddressResponse> VerifyOutageReport(VerifyAddressRequest requestbody)
+		public async Task<VerifyOutageAddressResponse> VerifyOutageReport(LegacyVerifyAddressInfo requestbody)
 		{
 			return MicroAPIToLegacyMapper.Map(await GetElectricServiceList(requestbody.Address.Line1, requestbody.Address.Line2, requestbody.Address.City, requestbody.Address.ZipOrPostalCode));
 		}
@@ -138,7 +138,7 @@ namespace DALSALIN.Mobile.Services
 
 		public async Task<ValidateMailingAddressResponse> MailingValidateAddress(string address1, string address2, string city, string postalCode, string state, string country )
 		{
-			var request = new ValidateMailingAddressRequest();
+			var request = new MailingAddressModel();
 			request.address1 = address1;
 			request.address2 = address2;
 			request.city = city;

@@ -81,7 +81,7 @@ namespace DALSALIN.Mobile.Services
                     {
                         Settings.UserName = userName;
                         ClearSession();
-                        Settings.AppVersionInFullFormat = DependencyService.Get<IDevicePlatform>().GetAppVersion();
+                        Settings.AppVersionInFullFormat = Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion();
                     }
 
                 });
@@ -436,7 +436,7 @@ namespace DALSALIN.Mobile.Services
                 else
                 {
                     var storedVersion = new Version(Settings.AppVersionInFullFormat);
-                    var deviceVersion = new Version(DependencyService.Get<IDevicePlatform>().GetAppVersion());
+                    var deviceVersion = new Version(Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion());
                     return !storedVersion.Equals(deviceVersion);
                 }
 

@@ -45,7 +45,7 @@ namespace DALSALIN.Mobile.Services
                 userName = accountInfo.UserName
             };
             requestBody.email = accountInfo.EmailID;
-            requestBody.phone = new Phone
+            requestBody.phone = new PhoneNumberInfo
             {
                 number = accountInfo.PhoneNumber,
                 type = accountInfo.PhoneType.ToString(),
@@ -53,7 +53,7 @@ namespace DALSALIN.Mobile.Services
             };
             if (!Features.EmailVerification.Enabled)
             {
-                requestBody.securityQuestionResponses = new List<DTO.Request.SecurityQuestionResponses>();
+                requestBody.securityQuestionResponses = new List<UpdateSecurityModel>();
                 requestBody.securityQuestionResponses.AddRange(accountInfo.SecurityModel);
             }
             var customerInfo = await GetBpIdAsync(accountInfo);
@@ -291,7 +291,7 @@ namespace DALSALIN.Mobile.Services
 
         public async Task<GetPremisesResponse> GetPremisesAsync(string token, string bpId, bool useCache = true)
         {
-            var uriBuilder = new UriBuilder($"{GlobalSetting.Instance.CustomerManagePremises_MicroAPI}/{bpId}");
+            var uriBuilder = new UriBuilder($"{GlobalSetting.Instance.CustomerManagePremises_MicroAPI}{bpId}");
 
             var uri = uriBuilder.ToString();
 

@@ -24,7 +24,7 @@ namespace DALSALIN.Mobile.Services
         Task<List<LegacyUsagePoint>> GetUsagePoints(string accountNo, string serviceType = null, bool useCache = true);
 
         /// <summary>
-        /// maxCount caps how many entries are requested. The token is passed in, not read from
+        /// maxCount caps how many entries are returned (0 returns all). The token is passed in, not read from
         /// stored credentials.
         /// </summary>
         Task<List<Statement>> GetBillingHistoryAsync(string accountNumber, int maxCount, string token, bool useCache = true);

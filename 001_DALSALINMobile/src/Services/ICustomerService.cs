@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Models;
+using DALSALIN.Mobile.Services.DTO.Response;
 using System.Threading.Tasks;
 using DALSALIN.Mobile.Utilities;
 

@@ -1,3 +1,4 @@
+using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Models.METScoutSchema;
 using System.Threading.Tasks;
 

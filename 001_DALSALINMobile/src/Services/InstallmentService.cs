@@ -135,6 +135,11 @@ namespace DALSALIN.Mobile.Services
             return installmentEligibility;
         }
 
+        // Declared by IInstallmentService; nothing calls it and no installment history endpoint exists.
+        public void GetHistory()
+        {
+        }
+
         public async Task<List<PaymentArrangement>> GetPaymentArrangement(string contactAccountId, bool useCache = true)
         {
             string uri = new UriBuilder(string.Format(GlobalSetting.Instance.PaymentArragment_ArrangementsEndpoint, contactAccountId)).ToString();

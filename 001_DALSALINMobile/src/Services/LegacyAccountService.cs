@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 
 namespace DALSALIN.Mobile.Services
 {
-    public class LegacyAccountService : IAccountService
+    public class LegacyAccountService
     {
         private readonly IRequestProvider _requestProvider;
 

@@ -10,7 +10,7 @@ using DALSALIN.Mobile.Services.DTO;
 
 namespace DALSALIN.Mobile.Services
 {
-    public class LegacyAuthenticationService : IAuthenticationService
+    public class LegacyAuthenticationService
     {
         private readonly IRequestProvider _requestProvider;
         protected IAppSettings Settings => App.Locator.Settings;

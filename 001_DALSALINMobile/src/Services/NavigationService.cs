@@ -69,6 +69,13 @@ namespace DALSALIN.Mobile.Services
             return false;
         }
 
+        public async Task NavigateToAsync(Page page)
+        {
+            if (page == null || _navigation.CurrentPage == page) return;
+
+            await _navigation.PushAsync(page);
+        }
+
         public async Task NavigateToAsync(string pageKey, object parameter)
         {
             if (CurrentPageKey == pageKey) return;

@@ -2,7 +2,7 @@ namespace DALSALIN.Mobile.Services
 {
     public class PremisesModel
     {
-        public AddressResponse serviceAddress { get; set; }
+        public Models.AddressInfo serviceAddress { get; set; }
 
         public string installationAccountNumber { get; set; }
 

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Serialization;
 using Polly;
 using Polly.Retry;
 using DALSALIN.Mobile.Extensions;
-using DALSALIN.Mobile.Helpers;
+using IdentityModel.Client;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models;
 using System;

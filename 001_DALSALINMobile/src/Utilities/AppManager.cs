@@ -7,6 +7,7 @@ using DALSALIN.Mobile.Models.Sitecore;
 using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Services.DTO;
+using IOutageService = DALSALIN.Mobile.Interfaces.IOutageService;
 
 namespace DALSALIN.Mobile.Utilities
 {
@@ -86,7 +87,7 @@ namespace DALSALIN.Mobile.Utilities
                 var isConnected = this.networkStateManager.IsConnected ? AppResources.NetworkConnected : AppResources.NetworkNotConnected;
                 if(isConnected == AppResources.NetworkNotConnected) 
                 {
-                    await dailog.ShowError(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter); 
+                    await dailog.ShowError(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter, null); 
                     return; 
                 }
 
@@ -107,7 +108,7 @@ namespace DALSALIN.Mobile.Utilities
                 var isConnected = this.networkStateManager.IsConnected ? AppResources.NetworkConnected : AppResources.NetworkNotConnected;
                 if(isConnected == AppResources.NetworkNotConnected) 
                 {
-                    await dailog.ShowError(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter); 
+                    await dailog.ShowError(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter, null); 
                     return; 
                 }
 
@@ -173,12 +174,12 @@ namespace DALSALIN.Mobile.Utilities
                 var isConnected = this.networkStateManager.IsConnected ? AppResources.NetworkConnected : AppResources.NetworkNotConnected;
                 if(isConnected == AppResources.NetworkNotConnected) 
                 {
-                    await dailog.ShowError(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter); 
+                    await dailog.ShowError(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter, null); 
                     return; 
                 }
 
                 var outageStatuses = await outageService.GetOutageStatusesAsync();
-                AppSession.OutageStatusList = outageStatuses != null ? outageStatuses.OutageStatuses : new System.Collections.Generic.List<OutageStatusDTO>();
+                AppSession.OutageStatusList = outageStatuses != null ? outageStatuses.OutageStatuses : new System.Collections.Generic.List<OutageStatusResponse>();
             }
             catch (Exception ex)
             {
@@ -351,7 +352,7 @@ namespace DALSALIN.Mobile.Utilities
 
         public static System.Collections.Generic.List<AccountInfo> Accounts = new System.Collections.Generic.List<AccountInfo>();
         public static System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<LegacyUsagePoint>> UsagePoints = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<LegacyUsagePoint>>();
-        public static System.Collections.Generic.List<OutageStatusDTO> OutageStatusList = new System.Collections.Generic.List<OutageStatusDTO>();
+        public static System.Collections.Generic.List<OutageStatusResponse> OutageStatusList = new System.Collections.Generic.List<OutageStatusResponse>();
 
         public static System.Collections.Generic.List<OutageMapEvent> UserOutageMapEvents = new System.Collections.Generic.List<OutageMapEvent>();
         public static System.Collections.Generic.List<OutageMapEvent> OutageMapEvents = new System.Collections.Generic.List<OutageMapEvent>();

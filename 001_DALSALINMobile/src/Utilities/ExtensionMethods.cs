@@ -21,5 +21,13 @@ namespace DALSALIN.Mobile.Utilities
         {
             return list == null || list.Count() == 0;
         }
+
+        /// <summary>
+        /// The AppResources text for this key, as the Translate markup extension gives it.
+        /// </summary>
+        public static string Translate(this string key)
+        {
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
+        }
     }
 }

@@ -6,8 +6,6 @@ using DALSALIN.Mobile.Models.UserPreference;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Services.DTO;
 using DALSALIN.Mobile.Services.DTO.Response;
-using DALSALIN.Mobile.ViewModels.Account;
-using DALSALIN.Mobile.ViewModels.Outage;
 
 namespace DALSALIN.Mobile.Utilities
 {

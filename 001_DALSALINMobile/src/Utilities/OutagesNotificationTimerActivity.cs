@@ -3,6 +3,7 @@ using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Utilities.TimerActivities;
+using IOutageService = DALSALIN.Mobile.Interfaces.IOutageService;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,9 +123,9 @@ namespace DALSALIN.Mobile.Utilities
 
                 // Newest outage start first.
                 NotificationsInCurrentTimerInterval = NotificationsInCurrentTimerInterval.OrderByDescending(q => q.StartDateTime).ToList();
-                // Except drops notifications the user deleted, matched by OutageNotificationInfo
-                // equality. It also yields each remaining element once, so duplicates collapse.
-                AppSession.ActiveOutagesNotifications = NotificationsInCurrentTimerInterval.Except(AppSession.UserDeletedNotifications).ToList();
+                // Drops notifications the user deleted, matched by outage ID. It also keeps one
+                // notification per outage ID, so duplicates collapse.
+                AppSession.ActiveOutagesNotifications = NotificationsInCurrentTimerInterval.Where(n => !AppSession.UserDeletedNotifications.Any(d => d.ID == n.ID)).GroupBy(n => n.ID).Select(g => g.First()).ToList();
 
                 // The listener receives the same list that was stored in AppSession.
                 if (NotificationsListener != null)

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Services;
-using DALSALIN.Mobile.Services.StartServiceInitiatedByApplicant;
+using UserPreference = DALSALIN.Mobile.Models.UserPreference;
 
 namespace DALSALIN.Mobile.Utilities
 {

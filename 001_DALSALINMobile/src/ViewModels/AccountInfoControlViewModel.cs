@@ -8,7 +8,6 @@ using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.Telemetry;
 using Xamarin.Forms;
 
 namespace DALSALIN.Mobile.ViewModels

@@ -10,11 +10,9 @@ using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Models.Account;
 using DALSALIN.Mobile.Providers;
 using DALSALIN.Mobile.Resx;
-using DALSALIN.Mobile.Resx.Extensions;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Services.Authentication;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.AccountChange;
 using DALSALIN.Mobile.Validations;
 using DALSALIN.Mobile.Validations.Common;
 using DALSALIN.Mobile.Validations.CreateAccount;
@@ -1499,7 +1497,7 @@ namespace DALSALIN.Mobile.ViewModels
                 AddCurrentPasswordRangeValidationRule();
             }
 
-            if (!this.CanStopValidatingPasswordfields)
+            if (!this.CanStopValidatingUsernamefields)
             {
                 this.currentPassword.Validate();
                 if (String.IsNullOrEmpty(this.CurrentUserName.Value))
@@ -2479,7 +2477,7 @@ namespace DALSALIN.Mobile.ViewModels
                     {
                         if (this.zipcode.IsValid == true)
                         {
-                            ValidateMailingAddressRequest address = new ValidateMailingAddressRequest();
+                            MailingAddressModel address = new MailingAddressModel();
                             address.address1 = this.address1.Value;
                             address.address2 = this.address2.Value;
                             address.city = this.city.Value;
@@ -2544,7 +2542,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
         }
 
-        private async Task SendValidatableDetailsToServerAsync(ValidateMailingAddressRequest mailingAddressInfo)
+        private async Task SendValidatableDetailsToServerAsync(MailingAddressModel mailingAddressInfo)
         {
 
 

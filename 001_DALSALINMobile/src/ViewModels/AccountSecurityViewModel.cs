@@ -545,12 +545,7 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionOneView = false;
                 CanOpenQuestionOneEditView = true;
                 CanEnableUpdateQuestionOneButton = false;
-                if (TemplistQuestionForOne == null)
-                {
-                    TemplistQuestionForOne = new ObservableCollection<string>();
-                    TemplistQuestionForOne = SecurityQuestions;
-                }
-                else if (TemplistQuestionForOne != null)
+                if (TemplistQuestionForOne != null)
                 {
                     TemplistQuestionForOne.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)
@@ -575,12 +570,7 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionTwoView = false;
                 CanOpenQuestionTwoEditView = true;
                 CanEnableUpdateQuestionTwoButton = false;
-                if (TemplistQuestionForTwo == null)
-                {
-                    TemplistQuestionForTwo = new ObservableCollection<string>();
-                    TemplistQuestionForTwo = SecurityQuestions;
-                }
-                else if (TemplistQuestionForTwo != null)
+                if (TemplistQuestionForTwo != null)
                 {
                     TemplistQuestionForTwo.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)
@@ -600,12 +590,7 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionThreeView = false;
                 CanOpenQuestionThreeEditView = true;
                 CanEnableUpdateQuestionThreeButton = false;
-                if (TemplistQuestionForThree == null)
-                {
-                    TemplistQuestionForThree = new ObservableCollection<string>();
-                    TemplistQuestionForThree = SecurityQuestions;
-                }
-                else if (TemplistQuestionForThree != null)
+                if (TemplistQuestionForThree != null)
                 {
                     TemplistQuestionForThree.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)
@@ -625,12 +610,7 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionFourView = false;
                 CanOpenQuestionFourEditView = true;
                 CanEnableUpdateQuestionFourButton = false;
-                if (TemplistQuestionForFour == null)
-                {
-                    TemplistQuestionForFour = new ObservableCollection<string>();
-                    TemplistQuestionForFour = SecurityQuestions;
-                }
-                else if (TemplistQuestionForFour != null)
+                if (TemplistQuestionForFour != null)
                 {
                     TemplistQuestionForFour.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)
@@ -1300,7 +1280,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             // This handler serves the username form, so it refreshes the username button.
             // OnCurrentPasswordEditing does the same for the password form.
-            if (!CanStopValidatingPasswordfields)
+            if (!CanStopValidatingUsernamefields)
             {
                 currentPassword.Validate();
                 if (string.IsNullOrEmpty(CurrentUserName.Value))
@@ -1318,7 +1298,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionOne.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded())
+            if (answerQuestionOne.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionOne))
             {
                 AddAnswerOneRangeValidationRule();
             }
@@ -1343,7 +1323,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionTwo.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded())
+            if (answerQuestionTwo.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionTwo))
             {
                 AddAnswerTwoRangeValidationRule();
             }
@@ -1366,7 +1346,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionThree.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded())
+            if (answerQuestionThree.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionThree))
             {
                 AddAnswerThreeRangeValidationRule();
             }
@@ -1389,7 +1369,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionFour.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded())
+            if (answerQuestionFour.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionFour))
             {
                 AddAnswerFourRangeValidationRule();
             }
@@ -1446,9 +1426,9 @@ namespace DALSALIN.Mobile.ViewModels
             return rule != null && AnotherRule != null && thirdRule != null;
         }
 
-        public bool IsAnswerLengthValidationRuleAdded()
+        public bool IsAnswerLengthValidationRuleAdded(ValidatableObject<string> answer)
         {
-            var rule = answerQuestionOne.Validations.ToList().Find(q => q.GetType() == typeof(RangeValidationRule<string>));
+            var rule = answer.Validations.ToList().Find(q => q.GetType() == typeof(RangeValidationRuleWithTrim<string>));
             return rule != null;
         }
         public void AddNewPasswordRangeValidationRule()
@@ -1741,7 +1721,7 @@ namespace DALSALIN.Mobile.ViewModels
             IsActivityInProgress = true;
 
             // Signs out and names this page as the source.
-            await helper.PerformSignoutAsync(AppPage.AccountSecurityPage.ToString());
+            await helper.PerformSignoutAsync(ViewModelLocator.AccountSecurityPageKey);
 
             IsActivityInProgress = true;
         }

@@ -53,8 +53,8 @@ namespace DALSALIN.Mobile.ViewModels
         double isMakePaymentEnabledOpacity;
         private PaymentArrangement paymentArrangements;
         private ObservableCollection<Installment> installments;
-        HeaderBillingModel headerModel;
-        FooterBillingModel footerModel;
+        HeaderModel headerModel;
+        FooterModel footerModel;
         private DateTime startDate;
         private DateTime endDate;
         #endregion Private Members
@@ -295,7 +295,7 @@ namespace DALSALIN.Mobile.ViewModels
             get { return installments; }
             set { Set(ref installments, value); }
         }
-        public HeaderBillingModel HeaderModel
+        public HeaderModel HeaderModel
         {
             get
             {
@@ -306,7 +306,7 @@ namespace DALSALIN.Mobile.ViewModels
                 Set(ref headerModel, value);
             }
         }
-        public FooterBillingModel FooterModel
+        public FooterModel FooterModel
         {
             get
             {

@@ -4,6 +4,7 @@ using GalaSoft.MvvmLight.Views;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;
+using DALSALIN.Mobile.Services.DTO.Response;
 using Xamarin.Forms;
 
 namespace DALSALIN.Mobile.ViewModels

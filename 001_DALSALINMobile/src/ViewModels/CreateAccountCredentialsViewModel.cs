@@ -9,7 +9,6 @@ using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Interfaces.ViewModels;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Resx;
-using DALSALIN.Mobile.Rest.DTO.AccountDTOs;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Utilities;
 using DALSALIN.Mobile.Validations;
@@ -564,7 +563,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void ResetPasswordFields()
         {
-            Password = new ValidatableObjectForHintFields<string>(new List<string>() { Constants.PasswordValidationErrorMessage });
+            Password = new ValidatableObjectForHintFields<string>(new List<string>() { Constants.PasswordRangeValidationErrorMessage });
             AddValidationRulesToPassword();
             ConfirmPassword = new ValidatableObject<string>();
             AddValidationRuleToConfirmPassword();

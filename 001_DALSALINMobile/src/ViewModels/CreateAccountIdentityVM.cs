@@ -24,7 +24,7 @@ namespace DALSALIN.Mobile.ViewModels
         private IHelper helper;
         private bool canEnableNextButton;
         private string destinationPage;
-        private ObservableCollection<SecurityQuestionResponses> updateSecurityModels = new ObservableCollection<SecurityQuestionResponses>();
+        private ObservableCollection<UpdateSecurityModel> updateSecurityModels = new ObservableCollection<UpdateSecurityModel>();
         public List<CreateAccountLegacySecurityQuestionInfo> securityQuestions = new List<CreateAccountLegacySecurityQuestionInfo>();
         private ObservableCollection<string> securityQuestionsDescription = new ObservableCollection<string>();
         private ValidatableObject<string> securityQuestionAnswer = new ValidatableObject<string>();
@@ -85,7 +85,7 @@ namespace DALSALIN.Mobile.ViewModels
         /// <summary>
         /// Container for storing all security questions.
         /// </summary>
-        public ObservableCollection<SecurityQuestionResponses> UpdateSecurityModels
+        public ObservableCollection<UpdateSecurityModel> UpdateSecurityModels
         {
             get
             {
@@ -792,7 +792,7 @@ namespace DALSALIN.Mobile.ViewModels
                     IsTapped = true;
                     if (SelectedSecurityQuestion.Value != null && SecurityQuestionAnswer.Value != null)
                     {
-                        var responseObject = new SecurityQuestionResponses()
+                        var responseObject = new UpdateSecurityModel()
                         {
                             sequence = 1,
                             question = SelectedSecurityQuestion.Value,
@@ -803,7 +803,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                     if (SelectedSecurityQuestionTwo.Value != null && SecurityQuestionTwoAnswer.Value != null)
                     {
-                        var responseObject = new SecurityQuestionResponses()
+                        var responseObject = new UpdateSecurityModel()
                         {
                             sequence = 2,
                             question = SelectedSecurityQuestionTwo.Value,
@@ -814,7 +814,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                     if (SelectedSecurityQuestionThree.Value != null && SecurityQuestionThreeAnswer.Value != null)
                     {
-                        var responseObject = new SecurityQuestionResponses()
+                        var responseObject = new UpdateSecurityModel()
                         {
                             sequence = 3,
                             question = SelectedSecurityQuestionThree.Value,
@@ -825,7 +825,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                     if (SelectedSecurityQuestionFour.Value != null && SecurityQuestionFourAnswer.Value != null)
                     {
-                        var responseObject = new SecurityQuestionResponses()
+                        var responseObject = new UpdateSecurityModel()
                         {
                             sequence = 4,
                             question = SelectedSecurityQuestionFour.Value,
@@ -833,7 +833,7 @@ namespace DALSALIN.Mobile.ViewModels
                         };
                         UpdateSecurityModels.Add(responseObject);
                     }
-                    AccountInfo.SecurityModel = new List<SecurityQuestionResponses>();
+                    AccountInfo.SecurityModel = new List<UpdateSecurityModel>();
                     AccountInfo.SecurityModel.AddRange(UpdateSecurityModels);
 
 

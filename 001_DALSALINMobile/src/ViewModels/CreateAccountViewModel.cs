@@ -88,12 +88,12 @@ namespace DALSALIN.Mobile.ViewModels
 
         public async Task OnTapOutageMoreHelpAsync()
         {
-            await navigationService.NavigateToAsync("FAQResultsPage", para: "Profile and Alerts");
+            await navigationService.NavigateToAsync("FAQResultsPage", parameter: "Profile and Alerts");
         }
 
         public async Task OnTapPaymentMoreHelpAsync()
         {
-            await navigationService.NavigateToAsync("FAQResultsPage", para: "Billing and Payments");
+            await navigationService.NavigateToAsync("FAQResultsPage", parameter: "Billing and Payments");
         }
 
         public void AddValidationsToNameAsPerBill()
@@ -192,7 +192,7 @@ namespace DALSALIN.Mobile.ViewModels
                         accountInfo.DestinationNavigationPage = this.DestinationPage;
                     }
 
-                    await navigationService.NavigateToAsync("CreateAccountCredentialsPage", para: accountInfo);
+                    await navigationService.NavigateToAsync("CreateAccountCredentialsPage", parameter: accountInfo);
                 }
                 else
                 {

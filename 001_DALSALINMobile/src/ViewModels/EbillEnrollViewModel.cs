@@ -8,7 +8,6 @@ using DALSALIN.Mobile.Providers;
 using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.Constants;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -7,7 +7,6 @@ using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Services.UserPreference;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.Constants;
 using System;
 using System.Threading.Tasks;
 

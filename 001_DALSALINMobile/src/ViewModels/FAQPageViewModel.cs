@@ -12,8 +12,6 @@ using Xamarin.Forms;
 
 namespace DALSALIN.Mobile.ViewModels
 {
-    public delegate void FAQAnswerOnWebViewDelegate(object obj);
-
     internal class FAQEvent
     {
         public event FAQAnswerOnWebViewDelegate OpenWebViewDelegate;

@@ -6,7 +6,6 @@ using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Validations;
 using DALSALIN.Mobile.Validations.Common;
-using DALSALIN.Mobile.Validations.DALSALIN;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -263,7 +263,7 @@ namespace DALSALIN.Mobile.ViewModels
                                     App.Locator.CredentialsService.DeleteCredentials();
                                     return;
                                 }
-                                bool notificationsEnabled = DependencyService.Get<IDeviceNotifications>().AreNotificationsEnabled();
+                                bool notificationsEnabled = Xamarin.Forms.DependencyService.Get<IDeviceNotifications>().AreNotificationsEnabled();
                                 if (!notificationsEnabled && !string.IsNullOrWhiteSpace(GlobalSetting.Instance.DeviceTokenForPush))
                                 {
                                     bool unEnrolled = await pushNotificationDevice.Unenroll(GlobalSetting.Instance.DeviceTokenForPush);
@@ -278,7 +278,7 @@ namespace DALSALIN.Mobile.ViewModels
                             {
                                 // only execute biometrics once since we don't need to do so continuously like we do for session timeouts
                                 Settings.BiometricAuthComplete = true;
-                                var biometricResult = await _biometricAuthentication?.AuthenticateAsync();
+                                var biometricResult = await _biometricAuthentication?.AuthenticateAsync(System.Threading.CancellationToken.None);
                                 if (biometricResult?.Authenticated == false)
                                 {
                                     // if biometrics fails they will have to log in with password instead so we'll disable it and delete stored credentials
@@ -646,6 +646,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                     await GetBalance(AccountNumber, useCache);
                     MessagingCenter.Send(this, "SelectedAccountChanged", AccountNumber);
+                    MessagingCenter.Send(value, "SelectedAccountChanged");
                 }
             }
             catch (HttpRequestExceptionEx ex)
@@ -744,7 +745,7 @@ namespace DALSALIN.Mobile.ViewModels
         {
             try
             {
-                if (!Version.TryParse(DependencyService.Get<IDevicePlatform>().GetAppVersion(), out Version appVersion))
+                if (!Version.TryParse(Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion(), out Version appVersion))
                 {
                     appVersion = new Version("1.0.0");
                 }

@@ -248,7 +248,7 @@ namespace DALSALIN.Mobile.ViewModels
             try
             {
                 var appVersion = new Version("1.0.0");
-                Version.TryParse(DependencyService.Get<IDevicePlatform>().GetAppVersion(), out appVersion);
+                Version.TryParse(Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion(), out appVersion);
 
                 var environment = EnvironmentService.Instance.Settings;
 

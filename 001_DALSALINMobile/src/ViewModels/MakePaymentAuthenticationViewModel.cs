@@ -10,7 +10,6 @@ namespace DALSALIN.Mobile.ViewModels
     using DALSALIN.Mobile.Services;
     using DALSALIN.Mobile.Services.DTO.Request;
     using DALSALIN.Mobile.Services.DTO.Response;
-    using DALSALIN.Mobile.Services.Logging;
 
     /// <summary>
     /// Make Payment View Model

@@ -14,7 +14,6 @@ namespace DALSALIN.Mobile.ViewModels
     using DALSALIN.Mobile.Services;
     using DALSALIN.Mobile.Services.DTO.Request;
     using DALSALIN.Mobile.Services.DTO.Response;
-    using DALSALIN.Mobile.Services.Logging;
     using DALSALIN.Mobile.Utilities;
     using DALSALIN.Mobile.Validations;
 

@@ -11,7 +11,6 @@ using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Services.DTO.Request;
 using DALSALIN.Mobile.Services.DTO.Response;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.Common;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

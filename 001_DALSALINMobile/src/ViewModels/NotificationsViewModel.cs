@@ -9,11 +9,9 @@ using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Utilities;
 using Xamarin.Forms;
-using DALSALIN.Mobile.Models.Dashboard;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models.UserPreference;
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Utilities.Constants;
 using DALSALIN.Mobile.Providers;
 using DALSALIN.Mobile.Models.Account;
 using DALSALIN.Mobile.Validations;
@@ -26,7 +24,6 @@ using DALSALIN.Mobile.Services.DTO.Request;
 using Newtonsoft.Json;
 using System.Text;
 using DALSALIN.Mobile.Services.DTO.Response;
-using DALSALIN.Mobile.Services.Constants;
 using DALSALIN.Mobile.FeatureToggle;
 
 namespace DALSALIN.Mobile.ViewModels
@@ -1100,7 +1097,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
         }
 
-        public bool IsPushNotificationEnabled { get { return DependencyService.Get<IDeviceNotifications>().AreNotificationsEnabled(); } }
+        public bool IsPushNotificationEnabled { get { return Xamarin.Forms.DependencyService.Get<IDeviceNotifications>().AreNotificationsEnabled(); } }
 
         public bool IsContractAccountChangedInProgress { get; set; } = false;
 
@@ -2101,20 +2098,20 @@ namespace DALSALIN.Mobile.ViewModels
             return isSame;
         }
 
-        private InteractionRecord.InteractionType GetInteractionTypeFromPreferenceType(string preferenceType)
+        private Constants.InteractionRecord.InteractionType GetInteractionTypeFromPreferenceType(string preferenceType)
         {
             switch (preferenceType.ToUpper())
             {
                 case "UOUTAGE":
-                    return InteractionRecord.InteractionType.UpdateOutageNotificationPreferences;
+                    return Constants.InteractionRecord.InteractionType.UpdateOutageNotificationPreferences;
                 case "ACCTSERV":
-                    return InteractionRecord.InteractionType.UpdateAccontServiceNotificationPreferences;
+                    return Constants.InteractionRecord.InteractionType.UpdateAccontServiceNotificationPreferences;
                 case "PROMO":
-                    return InteractionRecord.InteractionType.UpdatePromotionNotificaitonPreferences;
+                    return Constants.InteractionRecord.InteractionType.UpdatePromotionNotificaitonPreferences;
                 case "USGALT":
-                    return InteractionRecord.InteractionType.UpdateUsageAlertNotificationPreferences;
+                    return Constants.InteractionRecord.InteractionType.UpdateUsageAlertNotificationPreferences;
                 case "BILLING":
-                    return InteractionRecord.InteractionType.UpdateBillDueReminderNotificationPreferences;
+                    return Constants.InteractionRecord.InteractionType.UpdateBillDueReminderNotificationPreferences;
                 default:
                     throw new Exception($"This preference type: {preferenceType} is not supported");
             }

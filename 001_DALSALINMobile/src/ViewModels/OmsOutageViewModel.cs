@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using GalaSoft.MvvmLight.Views;
-using DALSALIN.Mobile.Annotations;
 using DALSALIN.Mobile.Exceptions;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models;

@@ -13,15 +13,14 @@ using DALSALIN.Mobile.Models.Sitecore;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Services.DTO;
 using DALSALIN.Mobile.Services.GeoCoder;
-using DALSALIN.Mobile.Services.Http;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.Telemetry;
 using DALSALIN.Mobile.Validations;
 using DALSALIN.Mobile.Validations.Common;
 using DALSALIN.Mobile.Validations.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using IOutageService = DALSALIN.Mobile.Interfaces.IOutageService;
 
 namespace DALSALIN.Mobile.ViewModels
 {
@@ -524,7 +523,7 @@ namespace DALSALIN.Mobile.ViewModels
             IsActivityInProgress = true;
             try
             {
-                OutageContentItem outageContent = await App.Locator.SitecoreContentService.LoadAndStoreOmsOutageContentAsync();
+                OmsOutagePageItem outageContent = await App.Locator.SitecoreContentService.LoadAndStoreOmsOutageContentAsync();
 
                 if (outageContent == null)
                 {

@@ -240,16 +240,16 @@ namespace DALSALIN.Mobile.ViewModels
             }
             catch (ServiceAuthenticationException ex)
             {
-                await this.ShowAlertDialog(ex?.ErrorResponse?.Message ?? Constants.ErrorMessage);
+                await this.ShowAlertDialog(ex?.ErrorResponse?.Message ?? Constants.GenricServiceFailureMessage);
             }
             catch (HttpRequestExceptionEx ex)
             {
-                this.NavigateBack(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage);
+                this.NavigateBack(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage);
             }
             catch (Exception ex)
             {
                 App.Telemetry.Error(ex, this.GetType(), "DownloadAndDisplayPDFAsync");
-                this.NavigateBack(Constants.ErrorMessage);
+                this.NavigateBack(Constants.GenricServiceFailureMessage);
             }
 
             this.IspdfActivityInProgress = false;

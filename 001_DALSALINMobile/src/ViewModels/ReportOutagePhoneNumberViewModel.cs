@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using DALSALIN.Mobile.Validations.Helpers;
 using Xamarin.Forms;
 using DALSALIN.Mobile.Resx;
+using IOutageService = DALSALIN.Mobile.Interfaces.IOutageService;
 
 namespace DALSALIN.Mobile.ViewModels
 {
@@ -158,7 +159,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 else
                 {
-                    await this.ShowAlertDialog(Constants.ErrorMessage);
+                    await this.ShowAlertDialog(Constants.GenricServiceFailureMessage);
                 }
             }
             catch (HttpRequestExceptionEx ex)
@@ -167,7 +168,7 @@ namespace DALSALIN.Mobile.ViewModels
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageDetailsToServerAsync");
                 if (ex?.ErrorDetails?.Code == 204)
                 {
-                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage, Constants.AlertTitle, AppResources.OKParameter, async () =>
+                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage, Constants.AlertTitle, AppResources.OKParameter, async () =>
                     {
                         await this.NavigateToSigninAsync();
                     });
@@ -180,7 +181,7 @@ namespace DALSALIN.Mobile.ViewModels
             catch (Exception ex)
             {
                 this.IsActivityInProgress = false;
-                await this.ShowAlertDialog(Constants.ErrorMessage);
+                await this.ShowAlertDialog(Constants.GenricServiceFailureMessage);
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageDetailsToServerAsync");
             }
         }
@@ -205,7 +206,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 else
                 {
-                    await this.ShowAlertDialog(Constants.ErrorMessage);
+                    await this.ShowAlertDialog(Constants.GenricServiceFailureMessage);
                 }
             }
             catch (HttpRequestExceptionEx ex)
@@ -214,14 +215,14 @@ namespace DALSALIN.Mobile.ViewModels
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageVerifiedDetailsToServer");
                 if (ex?.ErrorDetails?.Code == 204)
                 {
-                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage, Constants.UserAlert, AppResources.OKParameter, async () =>
+                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage, Constants.UserAlert, AppResources.OKParameter, async () =>
                     {
                         await this.NavigateToSigninAsync();
                     });
                 }
                 else
                 {
-                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage);
+                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage);
                 }
             }
             catch (Exception ex)

@@ -13,6 +13,7 @@ namespace DALSALIN.Mobile.ViewModels
     using DALSALIN.Mobile.Utilities;
     using DALSALIN.Mobile.Validations;
     using Xamarin.Forms;
+    using IOutageService = DALSALIN.Mobile.Interfaces.IOutageService;
 
     /// <summary>
     /// Class for Report Outage View Model.
@@ -645,7 +646,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                     this.IsAddressFillingVisible = false;
                     var usagePoints = this.UsageData.FindAll(q => q.CompleteAddress == selectedFilterItem);
-                    var electricUsagePoint = usagePoints.Find(q => q.MeterType == LegacyMeterType.Electric || q.MeterType == LegacyMeterType.ElectricWithNetMetering);
+                    var electricUsagePoint = usagePoints.Find(q => q.MeterType == Services.DTO.UsagePointMeterType.Electric || q.MeterType == Services.DTO.UsagePointMeterType.ElectricWithNetMetering);
 
                     if (electricUsagePoint == null)
                     {
@@ -687,10 +688,10 @@ namespace DALSALIN.Mobile.ViewModels
         /// <summary>
         /// Method to get request body for Verify Address Call.
         /// </summary>
-        /// <returns>VerifyAddressRequest.</returns>
-        private VerifyAddressRequest VerifyAddressRequestBody(string sessionId, string trANSID)
+        /// <returns>LegacyVerifyAddressInfo.</returns>
+        private LegacyVerifyAddressInfo VerifyAddressRequestBody(string sessionId, string trANSID)
         {
-            return new VerifyAddressRequest
+            return new LegacyVerifyAddressInfo
             {
                 SessionId = sessionId,
                 TransactionId = trANSID,

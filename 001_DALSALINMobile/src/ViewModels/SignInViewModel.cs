@@ -355,7 +355,7 @@ namespace DALSALIN.Mobile.ViewModels
                                 await this.navigationService.NavigateToAsync("HomePage");
                             }
                             this.appManager.SetupAfterAuthentication();
-                            if (!DependencyService.Get<IDeviceNotifications>().AreNotificationsEnabled() && !string.IsNullOrWhiteSpace(GlobalSetting.Instance.DeviceTokenForPush))
+                            if (!Xamarin.Forms.DependencyService.Get<IDeviceNotifications>().AreNotificationsEnabled() && !string.IsNullOrWhiteSpace(GlobalSetting.Instance.DeviceTokenForPush))
                             {
                                 var isUnregistered = await pushNotificationDevice.Unenroll(GlobalSetting.Instance.DeviceTokenForPush);
                                 if (isUnregistered)

@@ -1451,7 +1451,7 @@ namespace DALSALIN.Mobile.ViewModels
                             middleName = this.MiddleName,
                             lastName = this.LastName.Value,
                             email = this.Email.Value,
-                            phone = new PhoneInfo
+                            phone = new PhoneNumberInfo
                             {
                                 type = this.SelectedPhoneType.Value,
                                 number = RegexPatternChecker.GetDigitsFromString(this.PhoneNumber.Value),

@@ -55,7 +55,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
             else
             {
-                await navigationService.NavigateToAsync(nameof(Pages.StartService.StartServiceStartDateRenewablePage));
+                await navigationService.NavigateToAsync(ViewModelLocator.StartServiceStartDateRenewablePageKey);
             }
         }
 
@@ -85,7 +85,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         private async Task NavigateToManagePremisesScreenAsync()
         {
-            await ((NavigationService)navigationService).ClearSSTFlowStack(nameof(Pages.MyPremises.ManageMyPremisesPage));
+            await ((NavigationService)navigationService).ClearSSTFlowStack(ViewModelLocator.ManageMyPremisesPageKey);
         }
 
         public List<string> PersonalIdentifierType
@@ -445,11 +445,11 @@ namespace DALSALIN.Mobile.ViewModels
         public async Task SaveForLaterAsync()
         {
             this.IsActivityInProgress = true;
-            bool saveForLaterStatus = await ApplicationDraftsHandler.Instance(customerService).SaveForLaterAsync(nameof(Pages.StartService.StartServiceCreatePersonalIdentifierPage));
+            bool saveForLaterStatus = await ApplicationDraftsHandler.Instance(customerService).SaveForLaterAsync(ViewModelLocator.StartServicePersonalIdentifierPageKey);
             this.IsActivityInProgress = false;
             if (saveForLaterStatus)
             {
-                await navigationService.NavigateToAsync(nameof(Pages.ManageApplication.ManageApplicationsPage), true);
+                await navigationService.NavigateToAsync(ViewModelLocator.ManageApplicationsPageKey, true);
             }
             else
             {

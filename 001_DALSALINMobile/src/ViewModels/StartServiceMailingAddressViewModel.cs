@@ -960,7 +960,7 @@ namespace DALSALIN.Mobile.ViewModels
                     {
                         if (zipcode.IsValid == true)
                         {
-                            ValidateMailingAddressRequest mailingAddressInfo = new ValidateMailingAddressRequest();
+                            MailingAddressModel mailingAddressInfo = new MailingAddressModel();
                             mailingAddressInfo.address1 = address1.Value;
                             mailingAddressInfo.address2 = address2.Value;
                             mailingAddressInfo.city = city.Value;
@@ -1028,7 +1028,7 @@ namespace DALSALIN.Mobile.ViewModels
         /// </summary>
         /// <param name="mailingAddressInfo"></param>
         /// <returns></returns>
-        private async Task SendValidatedDetailsToServer(ValidateMailingAddressRequest mailingAddressInfo)
+        private async Task SendValidatedDetailsToServer(MailingAddressModel mailingAddressInfo)
         {
             try
             {
@@ -1120,7 +1120,7 @@ namespace DALSALIN.Mobile.ViewModels
                     }
                     catch(Exception ex)
                     {
-                        this.App.Telemetry.Error(ex, this.GetType(), "SendValidatedDetailsToServer");
+                        App.Telemetry.Error(ex, this.GetType(), "SendValidatedDetailsToServer");
                         await this.ShowAlertDialog("We’re experiencing system issues. Please try again later.", "", "");
                     }
                    
@@ -1135,7 +1135,7 @@ namespace DALSALIN.Mobile.ViewModels
             catch (Exception ex)
             {
                 await this.ShowAlertDialog("We’re experiencing system issues. Please try again later.", "", "");
-                this.App.Telemetry.Error(ex, this.GetType(), "SendValidatedDetailsToServer");
+                App.Telemetry.Error(ex, this.GetType(), "SendValidatedDetailsToServer");
             }
             this.IsActivityInProgress = false;
 
@@ -1272,7 +1272,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 catch (System.Exception ex)
                 {
-                    this.App.Telemetry.Error(ex, this.GetType(), "OnLoadInitializerAsync");
+                    App.Telemetry.Error(ex, this.GetType(), "OnLoadInitializerAsync");
                     this.IsActivityInProgress = false;
                     await this.ShowAlertDialog("", AppResources.Error, "");
                     return;

@@ -389,7 +389,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         private async void NavigateHome()
         {
-            await navigationService.NavigateToAsync(NavigationConstants.HomePage);
+            await navigationService.NavigateToAsync(ViewModelLocator.HomePageKey);
         }
 
         private bool ValidateForm()
@@ -604,7 +604,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
             if (IsSaveForLaterButtonClicked == false)
             {
-                await navigationService.NavigateToAsync(NavigationConstants.StartServiceMailingServiceNavigationPage, false);
+                await navigationService.NavigateToAsync(ViewModelLocator.StartServiceMailingServiceNavigationPageKey, false);
             }
             else
             {
@@ -617,7 +617,7 @@ namespace DALSALIN.Mobile.ViewModels
         {
             IsActivityInProgress = true;
             ApplicationDraftsHandler applicationDraftsHandler = ApplicationDraftsHandler.Instance(customerService);
-            bool savedSuccessfully = await applicationDraftsHandler.SaveForLaterAsync(NavigationConstants.StartServiceStartDateRenewablePage);
+            bool savedSuccessfully = await applicationDraftsHandler.SaveForLaterAsync(ViewModelLocator.StartServiceStartDateRenewablePageKey);
             IsActivityInProgress = false;
             if (savedSuccessfully)
             {

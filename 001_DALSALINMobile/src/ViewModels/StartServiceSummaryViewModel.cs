@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Views;
 using Newtonsoft.Json;
-using DALSALIN.Mobile.Command;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models;
@@ -548,7 +547,7 @@ namespace DALSALIN.Mobile.ViewModels
                             startServiceResponse.formattedMsg = msg;
                         }
 
-                        if (StartServiceManager.Instance.Workflow == WorkflowType.StartService)
+                        if (StartServiceManager.Instance.Workflow == WorkflowType.Start)
                         {
                             DeleteDraftApplication();
                             await navigationService.NavigateToAsync("StartServiceConfirmationPage", startServiceResponse);
@@ -980,7 +979,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (StartServiceManager.Instance.PremiseDetails.Installations != null && StartServiceManager.Instance.Workflow == WorkflowType.StartService)
+            if (StartServiceManager.Instance.PremiseDetails.Installations != null && StartServiceManager.Instance.Workflow == WorkflowType.Start)
             {
                 isApplicationResumed = true;
             }

@@ -12,7 +12,6 @@ using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Models.Account;
 using DALSALIN.Mobile.Providers;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.Constants;
 
 using static DALSALIN.Mobile.Utilities.Constants.InteractionRecord;
 

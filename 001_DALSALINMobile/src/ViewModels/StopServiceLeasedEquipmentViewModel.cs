@@ -2,6 +2,7 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Views;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Utilities;
+using DALSALIN.Mobile.Validation;
 using System.Threading.Tasks;
 
 namespace DALSALIN.Mobile.ViewModels

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Helpers;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Interfaces.Services;
 using DALSALIN.Mobile.Models;

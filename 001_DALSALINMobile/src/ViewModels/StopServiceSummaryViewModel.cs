@@ -14,7 +14,6 @@ namespace DALSALIN.Mobile.ViewModels
     using DALSALIN.Mobile.Resx;
     using DALSALIN.Mobile.Services;
     using DALSALIN.Mobile.Utilities;
-    using DALSALIN.Mobile.Utilities.Constants;
     using DALSALIN.Mobile.Validations.Helpers;
     using Xamarin.Essentials;
     using Xamarin.Forms;

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using static DALSALIN.Mobile.Models.UserPreference;
 
 namespace DALSALIN.Mobile.ViewModels
 {

@@ -10,6 +10,8 @@ using DALSALIN.Mobile.Services.Cache;
 using DALSALIN.Mobile.Services.GeoCoder;
 using DALSALIN.Mobile.Services.UserPreference;
 using DALSALIN.Mobile.Utilities;
+using DALSALIN.Mobile.Validation;
+using IOutageService = DALSALIN.Mobile.Interfaces.IOutageService;
 
 namespace DALSALIN.Mobile.ViewModels
 {
@@ -1122,11 +1124,11 @@ namespace DALSALIN.Mobile.ViewModels
         /// <summary>
         /// Gets the Biometric feature detail
         /// </summary>
-        public BiometricAuthenticationService BiometricAuthentication
+        public IBiometricAuthenticationService BiometricAuthentication
         {
             get
             {
-                return SimpleIoc.Default.GetInstance<BiometricAuthenticationService>();
+                return SimpleIoc.Default.GetInstance<IBiometricAuthenticationService>();
             }
         }
 

@@ -349,7 +349,7 @@ namespace DALSALIN.Mobile.Views
                 appSupportRedirectPage = "NotConnectedPage";
             }
 
-            return appSupportRedirectPage = null;
+            return appSupportRedirectPage;
         }
 
 

@@ -10,6 +10,7 @@ using DALSALIN.Mobile.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace DALSALIN.Mobile.Views
 {
@@ -76,7 +77,7 @@ namespace DALSALIN.Mobile.Views
                 StormHomeAccordion.IsVisible = true;
                 StormHomeAccordion.Title = App.SitecoreOutageMapItem.AlertLandingTitle;
                 htmlcontent.Html = App.SitecoreOutageMapItem.AlertLandingText;
-                StormHomeAccordion.HeaderBackgroundColor = App.SitecoreOutageMapItem.AlertLandingHeaderColor.FromHex();
+                StormHomeAccordion.HeaderBackgroundColor = Color.FromHex(App.SitecoreOutageMapItem.AlertLandingHeaderColor);
             } else {
                 StormHomeAccordion.IsVisible = false;
             }
@@ -133,8 +134,8 @@ namespace DALSALIN.Mobile.Views
         {
             if (StormHomeAccordion.IsOpen)
             {
-                htmllabel.HeightRequest = Convert.ToDouble(Sitecore.Content.Content.Instance.OutageMapItem.LandingAlertHeight);
-                Color viewBackgroundColor = homeVM.UIColorConverters(Sitecore.Content.Content.Instance.OutageMapItem.AlertLandingHeaderColor);
+                htmllabel.HeightRequest = Convert.ToDouble(App.SitecoreOutageMapItem.LandingAlertHeight);
+                Color viewBackgroundColor = homeVM.UIColorConverters(App.SitecoreOutageMapItem.AlertLandingHeaderColor);
                 StormHomeFrameLayer.BackgroundColor = viewBackgroundColor;
 
             }

@@ -2,7 +2,6 @@ using System;
 using System.Net.NetworkInformation;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.ViewModels;
-using DALSALIN.Mobile.Models.Sitecore.Landing;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
@@ -14,8 +13,7 @@ using DALSALIN.Mobile.Enums;
 using Polly;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Services.Dependency;
-using DALSALIN.Mobile.Utilities.Helpers;
-using static DALSALIN.Mobile.Constants.Constants.Sitecore;
+using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace DALSALIN.Mobile.Views
 {

@@ -168,7 +168,7 @@ namespace DALSALIN.Mobile.Views
             moveService2.Children.Add(existingCustomerLbl1);
 
             var line3Lbl = new Grid { Margin = new Thickness(0, 10, 0, 0), HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["DefaultLineColor"], HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.End };
-            Grid.SetRow(line3Lbl, 4);
+            Grid.SetRow(line3Lbl, 3);
             Grid.SetColumnSpan(line3Lbl, 2);
             moveService2.Children.Add(line3Lbl);
 

@@ -4,7 +4,6 @@ using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Shared;
 
 namespace DALSALIN.Mobile.Views
 {

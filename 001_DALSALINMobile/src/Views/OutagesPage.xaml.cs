@@ -20,6 +20,7 @@ namespace DALSALIN.Mobile.Views
             try
             {
                 InitializeComponent();
+                outageListView.ItemTemplate = new DataTemplate(CreateOutageCell);
 
                 CurrentNavIcon = NavigationBarIconType.Outage;
                 searchBarName.SearchButtonPressed += SearchBarName_SearchButtonPressed;

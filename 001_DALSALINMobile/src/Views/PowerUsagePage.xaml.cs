@@ -1,10 +1,6 @@
 using DALSALIN.Mobile.Controls;
-using DALSALIN.Mobile.Database;
-using DALSALIN.Mobile.Database.Settings;
 using DALSALIN.Mobile.Resx;
-using DALSALIN.Mobile.Mockups;
 using DALSALIN.Mobile.Services.DTO.Request;
-using DALSALIN.Mobile.Services.DTO.Responce;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,28 +2,13 @@ using DALSALIN.Mobile.Behaviors;
 using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Effects;
-using DALSALIN.Mobile.Events;
-using DALSALIN.Mobile.Events.SearchContact;
-using DALSALIN.Mobile.Services.Interfaces;
-using DALSALIN.Mobile.Services.Models.Account;
-using DALSALIN.Mobile.Services.Models.Account.LocalModels;
-using DALSALIN.Mobile.Services.Models.Account.RequestModels;
 using DALSALIN.Mobile.ViewModels;
-using DALSALIN.Mobile.ViewModels.Interface;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StartServiceAccountAdditionsPage : BaseContentPage
     {
-        public StartServiceAccountAdditionsPage() : base(AnalyticsPageNames.StartServiceAccountAdditionsPage)
-        {
-            InitializeComponent();
-
-        }
-
         DataTemplate LoadDataTemplate => new DataTemplate(() =>
         {
             var nameLbl = new Label { Margin = new Thickness(0, 10) };
@@ -41,7 +26,7 @@ namespace DALSALIN.Mobile.Views
             tapLbl.Style = (Style)Application.Current.Resources["AccountHeaderEditStyle"];
 
             var tapRemoveContactGesture = new TapGestureRecognizer();
-            tapRemoveContactGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Path = "BindingContext.TapAddedContact", Source = this.FindByName<object>("AccountAdditionPage") });
+            tapRemoveContactGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Path = "BindingContext.TapAddedContact", Source = this });
             tapRemoveContactGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding { Path = "." });
 
             tapLbl.GestureRecognizers.Add(tapRemoveContactGesture);
@@ -70,10 +55,5 @@ namespace DALSALIN.Mobile.Views
             cell.View = grid;
             return cell;
         });
-
-        protected override bool OnBackButtonPressed()
-        {
-            return base.OnBackButtonPressed();
-        }
     }
 }

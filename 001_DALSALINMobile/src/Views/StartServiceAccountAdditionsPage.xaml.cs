@@ -1,16 +1,12 @@
 using System;
-using System.Diagnostics;
-using DALSALIN.Mobile.Style;
 using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Behaviors;
-using DALSALIN.Mobile.Controls.PopUpAlert;
-using DALSALIN.Mobile.Constants;
 using Xamarin.Forms;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Utilities.Design;
+using DALSALIN.Mobile.Services;
 
 namespace DALSALIN.Mobile.Views
 {
@@ -28,6 +24,7 @@ namespace DALSALIN.Mobile.Views
             try
             {
                 InitializeComponent();
+                addedContactsList.ItemTemplate = LoadDataTemplate;
                 CurrentNavIcon = NavigationBarIconType.MyAccount;
                 
                 ssAccAdditionVm = App.Locator.StartServiceAccountAdditionsViewModel;

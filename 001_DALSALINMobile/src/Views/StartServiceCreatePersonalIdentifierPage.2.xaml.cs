@@ -9,13 +9,11 @@ using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class StartServiceCreatePersonalIdentifierPage : BaseContentPage
 	{
-		public StartServiceCreatePersonalIdentifierPage ()
-		{
-			InitializeComponent ();
-		}
+		private Entry entPersonalIdentifier;
+		private EventToCommandBehavior entPersonalIdentifierTextChanged;
+		private Button btnPersonalIdentifierNext;
 
 		private void InitializeComponent()
 		{

@@ -15,12 +15,6 @@ namespace DALSALIN.Mobile.Views
 
         #endregion
 
-        public static readonly BindableProperty CanHideOrDisableBackButtonProperty =
-            BindableProperty.Create("CanHideOrDisableBackButton",
-                typeof(bool),
-                typeof(StartServiceCreatePersonalIdentifierPage),
-                default(bool));
-
         public bool CanHideOrDisableBackButton
         {
             get { return (bool)GetValue(CanHideOrDisableBackButtonProperty); }

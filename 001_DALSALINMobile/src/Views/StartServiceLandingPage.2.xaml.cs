@@ -454,5 +454,18 @@ namespace DALSALIN.Mobile.Views
             };
             BaseContent = scrollView;
         }
+
+        private Grid startService1;
+        private Image onlineAccountImg;
+        private Label onlineAccountLbl;
+        private Grid startService2;
+        private Image existingCustomerImg1;
+        private Image existingCustomerImg2;
+        private Label existingCustomerLbl;
+        private Grid startService3;
+        private Image newServiceImg;
+        private Label newServiceLbl;
+        private Button btnNext;
+        private Frame isexcistingframe;
     }
 }

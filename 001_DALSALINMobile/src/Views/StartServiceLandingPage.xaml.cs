@@ -1,4 +1,3 @@
-using DALSALIN.Mobile.CustomExceptions;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.ViewModels;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using DALSALIN.Mobile.Models;
-using DALSALIN.Mobile.Models.Envelopes;
 using DALSALIN.Mobile.Utilities;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
@@ -8,14 +7,8 @@ using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StartServiceMailingAddressPage : BaseContentPage
     {
-        public StartServiceMailingAddressPage()
-        {
-            InitializeComponent();
-        }
-
         // Row template for the address suggested by validation.
         private DataTemplate CreateValidatedAddressTemplate()
         {

@@ -20,6 +20,8 @@ namespace DALSALIN.Mobile.Views
             try
             {
                 InitializeComponent();
+                validatedAddressList.ItemTemplate = CreateValidatedAddressTemplate();
+                enteredAddressList.ItemTemplate = CreateNonValidatedAddressTemplate();
                 CurrentNavIcon = NavigationBarIconType.MyAccount;
             }
             catch (Exception ex)

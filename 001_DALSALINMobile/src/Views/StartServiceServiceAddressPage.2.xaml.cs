@@ -2,16 +2,11 @@ using System;
 using System.Linq;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Models;
-using DALSALIN.Mobile.Resources.Locations;
-using DALSALIN.Mobile.Validators;
 using DALSALIN.Mobile.ViewModels;
-using DALSALIN.Mobile.ViewModels.Base;
-using DALSALIN.Mobile.ViewModels.StartService;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using DALSALIN.Mobile.Constants;
 
 namespace DALSALIN.Mobile.Views
 {
@@ -19,6 +14,11 @@ namespace DALSALIN.Mobile.Views
     {
         private async void OnAddressTapped(object sender, EventArgs e)
         {
+            if (startServiceServiceAddressPage.IsAddressSuggestionsShowing)
+            {
+                ServiceAddressLineOneEntryField.Unfocus();
+            }
+
             nextButton.IsEnabled = true;
 
             if (previousCell != null)

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Services;
-using DALSALIN.Mobile.Localization;
 using DALSALIN.Mobile.ViewModels;
 using System.Linq;
 
@@ -27,6 +26,7 @@ namespace DALSALIN.Mobile.Views
 			try
 			{
 				InitializeComponent ();
+				serviceAddressList.ItemTemplate = CreateAddressItemTemplate();
 				CurrentNavIcon = Enums.NavigationBarIconType.MyAccount;
 			}
 			catch (Exception ex)
@@ -38,16 +38,6 @@ namespace DALSALIN.Mobile.Views
             this.BindingContext = startServiceServiceAddressPage;
 
             nextButton.IsEnabled = false;
-        }
-
-        async void OnAddressTapped(object sender, EventArgs e)
-        {
-            if (startServiceServiceAddressPage.IsDropDownListFocused)
-            {
-                ServiceAddressLineOneEntryField.Unfocus();
-            
-                
-            }
         }
 
         /// <summary>

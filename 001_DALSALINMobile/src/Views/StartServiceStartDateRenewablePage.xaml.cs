@@ -1,6 +1,6 @@
 using System;
 using DALSALIN.Mobile.Enums;
-
+using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.Utilities;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;

@@ -9,9 +9,19 @@ namespace DALSALIN.Mobile.Views {
     /// <summary>
     ///StopServiceLandingPage
     /// </summary>
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\StopServiceLandingPage.xaml")]
     public partial class StopServiceLandingPage : BaseContentPage {
+
+        private Grid stopService1;
+        private Image onlineAccountImg;
+        private Label onlineAccountLbl;
+        private Grid stopService2;
+        private Image existingCustomerImg;
+        private Label existingCustomerLbl;
+        private Grid stopService3;
+        private Image newServiceImg;
+        private Label newServiceLbl;
+        private Button btnNext;
+        private Frame isexcistingstopframe;
 
         private void InitializeComponent() {
             Resources = new ResourceDictionary();

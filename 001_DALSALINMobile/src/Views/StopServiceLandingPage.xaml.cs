@@ -1,5 +1,4 @@
 using System;
-using DALSALIN.Mobile.Analytics;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;

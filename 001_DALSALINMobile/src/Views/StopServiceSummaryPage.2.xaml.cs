@@ -1,9 +1,7 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class StopServiceSummaryPage : BaseContentPage
     {
         private ViewCell CreateArrangementItemCell()

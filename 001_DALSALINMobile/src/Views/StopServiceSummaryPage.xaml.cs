@@ -1,7 +1,6 @@
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.ViewModels;
-using DALSALIN.Mobile.Views.MyAccount;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -14,6 +13,8 @@ namespace DALSALIN.Mobile.Views
         public StopServiceSummaryPage()
         {
             InitializeComponent();
+            installmentsList.ItemTemplate = new DataTemplate(CreateArrangementItemCell);
+            billingInstallmentsList.ItemTemplate = new DataTemplate(CreateArrangementItemCell);
             CurrentNavIcon = NavigationBarIconType.MyAccount;
             stopServiceSummaryViewModel = App.Locator.StopServiceSummaryViewModel;
             BindingContext = stopServiceSummaryViewModel;

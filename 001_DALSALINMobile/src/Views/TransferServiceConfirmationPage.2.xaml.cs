@@ -1,20 +1,10 @@
-using DALSALIN.Mobile.Models.MoveConnect;
 using DALSALIN.Mobile.ViewModels;
-using DALSALIN.Mobile.ViewModels.Common;
 using Xamarin.Forms;
 
 namespace DALSALIN.Mobile.Views
 {
 	public partial class TransferServiceConfirmationPage : BaseContentPage
 	{
-		void __InitComponentRuntime()
-		{
-			global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml (this, typeof(global::DALSALIN.Mobile.Views.TransferServiceConfirmationPage));
-			ServiceList = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::DALSALIN.Mobile.Controls.ListViewWithNoScroll> (
-				(global::Xamarin.Forms.Element)this,
-				"ServiceList");
-		}
-
 		DataTemplate CreateServiceItemTemplate()
 		{
 			return new DataTemplate(() =>

@@ -1,12 +1,10 @@
 using System;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Models;
-using DALSALIN.Mobile.Styles;
 using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DALSALIN.Mobile.Utils;
 using System.Collections.Generic;
 
 namespace DALSALIN.Mobile.Views
@@ -23,6 +21,7 @@ namespace DALSALIN.Mobile.Views
             try
             {
                 InitializeComponent();
+                ServiceList.ItemTemplate = CreateServiceItemTemplate();
                 this.cleanMoveInResponse = cleanMoveInResponse;
                 transferServiceConfirmationViewModel = App.Locator.TransferServiceConfirmationViewModel;
                 CurrentNavIcon = NavigationBarIconType.MyAccount;

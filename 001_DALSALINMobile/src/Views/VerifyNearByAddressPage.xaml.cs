@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
-using System = global::System;
 namespace DALSALIN.Mobile.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -13,6 +13,8 @@ namespace DALSALIN.Mobile.Services.ApiEnvironment
 
         private EnvironmentService()
         {
+            if (!string.IsNullOrEmpty(LocalEnvironmentSettings.Host))
+                EnvironmentSettings.Add(new LocalEnvironmentSettings());
             EnvironmentSettings.Add(new ProdEnvironmentSettings());
             Settings = EnvironmentSettings.First();
         }

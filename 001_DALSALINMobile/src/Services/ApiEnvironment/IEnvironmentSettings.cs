@@ -6,7 +6,8 @@ namespace DALSALIN.Mobile.Services.ApiEnvironment
     {
         Dev,
         Qa,
-        Prod
+        Prod,
+        Local
     }
     public interface IEnvironmentSettings
     {

@@ -6,7 +6,7 @@ using DALSALIN.Mobile.Services.DTO;
 
 namespace DALSALIN.Mobile.Services.Outage
 {
-	public class LegacyOutageService : IOutageService
+	public class LegacyOutageService : Interfaces.IOutageService
 	{
 		private readonly IRequestProvider _requestProvider;
 		protected IAppSettings Settings => App.Locator.Settings;
@@ -64,7 +64,7 @@ namespace DALSALIN.Mobile.Services.Outage
 			return task;
 		}
 
-		public async Task<VerifyOutageAddressResponse> VerifyOutageReport(VerifyAddressRequest requestbody)
+		public async Task<VerifyOutageAddressResponse> VerifyOutageReport(LegacyVerifyAddressInfo requestbody)
 		{
 			var baseUri = $"{GlobalSetting.Instance.OutageVerifyAddressEndpoint}";
 			var uriBuilder = new System.UriBuilder(baseUri);

@@ -1,4 +1,3 @@
-using DALSALIN.Mobile.Constants;
 using DALSALIN.Mobile.Validations.Core;
 using DALSALIN.Mobile.Validations.Helpers;
 

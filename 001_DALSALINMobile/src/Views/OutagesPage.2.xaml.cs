@@ -8,11 +8,6 @@ namespace DALSALIN.Mobile.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class OutagesPage : BaseContentPage
 	{
-		public OutagesPage ()
-		{
-			InitializeComponent ();
-		}
-
         private ViewCell CreateOutageCell()
         {
             var cell = new ViewCell();

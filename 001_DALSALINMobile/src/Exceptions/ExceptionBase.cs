@@ -1,0 +1,11 @@
+using System;
+
+namespace DALSALIN.Mobile.Exceptions
+{
+    public class ExceptionBase : Exception
+    {
+        public ExceptionBase(string message) : base(message)
+        {
+        }
+    }
+}

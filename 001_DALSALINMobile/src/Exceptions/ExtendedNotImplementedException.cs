@@ -1,0 +1,11 @@
+using System;
+
+namespace DALSALIN.Mobile.Exceptions
+{
+    public class ExtendedNotImplementedException : NotImplementedException
+    {
+        public ExtendedNotImplementedException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALSALIN.Mobile.Models.Account
+{
+    public class EnrollEBillResponse
+    {
+        public bool successful { get; set; }
+    }
+}

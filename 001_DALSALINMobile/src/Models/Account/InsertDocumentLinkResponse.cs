@@ -1,0 +1,7 @@
+namespace DALSALIN.Mobile.Models.Account
+{
+    public class InsertDocumentLinkResponse
+    {
+        public string insertDocumentLink { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALSALIN.Mobile.Services
+{
+    public class AuthorizedContactResponse
+    {
+        public string errorMessage { get; set; }
+    }
+}

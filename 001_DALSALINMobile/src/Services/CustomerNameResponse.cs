@@ -1,0 +1,7 @@
+namespace DALSALIN.Mobile.Services
+{
+    public class CustomerNameResponse
+    {
+        public string FullName { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace DALSALIN.Mobile.Services.DTO.Request
+{
+    public class ChangeMoveInRequest
+    {
+        public DateTime newMoveInDate { get; set; }
+    }
+}

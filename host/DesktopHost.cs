@@ -1,0 +1,98 @@
+using System;
+using System.Threading.Tasks;
+using DALSALIN.Mobile.Interfaces;
+using DALSALIN.Mobile.Services;
+using DALSALIN.Mobile.Services.Dependency;
+using GalaSoft.MvvmLight.Ioc;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace DALSALIN.Mobile.Host
+{
+    /// <summary>
+    /// Does on the desktop what Forms.Init and MainActivity do on Android, then starts the app.
+    /// Prints each page shown, each alert and action sheet; tests and try-out scripts call it too.
+    /// </summary>
+    public static class DesktopHost
+    {
+        public static MainLoop Loop { get; private set; }
+
+        public static App App { get; private set; }
+
+        /// <summary>Answers an alert (accept = true); by default the cancel button.</summary>
+        public static Func<AlertArguments, bool> AlertAnswer = args => args.Cancel == null;
+
+        /// <summary>Picks a button of an action sheet; by default cancel.</summary>
+        public static Func<ActionSheetArguments, string> ActionSheetAnswer = args => args.Cancel;
+
+        public static event Action<string> Output = Console.WriteLine;
+
+        public static void Init()
+        {
+            if (Loop != null) return;
+            Loop = new MainLoop();
+            Device.PlatformServices = new HostPlatformServices(Loop);
+            Device.Info = new HostDeviceInfo();
+            App.ScreenWidth = 411;
+            App.ScreenHeight = 731;
+
+            DependencyService.Register<ISystemResourcesProvider, HostSystemResources>();
+            DependencyService.Register<INetworkStateManager, NetworkStateManager>();
+            DependencyService.Register<IDevicePlatform, DevicePlatform>();
+            DependencyService.Register<ILocalize, Localize>();
+            DependencyService.Register<IFileHelper, FileHelper>();
+            DependencyService.Register<IDeviceNotifications, DeviceNotifications>();
+            DependencyService.Register<ICloseApplication, CloseApplication>();
+            DependencyService.Register<IPlatformService, PlatformService>();
+            DependencyService.Register<ICookieHelper, CookieHelper>();
+            SimpleIoc.Default.Register<INetworkStateManager, NetworkStateManager>();
+            SimpleIoc.Default.Register<IPlatformService, PlatformService>();
+
+            MessagingCenter.Subscribe<Page, AlertArguments>(Loop, Page.AlertSignalName, (page, args) =>
+            {
+                Output?.Invoke($"Alert: {args.Title}: {args.Message}");
+                args.SetResult(AlertAnswer(args));
+            });
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(Loop, Page.ActionSheetSignalName, (page, args) =>
+            {
+                Output?.Invoke($"ActionSheet: {args.Title}: {string.Join(" | ", args.Buttons)}");
+                args.SetResult(ActionSheetAnswer(args));
+            });
+        }
+
+        /// <summary>Sets the platform up, creates the app on the main thread and sends it the start.</summary>
+        public static App Start()
+        {
+            Init();
+            return Run(() =>
+            {
+                App = new App();
+                App.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName != nameof(Application.MainPage)) return;
+                    Show(App.MainPage);
+                    if (App.MainPage is NavigationPage navigation)
+                    {
+                        navigation.Pushed += (o, a) => Show(a.Page);
+                        navigation.Popped += (o, a) => Show(navigation.CurrentPage);
+                    }
+                };
+                Show(App.MainPage);
+                App.SendStart();
+                return App;
+            });
+        }
+
+        /// <summary>Runs work on the main thread and waits for it.</summary>
+        public static T Run<T>(Func<T> work) => Loop.InvokeAsync(() => Task.FromResult(work())).GetAwaiter().GetResult();
+
+        /// <summary>Runs async work on the main thread.</summary>
+        public static Task<T> RunAsync<T>(Func<Task<T>> work) => Loop.InvokeAsync(work);
+
+        private static void Show(Page page)
+        {
+            if (page is NavigationPage navigation) page = navigation.CurrentPage;
+            if (page != null) Output?.Invoke($"Page: {page.GetType().Name} \"{page.Title}\"");
+        }
+    }
+}

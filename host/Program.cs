@@ -1,0 +1,16 @@
+using System.Threading;
+
+namespace DALSALIN.Mobile.Host
+{
+    /// <summary>
+    /// The start on the desktop: sets the platform up as MainActivity does on Android, starts the app and runs until stopped.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            DesktopHost.Start();
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading.Tasks;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Services;
@@ -6,6 +7,7 @@ using DALSALIN.Mobile.Services.Dependency;
 using GalaSoft.MvvmLight.Ioc;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace DALSALIN.Mobile.Host
 {
@@ -70,6 +72,7 @@ namespace DALSALIN.Mobile.Host
                 App.PropertyChanged += (s, e) =>
                 {
                     if (e.PropertyName != nameof(Application.MainPage)) return;
+                    ((IPageController)App.MainPage).SendAppearing();
                     Show(App.MainPage);
                     if (App.MainPage is NavigationPage navigation)
                     {
@@ -77,6 +80,7 @@ namespace DALSALIN.Mobile.Host
                         navigation.Popped += (o, a) => Show(navigation.CurrentPage);
                     }
                 };
+                ((IPageController)App.MainPage).SendAppearing();
                 Show(App.MainPage);
                 App.SendStart();
                 return App;
@@ -89,9 +93,15 @@ namespace DALSALIN.Mobile.Host
         /// <summary>Runs async work on the main thread.</summary>
         public static Task<T> RunAsync<T>(Func<Task<T>> work) => Loop.InvokeAsync(work);
 
+        private static readonly PropertyInfo IsPlatformEnabled =
+            typeof(VisualElement).GetProperty(nameof(IsPlatformEnabled), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
         private static void Show(Page page)
         {
+            // What a platform renderer does for a page it shows: alerts and action sheets wait for it.
+            IsPlatformEnabled.SetValue(page, true);
             if (page is NavigationPage navigation) page = navigation.CurrentPage;
+            if (page != null) IsPlatformEnabled.SetValue(page, true);
             if (page != null) Output?.Invoke($"Page: {page.GetType().Name} \"{page.Title}\"");
         }
     }

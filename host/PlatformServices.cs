@@ -131,7 +131,7 @@ namespace DALSALIN.Mobile.Host
 
         public HostTicker(MainLoop loop) => this.loop = loop;
 
-        protected override void EnableTimer() => timer = new Timer(_ => loop.Post(SendSignals), null, 16, 16);
+        protected override void EnableTimer() => timer = new Timer(_ => loop.Post(() => SendSignals()), null, 16, 16);
 
         protected override void DisableTimer() => timer?.Dispose();
     }

@@ -22,6 +22,8 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Application = Xamarin.Forms.Application;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 
 namespace DALSALIN.Mobile
 {

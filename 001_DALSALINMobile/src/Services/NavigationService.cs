@@ -146,10 +146,8 @@ namespace DALSALIN.Mobile.Services
 
                     if (parameter == null)
                     {
-                        constructor = type.GetTypeInfo().DeclaredConstructors.FirstOrDefault(c => !c.GetParameters().Any());
-                        parameters = new object[]
-                        {
-                        };
+                        constructor = type.GetTypeInfo().DeclaredConstructors.FirstOrDefault(c => c.GetParameters().All(p => p.IsOptional));
+                        parameters = constructor?.GetParameters().Select(p => p.DefaultValue).ToArray();
                     }
                     else
                     {

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Extensions;
-using DALSALIN.Mobile.Helpers;
-using DALSALIN.Mobile.Logging;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -100,6 +98,8 @@ namespace DALSALIN.Mobile.Views
 			this.accountInfoViewModel.IsActivityInProgress = true;
             this.BindingContext = accountInfoViewModel;
             accountInfoViewModel.IsValidatedMailingAddressVisible = false;
+            validatedAddressListView.ItemTemplate = ValidatedAddressTemplate;
+            nonValidatedAddressListView.ItemTemplate = NonValidatedAddressTemplate;
         }
 
         /// <summary>

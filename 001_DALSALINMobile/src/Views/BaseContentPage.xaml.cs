@@ -306,7 +306,7 @@ namespace DALSALIN.Mobile.Views
                     Version validVersionA = new Version("1.0.0");
                     Version.TryParse(appSupportResult.minSupportedVersion.android, out validVersionA);
                     Version deviceApp = new Version("1.0.0");
-                    Version.TryParse(DependencyService.Get<IDevicePlatform>().GetAppVersion(), out deviceApp);
+                    Version.TryParse(Xamarin.Forms.DependencyService.Get<IDevicePlatform>().GetAppVersion(), out deviceApp);
                     bool didSupport = true;
                     switch (Device.RuntimePlatform)
                     {

@@ -1,5 +1,4 @@
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Messages;
 using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Enums;
 using GalaSoft.MvvmLight;

@@ -1,11 +1,41 @@
 using DALSALIN.Mobile.Controls;
+using DALSALIN.Mobile.Enums;
+using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactUsFormPage : BaseContentPage
     {
+        private ContactUsFormViewModel contactUsFormViewModel;
+
+        public ContactUsFormPage()
+        {
+            InitializeComponent();
+            CurrentNavIcon = NavigationBarIconType.None;
+
+            contactUsFormViewModel = App.Locator.ContactUsFormViewModel;
+            contactUsFormViewModel.ResetContent();
+            BindingContext = contactUsFormViewModel;
+
+            RelatedFAQLayout.ItemTemplate = CreateQuestionTemplate();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await contactUsFormViewModel.OnAppearingAsync();
+            contactUsFormViewModel.CheckIfAuthenticatedUser();
+            if (!contactUsFormViewModel.IsNotSignedIn)
+            {
+                await contactUsFormViewModel.OnLoadInitializerAsync();
+                await contactUsFormViewModel.GetProfileAsync();
+            }
+        }
+
         private DataTemplate CreateQuestionTemplate()
         {
             return new DataTemplate(() =>
@@ -15,7 +45,7 @@ namespace DALSALIN.Mobile.Views
                 NameScope.SetNameScope(questionLayout, nameScope);
 
                 var questView = new AccordionSectionView();
-                nameScope.RegisterName("QuestView", questView);
+                ((INameScope)nameScope).RegisterName("QuestView", questView);
                 if (questView.StyleId == null)
                 {
                     questView.StyleId = "QuestView";

@@ -1,7 +1,6 @@
 using Microsoft.AppCenter.Analytics;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.ViewModels;
-using DALSALIN.Mobile.Cells;
 using DALSALIN.Mobile.Utilities;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Models;

@@ -1,7 +1,5 @@
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Resx;
-using DALSALIN.Mobile.Services.Contracts;
-using DALSALIN.Mobile.Services.Models;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,6 +4,7 @@ using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Enums;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
@@ -11,6 +12,7 @@ namespace DALSALIN.Mobile.Views
     /// to display the Credential screen of the 
     /// Create a new account
     /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateAccountCredentialsPage : BaseContentPage
     {
         CreateAccountCredentialsViewModel createAccountCredentialsVM;
@@ -80,7 +82,6 @@ namespace DALSALIN.Mobile.Views
                 phoneNumberEntry.Behaviors.Add(phonenumberTextChangedBehavior);
                 phoneNumberEntry.Behaviors.Add(PhoneNumberFormatBehavior);
 
-                phoneTypePicker.Behaviors.Add(phoneTypeUnfocusedBehavior);
                 phoneTypePicker.Behaviors.Add(phoneTypeUnfocusedBehavior);
 
                 CAThirdTerms.Behaviors.Add(termsAndConditionsToggledBehavior);

@@ -5,7 +5,6 @@ using DALSALIN.Mobile.Exceptions;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DALSALIN.Mobile.Common.Interface;
 using DALSALIN.Mobile.Enums;
 
 namespace DALSALIN.Mobile.Views

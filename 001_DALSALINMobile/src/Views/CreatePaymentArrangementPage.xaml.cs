@@ -25,6 +25,7 @@ namespace DALSALIN.Mobile.Views
             try
             {
                 InitializeComponent();
+                PaymentInstallmentsListView.ItemTemplate = LoadDataTemplate();
                 this.CurrentNavIcon = NavigationBarIconType.MyBill;
                 // Load CreatePaymentArrangementViewModel
                 this.paymentArrangementViewModel = App.Locator.CreatePaymentArrangementViewModel;

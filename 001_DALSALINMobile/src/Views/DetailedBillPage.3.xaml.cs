@@ -1,21 +1,13 @@
 namespace DALSALIN.Mobile.Views
 {
-	using DALSALIN.Mobile.Models.Bill;
 	using DALSALIN.Mobile.Utilities;
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Views\\DetailedBillPage.xaml")]
 	public partial class DetailedBillPage : BaseContentPage
 	{
 		private const string SummaryContentStyleKey = "BillSummaryContentStyle";
-
-		public DetailedBillPage()
-		{
-			Title = LocalisationResourceManager.AccessResourceValue("DueDateLabel");
-			InitializeComponent();
-		}
 
 		private DataTemplate CreatePaymentReceivedTemplate()
 		{

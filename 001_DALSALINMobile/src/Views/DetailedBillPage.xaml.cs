@@ -24,7 +24,9 @@ namespace DALSALIN.Mobile.Views
                 detailedBillVM.UpdateCurrentCharges();
 
                 BindingContext = detailedBillVM;
-                
+
+                BillChargesLstVw.ItemTemplate = CreateBillChargeTemplate();
+                PaymentsLstVw.ItemTemplate = CreatePaymentReceivedTemplate();
                 BillChargesLstVw.ItemSelected += (sender, e) => ((Xamarin.Forms.ListView)sender).SelectedItem = null;
                 PaymentsLstVw.ItemSelected += (sender, e) => ((Xamarin.Forms.ListView)sender).SelectedItem = null;
 

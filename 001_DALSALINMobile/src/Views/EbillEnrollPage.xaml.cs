@@ -1,4 +1,3 @@
-using DALSALIN.Mobile.Common;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static DALSALIN.Mobile.Utilities.InformationGatheringUtility;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Services;
 using static DALSALIN.Mobile.Controls.AccordionSectionView;

@@ -3,7 +3,6 @@ using DALSALIN.Mobile.Models;
 using Xamarin.Forms;
 using DALSALIN.Mobile.Resx;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Code.Helpers;
 
 namespace DALSALIN.Mobile.Views
 {

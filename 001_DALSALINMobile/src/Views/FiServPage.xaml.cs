@@ -116,7 +116,7 @@ namespace DALSALIN.Mobile.Views
         {
             base.OnDisappearing();
             var appManager = App.Locator.AppManager;
-            appManager.RefreshingAccountHistoryTaskAsync = Task.Run(() => appManager.RefreshAccountHistoryAsync(billPay.AccountNumber, showDeactivitedAndTerminated: false));
+            appManager.RefreshingAccountHistoryTaskAsync = Task.Run(() => appManager.RefreshAccountHistoryAsync(billPay.AccountNumber));
         }
 
         private static string HtmlAttribute(object value)

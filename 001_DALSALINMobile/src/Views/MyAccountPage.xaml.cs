@@ -1,13 +1,10 @@
 using System;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Helpers;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Services;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
-using static DALSALIN.Mobile.Helpers.ControlExtensions;
-using static DALSALIN.Mobile.ViewModels.ApplicationsViewModel;
 
 namespace DALSALIN.Mobile.Views
 {

@@ -9,7 +9,6 @@ using DALSALIN.Mobile.ViewModels;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DALSALIN.Mobile.Utilities.Common;
 namespace DALSALIN.Mobile.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -165,7 +164,7 @@ namespace DALSALIN.Mobile.Views
             }
 
             notificationsViewModel.PreferenceUpdateCount = 1;
-            await notificationsViewModel.UpdatePreferencesAsync(true, termsAndConditionInteractionType, notificationsViewModel.CurrentPreferenceType);
+            await notificationsViewModel.UpdatePreferencesAsync(true, termsAndConditionInteractionType, notificationsViewModel.CurrentPreferenceType, false);
         }
         void TermsAndConditionsNegativeButtonHandler(object sender, EventArgs args)
         {

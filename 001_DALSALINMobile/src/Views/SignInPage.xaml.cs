@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
-    [XamlFilePath("Views\\SignInPage.xaml")]
     public partial class SignInPage : BaseContentPage
     {
         private SignInViewModel signInViewModel;
@@ -41,7 +40,7 @@ namespace DALSALIN.Mobile.Views
 
             signInViewModel.IsRememberMeEnabled = false;
 
-            await signInViewModel.InitializeAsync();
+            await signInViewModel.InitializeAsync(null);
         }
 
         protected override void OnDisappearing()

@@ -1,6 +1,5 @@
 using System;
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Helpers;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Utilities;
 using DALSALIN.Mobile.ViewModels;

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using DALSALIN.Mobile.Host;
+using GalaSoft.MvvmLight.Ioc;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DALSALIN.Mobile.Tests
+{
+    /// <summary>Tests that share SimpleIoc and the App run one after another, on a host set up once.</summary>
+    [CollectionDefinition("App")]
+    public class AppCollection : ICollectionFixture<AppFixture>
+    {
+    }
+
+    public class AppFixture
+    {
+        public AppFixture()
+        {
+            Environment.SetEnvironmentVariable("DALSALIN_API_HOST", "localhost:5443");
+            DesktopHost.Init();
+            DesktopHost.Run(() => Application.Current ?? new App());
+        }
+
+        /// <summary>A new view model as SimpleIoc builds it, with the given fakes in place of the matching parameters.</summary>
+        public static T Make<T>(params object[] fakes)
+        {
+            var ctor = typeof(T).GetConstructors().Single();
+            return (T)ctor.Invoke(ctor.GetParameters()
+                .Select(p => fakes.FirstOrDefault(p.ParameterType.IsInstanceOfType) ?? SimpleIoc.Default.GetInstance(p.ParameterType))
+                .ToArray());
+        }
+
+        public static void OnMain(Action work) => DesktopHost.Run(() => { work(); return 0; });
+
+        public static Task OnMain(Func<Task> work) => DesktopHost.RunAsync(async () => { await work(); return 0; });
+    }
+
+    /// <summary>Records the calls made on T (first argument of each) and answers them with Answer.</summary>
+    public class Fake<T> : DispatchProxy where T : class
+    {
+        public List<object> Calls { get; } = new List<object>();
+
+        public Func<object> Answer { get; set; } = () => null;
+
+        public T Object => this as T;
+
+        public static Fake<T> New(Func<object> answer = null)
+        {
+            var fake = (Fake<T>)(object)Create<T, Fake<T>>();
+            fake.Answer = answer ?? fake.Answer;
+            return fake;
+        }
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            Calls.Add(args.FirstOrDefault());
+            var result = Answer();
+            var type = method.ReturnType;
+            if (type == typeof(Task)) return Task.CompletedTask;
+            if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(Task<>)) return result;
+            var value = type.GetGenericArguments()[0];
+            return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(value)
+                .Invoke(null, new[] { result ?? (value.IsValueType ? Activator.CreateInstance(value) : null) });
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+using DALSALIN.Mobile.Enums;
+using DALSALIN.Mobile.Interfaces;
+using DALSALIN.Mobile.Models;
+using DALSALIN.Mobile.Models.Account;
+using DALSALIN.Mobile.Services;
+using DALSALIN.Mobile.Services.DTO.Response;
+using DALSALIN.Mobile.Utilities;
+using DALSALIN.Mobile.ViewModels;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Views;
+using Xunit;
+using static DALSALIN.Mobile.Tests.AppFixture;
+
+namespace DALSALIN.Mobile.Tests
+{
+    /// <summary>The URLs the services build, the micro-to-legacy mapping and the view-model rules over service answers.</summary>
+    [Collection("App")]
+    public class ServiceRuleTests
+    {
+        private const string SystemIssues = "We’re experiencing system issues. Please try again later.";
+
+        [Theory]
+        [InlineData("address", "/address/service/search/?q=12%20Main%20St%20%26%20Co")]
+        [InlineData("premises", "/customer/premises/?bpId=1000123")]
+        [InlineData("outage events", "/v1.0/outage/event?showDetail=true")]
+        public async Task Services_build_their_endpoint_urls(string call, string expectedEnd)
+        {
+            var requests = Fake<IRequestProvider>.New();
+            await (call switch
+            {
+                "address" => new AddressService(requests.Object).GetAddressSuggestions("12 Main St & Co"),
+                "premises" => new CustomerService(requests.Object).GetPremisesAsync(null, "1000123"),
+                _ => (Task)new OutageService(requests.Object).GetOutageEventsAsync(),
+            });
+            Assert.EndsWith(expectedEnd, (string)requests.Calls.Single());
+        }
+
+        [Theory]
+        [InlineData("Active", true)]
+        [InlineData("Closed", false)]
+        public void Micro_account_maps_to_legacy_account(string status, bool active)
+        {
+            var micro = new AccountInfoMicro
+            {
+                ContractAccountId = 300012345678,
+                Status = status,
+                ServiceAddress = new AddressInfo { line_1 = "12 Main St", line_2 = "", city = "Springfield", state = "CA", postal_code = "90001" },
+            };
+            var account = MicroAPIToLegacyMapper.Map(new AccountMicroResponse { accounts = new List<AccountInfoMicro> { micro } }).Accounts.Single();
+            Assert.Equal("300012345678", account.AccountNumber);
+            Assert.Equal("12 Main St, Springfield, CA 90001", account.ServiceAddress);
+            Assert.Equal(active, account.IsAccountActive);
+        }
+
+        [Theory]
+        [InlineData(0, 3)]
+        [InlineData(2, 2)]
+        public async Task Payment_history_shows_amounts_unsigned_and_caps_at_maxCount(int maxCount, int shown)
+        {
+            var history = new[] { -50.25, 20, -30 }.Select(a => new PaymentMS { amount = a, paymentMethod = "Card" }).ToList();
+            var requests = Fake<IRequestProvider>.New(() => new PaymentHistoryResponse { history = history });
+            var payments = await new AccountService(requests.Object).GetPaymentHistoryAsync("300012345678", maxCount, null);
+            Assert.Equal(new[] { 50.25, 20, 30 }.Take(shown), payments.Select(p => p.Amount));
+        }
+
+        [Theory]
+        [InlineData(6, MoreFiveAccountsStatus.MoreThanFive)]
+        [InlineData(5, MoreFiveAccountsStatus.LessThanOrEqualToFive)]
+        public async Task Sign_in_stops_at_more_than_five_accounts(int count, MoreFiveAccountsStatus expected)
+        {
+            var accounts = Enumerable.Range(1, count).Select(i => new AccountInfoMicro { ContractAccountId = i, Status = "Active" }).ToList();
+            var requests = Fake<IRequestProvider>.New(() => new AccountMicroResponse { accounts = accounts });
+            var vm = Make<SignInViewModel>(new AccountService(requests.Object));
+            var (saved, notice) = (AppSession.Accounts, AppSession.ServiceNotification);
+            try
+            {
+                Assert.Equal(expected, await vm.CheckForMoreThanFiveContractAccounts());
+                Assert.Equal(count, AppSession.Accounts.Count);
+            }
+            finally
+            {
+                (AppSession.Accounts, AppSession.ServiceNotification) = (saved, notice);
+            }
+        }
+
+        [Theory]
+        [InlineData(HttpStatusCode.BadRequest, "Password has expired", "Password has expired")]
+        [InlineData(HttpStatusCode.Unauthorized, "Locked", "Sorry, the username and/or password you entered does not match our records. Please try again.")]
+        [InlineData(HttpStatusCode.InternalServerError, "Service down for maintenance", "Service down for maintenance")]
+        [InlineData(HttpStatusCode.InternalServerError, null, SystemIssues)]
+        public async Task Sign_in_error_alert_follows_the_http_status(HttpStatusCode status, string serverMessage, string shown)
+        {
+            var error = serverMessage == null ? null : new ErrorResponse { Code = (int)status, Message = serverMessage };
+            var requests = Fake<IRequestProvider>.New(() => throw new HttpRequestExceptionEx(status, error, "{}"));
+            var dialogs = Fake<IDialogService>.New();
+            var vm = Make<SignInViewModel>(new AuthenticationService(requests.Object, SimpleIoc.Default.GetInstance<IHelper>()), dialogs.Object);
+            vm.UserName.Value = "jane.doe1";
+            vm.Password.Value = "Passw0rd!";
+            await OnMain(vm.UserSignInAsync);
+            Assert.Equal(shown, dialogs.Calls.Single());
+        }
+
+        [Theory]
+        [InlineData(7501, "any", "exists")]
+        [InlineData(409, "any", "taken")]
+        [InlineData(500, "Profile service unavailable", "Profile service unavailable")]
+        [InlineData(0, null, SystemIssues)]
+        public async Task Create_account_error_alert_follows_the_error_code(int code, string serverMessage, string shown)
+        {
+            var error = serverMessage == null ? null : new ErrorResponse { Code = code, Message = serverMessage };
+            var requests = Fake<IRequestProvider>.New(() => throw new HttpRequestExceptionEx(HttpStatusCode.BadRequest, error, null));
+            var dialogs = Fake<IDialogService>.New();
+            var vm = Make<CreateAccountCredentialsViewModel>(new CustomerService(requests.Object), dialogs.Object);
+            vm.AccountInfo = new CreateAccountInfo { NameAsPerBill = "Jane Doe", AccountNumber = "300012345678", SecurityModel = new List<UpdateSecurityModel>() };
+            await OnMain(vm.SendAccountDetailsToServer);
+            Assert.Equal(shown == "exists" ? Constants.AccountAlreadyExistsContent : shown == "taken" ? Constants.UserNameAlreadyExistsContent : shown,
+                dialogs.Calls.Single());
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Backend;
+using DALSALIN.Mobile.Host;
+using DALSALIN.Mobile.Interfaces;
+using DALSALIN.Mobile.Services;
+using DALSALIN.Mobile.Services.ApiEnvironment;
+using DALSALIN.Mobile.ViewModels;
+using DALSALIN.Mobile.Views;
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Views;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DALSALIN.Mobile.Tests
+{
+    /// <summary>The start as a user sees it: the host starts the app against the backend stand-in.</summary>
+    [Collection("App")]
+    public class StartupTests : IAsyncLifetime
+    {
+        private Microsoft.AspNetCore.Builder.WebApplication backend;
+        private readonly List<string> shown = new List<string>();
+
+        public async Task InitializeAsync()
+        {
+            backend = Server.Create(new string[0]);
+            await backend.StartAsync();
+            DesktopHost.Output += Record;
+        }
+
+        public async Task DisposeAsync()
+        {
+            DesktopHost.Output -= Record;
+            Connectivity.NetworkAccess = NetworkAccess.Internet;
+            await backend.StopAsync();
+            Store.Load();
+        }
+
+        private void Record(string line)
+        {
+            lock (shown) shown.Add(line);
+        }
+
+        /// <summary>Starts a new App as the host does and waits for the page it lands on.</summary>
+        private static async Task<Page> StartAsync()
+        {
+            SimpleIoc.Default.Unregister<IDalsalinNavigationService>();
+            SimpleIoc.Default.Unregister<IDialogService>();
+            var app = DesktopHost.Start();
+            for (var i = 0; i < 300; i++)
+            {
+                var page = DesktopHost.Run(() => (app.MainPage as NavigationPage)?.CurrentPage);
+                if (page != null) return page;
+                await Task.Delay(100);
+            }
+            throw new TimeoutException("the app showed no page");
+        }
+
+        [Fact]
+        public async Task StartWithTheBackendUpLandsOnLandingPageThroughAppStartupPage()
+        {
+            var page = await StartAsync();
+
+            Assert.IsType<LandingPage>(page);
+            var pages = shown.Where(l => l.StartsWith("Page: ")).ToList();
+            Assert.StartsWith("Page: AppStartupPage", pages.First());
+            Assert.StartsWith("Page: LandingPage", pages.Last());
+        }
+
+        [Fact]
+        public async Task AMinimumVersionAboveTheAppsShowsUpdatePage()
+        {
+            Store.AppSupport.MinSupportedVersion.Android = "9.0.0";
+
+            Assert.IsType<UpdatePage>(await StartAsync());
+        }
+
+        [Fact]
+        public async Task AMinimumVersionAboveTheAppsWithRedirectShowsRedirectPageWithTheMessageAndUrl()
+        {
+            Store.AppSupport.MinSupportedVersion.Android = "9.0.0";
+            Store.AppSupport.RedirectApp = "true";
+
+            var page = await StartAsync();
+
+            Assert.IsType<RedirectPage>(page);
+            var model = (RedirectAppViewModel)page.BindingContext;
+            await DesktopHost.RunAsync(async () => { await model.OnAppearingAsync(); return 0; });
+            Assert.Equal(Store.AppSupport.RedirectMessage, model.RedirectMessage);
+            Assert.Equal(Store.AppSupport.RedirectUrl, model.RedirectUrl);
+        }
+
+        [Fact]
+        public async Task OfflineAtStartShowsNotConnectedPage()
+        {
+            Connectivity.NetworkAccess = NetworkAccess.None;
+
+            Assert.IsType<NotConnectedPage>(await StartAsync());
+        }
+
+        [Fact]
+        public async Task TheEnvironmentSwitchChangesTheBasesTheAppCalls()
+        {
+            var landing = (LandingViewModel)(await StartAsync()).BindingContext;
+            Assert.Equal(new[] { "Local", "Prod" }, EnvironmentService.Instance.AvailableEnvironments);
+            Assert.StartsWith("https://localhost:5443/", GlobalSetting.Instance.AppSupportEndPoint);
+
+            DesktopHost.ActionSheetAnswer = args => args.Buttons.Single();
+            try
+            {
+                await DesktopHost.RunAsync(async () => { landing.SwitchEnvironmentCommand.Execute(null); await Task.Delay(200); return 0; });
+                Assert.Equal(EnvironmentType.Prod, EnvironmentService.Instance.Settings.Type);
+                Assert.DoesNotContain("localhost", GlobalSetting.Instance.AppSupportEndPoint);
+            }
+            finally
+            {
+                DesktopHost.ActionSheetAnswer = args => args.Cancel;
+                EnvironmentService.Instance.SwitchTo(EnvironmentType.Local);
+            }
+        }
+
+        [Fact]
+        public async Task EveryConfiguredPageKeyOpensItsPage()
+        {
+            await StartAsync();
+            var navigation = (NavigationService)SimpleIoc.Default.GetInstance<IDalsalinNavigationService>();
+            var pages = (Dictionary<string, Type>)typeof(NavigationService)
+                .GetField("_pagesByKey", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(navigation);
+
+            // What the app hands these pages when it opens them: a help category, a usage point, a payment page.
+            var parameters = new Dictionary<string, object>
+            {
+                ["FAQResultsPage"] = App.SitecoreContent.FAQPageItem.MobHelpCenterCategory.First().Name,
+                ["ReportPhoneNumberOutagePage"] = new Models.AccountNumberUsagePointMapper
+                {
+                    AccountNumber = "200000000001",
+                    UsagePointValue = new Models.LegacyUsagePoint { CompleteAddress = "1 Main St, Tacoma WA 98402" },
+                },
+                ["PaymentuRedirectPage"] = new Services.DTO.Request.PaymentusWebViewRequest { Destination = "https://localhost:5443/pay/makepayment" },
+            };
+            var notOpened = new List<string>();
+            foreach (var entry in pages.ToList())
+            {
+                // A page that opens only with a navigation parameter gets one of the type its constructor takes.
+                var ctors = entry.Value.GetConstructors();
+                var parameter = parameters.ContainsKey(entry.Key) ? parameters[entry.Key] : ctors.Any(c => c.GetParameters().All(p => p.IsOptional)) ? null
+                    : ctors.Select(c => c.GetParameters().Single().ParameterType)
+                        .Select(t => t == typeof(string) ? string.Empty : Activator.CreateInstance(t)).First();
+                var current = await DesktopHost.RunAsync(async () =>
+                {
+                    await navigation.NavigateToAsync(entry.Key, parameter);
+                    return navigation.NavigationPage.CurrentPage;
+                });
+                if (current?.GetType() != entry.Value) notOpened.Add(entry.Key);
+            }
+
+            Assert.Empty(notOpened);
+        }
+    }
+}

@@ -1,0 +1,196 @@
+using System.Linq;
+using DALSALIN.Mobile.Utilities;
+using DALSALIN.Mobile.Validations;
+using DALSALIN.Mobile.Validations.Common;
+using DALSALIN.Mobile.ViewModels;
+using GalaSoft.MvvmLight.Ioc;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DALSALIN.Mobile.Tests
+{
+    /// <summary>The form rules, checked as the pages drive them: the bound Value is set, then the page's validate command runs.</summary>
+    [Collection("App")]
+    public class ValidationTests
+    {
+        private static T Fresh<T>() where T : class => SimpleIoc.Default.GetInstanceWithoutCaching<T>();
+
+        private static void Check<T>(ValidatableObject<T> field, string expectedError)
+        {
+            Assert.Equal(expectedError == null, field.IsValid);
+            Assert.Equal(expectedError, field.Errors.FirstOrDefault());
+        }
+
+        [Theory]
+        [InlineData(null, false)]
+        [InlineData("   ", false)]
+        [InlineData("jane.doe1", true)]
+        public void SignIn_username_is_required(string value, bool valid)
+        {
+            var vm = Fresh<SignInViewModel>();
+            vm.UserName.Value = value;
+            vm.ValidateUserNameCommand.Execute(null);
+            Check(vm.UserName, valid ? null : Constants.UserNameRequiredMessage);
+        }
+
+        [Theory]
+        [InlineData("Jane Doe", true)]
+        [InlineData("Jane Doe 2", false)]
+        public void CreateAccount_name_as_per_bill_has_no_digits(string value, bool valid)
+        {
+            var vm = Fresh<CreateAccountViewModel>();
+            vm.ResetPage();
+            vm.NameAsPerBill.Value = value;
+            vm.ValidateNameCommand.Execute(null);
+            Check(vm.NameAsPerBill, valid ? null : Constants.NameAsPerBillValidationErrorMessage);
+        }
+
+        [Theory]
+        [InlineData("123456789012", true)]
+        [InlineData("12345678901", false)]
+        [InlineData("1234567890123", false)]
+        [InlineData("12345678901a", false)]
+        public void CreateAccount_account_number_is_12_digits(string value, bool valid)
+        {
+            var vm = Fresh<CreateAccountViewModel>();
+            vm.ResetPage();
+            vm.AccountNumber.Value = value;
+            vm.ValidateAccountNumberCommand.Execute(null);
+            Check(vm.AccountNumber, valid ? null : Constants.AccountNumberValidationErrorMessage);
+        }
+
+        [Theory]
+        [InlineData("jane.doe1", true)]
+        [InlineData("jane doe", false)]
+        [InlineData("jane", false)]
+        [InlineData("aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa", false)]
+        public void Credentials_username_is_6_to_50_allowed_characters(string value, bool valid)
+        {
+            var vm = Fresh<CreateAccountCredentialsViewModel>();
+            vm.ResetContents();
+            vm.UserName.Value = value;
+            vm.ValidateUserNameEditingCompletedCommand.Execute(null);
+            Check(vm.UserName, valid ? null : Constants.UserNameValidationErrorMessage);
+        }
+
+        [Theory]
+        [InlineData(7, false)]
+        [InlineData(8, true)]
+        [InlineData(64, true)]
+        [InlineData(65, false)]
+        public void Credentials_password_is_8_to_64_characters(int length, bool valid)
+        {
+            var vm = Fresh<CreateAccountCredentialsViewModel>();
+            vm.ResetContents();
+            vm.Password.Value = new string('p', length);
+            vm.ValidatePasswordEditingCompletedCommand.Execute(null);
+            Check(vm.Password, valid ? null : Constants.PasswordRangeValidationErrorMessage);
+            // The length message is the field's hint, shown apart from the other errors.
+            Assert.False(vm.Password.CanShowHiddenErrorMessage);
+        }
+
+        [Theory]
+        [InlineData("Passw0rd!", true)]
+        [InlineData("passw0rd!", false)]
+        public void Credentials_confirm_password_matches_exactly(string confirm, bool valid)
+        {
+            var vm = Fresh<CreateAccountCredentialsViewModel>();
+            vm.ResetContents();
+            vm.Password.Value = "Passw0rd!";
+            vm.ValidatePasswordEditingCompletedCommand.Execute(null);
+            vm.ConfirmPassword.Value = confirm;
+            vm.ValidateConfirmPasswordCommand.Execute(null);
+            Check(vm.ConfirmPassword, valid ? null : Constants.ConfirmPasswordValidationErrorMessage);
+        }
+
+        [Theory]
+        [InlineData(" jane.doe@mail.example.com ", true)]
+        [InlineData("jane@mail", false)]
+        [InlineData("jane doe@mail.com", false)]
+        public void Credentials_email_is_well_formed_after_trim(string value, bool valid)
+        {
+            var vm = Fresh<CreateAccountCredentialsViewModel>();
+            vm.ResetContents();
+            vm.Email.Value = value;
+            vm.ValidateEmailEditingCommand.Execute(null);
+            Check(vm.Email, valid ? null : Constants.EmailValidationErrorMessage);
+        }
+
+        [Theory]
+        [InlineData("JANE@Mail.com ", true)]
+        [InlineData("jane@mail.co", false)]
+        public void Credentials_confirm_email_matches_ignoring_case(string confirm, bool valid)
+        {
+            var vm = Fresh<CreateAccountCredentialsViewModel>();
+            vm.ResetContents();
+            vm.Email.Value = "jane@mail.com";
+            vm.ValidateEmailEditingCommand.Execute(null);
+            vm.ValidateEmailEditingCompletedCommand.Execute(null);
+            vm.ConfirmEmail.Value = confirm;
+            vm.ValidateConfirmEmailCommand.Execute(null);
+            Check(vm.ConfirmEmail, valid ? null : Constants.ConfirmEmailValidationErrorMessage);
+        }
+
+        [Theory]
+        [InlineData("(555) 123-4567", null)]
+        [InlineData("555-1234", "invalid")]
+        [InlineData("", "required")]
+        public void Credentials_phone_number_has_10_digits(string value, string error)
+        {
+            var vm = Fresh<CreateAccountCredentialsViewModel>();
+            vm.ResetContents();
+            vm.PhoneNumber.Value = value;
+            vm.ValidatePhoneNumberCommand.Execute(null);
+            Check(vm.PhoneNumber, error == null ? null
+                : error == "required" ? Constants.PhoneNumberRequiredMessage : Constants.PhoneNumberValidationErrorMessage);
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        [InlineData(3)]
+        [InlineData(4)]
+        public void Security_answer_is_5_to_50_after_trim_and_its_rule_is_added_once(int question)
+        {
+            var vm = Fresh<AccountSecurityViewModel>();
+            var (edit, answer, validate) = question switch
+            {
+                1 => (vm.QuestionOneEditCommand, vm.AnswerQuestionOne, vm.ValidateAnswerOneCommand),
+                2 => (vm.QuestionTwoEditCommand, vm.AnswerQuestionTwo, vm.ValidateAnswerTwoCommand),
+                3 => (vm.QuestionThreeEditCommand, vm.AnswerQuestionThree, vm.ValidateAnswerThreeCommand),
+                _ => (vm.QuestionFourEditCommand, vm.AnswerQuestionFour, vm.ValidateAnswerFourCommand),
+            };
+            edit.Execute(null);
+            foreach (var typed in new[] { "  ab", "  abcd ", "  abcde", "  abcdef " })
+            {
+                answer.Value = typed;
+                validate.Execute(null);
+                Check(answer, typed.Trim().Length < 5 ? Constants.SelectedAnsweValidationErrorMessage : null);
+            }
+
+            Assert.Single(answer.Validations.OfType<RangeValidationRuleWithTrim<string>>());
+        }
+
+        [Fact]
+        public void Security_username_form_is_not_validated_while_its_fields_are_cleared()
+        {
+            AppFixture.OnMain(() =>
+            {
+                var vm = Fresh<AccountSecurityViewModel>();
+                // The username form's password entry, wired as the page wires it.
+                var entry = new Entry { BindingContext = vm };
+                entry.SetBinding(Entry.TextProperty, "CurrentPassword.Value");
+                entry.Behaviors.Add(new Behaviors.EventToCommand.EventToCommandBehavior { EventName = nameof(Entry.TextChanged), Command = vm.ValidateCurrentPasswordUserNameEditingCommand });
+
+                vm.UserNameEditCommand.Execute(null);
+                entry.Text = "Passw0rd";
+                Assert.True(vm.CurrentPassword.IsValid);
+
+                vm.UserNameCancelButtonCommand.Execute(null);
+                Assert.Equal(string.Empty, entry.Text);
+                Assert.Null(vm.CurrentPassword.IsValid);
+                Assert.False(vm.CanStopValidatingUsernamefields);
+            });
+        }
+    }
+}

@@ -1,3 +1,4 @@
+// The platform part of Xamarin.Forms on the desktop (what Forms.Init does on Android): main thread, timers, ticker, device info.
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the Xamarin.Essentials package (not served here): only the members the app calls,
+// Stand-in for the Xamarin.Essentials package (the served netstandard build throws on every device API): only the members the app calls,
 // with desktop behaviour (in-memory secure storage, console launcher, host-set network/location).
 using System;
 using System.Collections.Generic;

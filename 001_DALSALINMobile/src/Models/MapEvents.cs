@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GalaSoft.MvvmLight;
 using DALSALIN.Mobile.Utilities;
-using DALSALIN.Mobile.Extensions;
 
 namespace DALSALIN.Mobile.Models
 {

@@ -1,6 +1,5 @@
 using System;
 using GalaSoft.MvvmLight;
-using DALSALIN.Mobile.Extensions;
 
 namespace DALSALIN.Mobile.Models
 {

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Models;
-using DALSALIN.Mobile.Models.Account;
 using DALSALIN.Mobile.Services.DTO.Request;
 using DALSALIN.Mobile.Services.DTO.Response;
 using DALSALIN.Mobile.Utilities;

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using Polly;
 using Polly.Retry;
-using DALSALIN.Mobile.Extensions;
 using IdentityModel.Client;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models;

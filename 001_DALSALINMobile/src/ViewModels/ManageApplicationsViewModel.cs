@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Views;
 using Newtonsoft.Json;
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Extensions;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Models.Sitecore;

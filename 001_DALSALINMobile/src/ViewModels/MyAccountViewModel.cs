@@ -1,4 +1,3 @@
-using DALSALIN.Mobile.Extensions;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Views;
 using DALSALIN.Mobile.Interfaces;

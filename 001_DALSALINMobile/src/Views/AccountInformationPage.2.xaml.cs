@@ -4,7 +4,6 @@ using DALSALIN.Mobile.Utilities;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DALSALIN.Mobile.Controls;
-using DALSALIN.Mobile.Behaviors;
 using Xamarin.Essentials;
 
 namespace DALSALIN.Mobile.Views

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DALSALIN.Mobile.Enums;
-using DALSALIN.Mobile.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

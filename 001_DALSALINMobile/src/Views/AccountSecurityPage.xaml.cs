@@ -2,7 +2,6 @@ namespace DALSALIN.Mobile.Views
 {
     using System;
     using System.Collections.Generic;
-    using DALSALIN.Mobile.Behaviors.EventToCommand;
     using DALSALIN.Mobile.Enums;
     using DALSALIN.Mobile.ViewModels;
     using Xamarin.Forms;

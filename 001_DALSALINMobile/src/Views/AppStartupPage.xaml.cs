@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using GalaSoft.MvvmLight.Views;
-using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Views;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DALSALIN.Mobile.Controls;
-using DALSALIN.Mobile.Effects;
 using DALSALIN.Mobile.Interfaces;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Services;

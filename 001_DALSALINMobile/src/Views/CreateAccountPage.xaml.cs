@@ -1,5 +1,4 @@
 using System;
-using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Exceptions;
 using DALSALIN.Mobile.ViewModels;

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.FeatureToggle;

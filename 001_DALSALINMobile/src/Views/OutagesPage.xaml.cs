@@ -1,5 +1,4 @@
 using System;
-using DALSALIN.Mobile.Behaviors;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.ViewModels;

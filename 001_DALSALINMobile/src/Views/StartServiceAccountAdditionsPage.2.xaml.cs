@@ -1,7 +1,4 @@
-using DALSALIN.Mobile.Behaviors;
-using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Controls;
-using DALSALIN.Mobile.Effects;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
 

@@ -1,8 +1,6 @@
 using System;
 using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Controls;
-using DALSALIN.Mobile.Behaviors.EventToCommand;
-using DALSALIN.Mobile.Behaviors;
 using Xamarin.Forms;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Utilities;

@@ -1,5 +1,3 @@
-using DALSALIN.Mobile.Behaviors;
-using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Utilities;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using DALSALIN.Mobile.Validations.Core;
-using DALSALIN.Mobile.Extensions;
 
 namespace DALSALIN.Mobile.Validations.Common
 {

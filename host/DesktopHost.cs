@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using DALSALIN.Mobile.Interfaces;
@@ -31,6 +32,11 @@ namespace DALSALIN.Mobile.Host
 
         public static void Init()
         {
+            if (!SimpleIoc.Default.IsRegistered<INetworkStateManager>())
+            {
+                SimpleIoc.Default.Register<INetworkStateManager, NetworkStateManager>();
+                SimpleIoc.Default.Register<IPlatformService, PlatformService>();
+            }
             if (Loop != null) return;
             Loop = new MainLoop();
             Device.PlatformServices = new HostPlatformServices(Loop);
@@ -39,6 +45,7 @@ namespace DALSALIN.Mobile.Host
             App.ScreenHeight = 731;
 
             DependencyService.Register<ISystemResourcesProvider, HostSystemResources>();
+            DependencyService.Register<IDeserializer, HostDeserializer>();
             DependencyService.Register<INetworkStateManager, NetworkStateManager>();
             DependencyService.Register<IDevicePlatform, DevicePlatform>();
             DependencyService.Register<ILocalize, Localize>();
@@ -47,8 +54,6 @@ namespace DALSALIN.Mobile.Host
             DependencyService.Register<ICloseApplication, CloseApplication>();
             DependencyService.Register<IPlatformService, PlatformService>();
             DependencyService.Register<ICookieHelper, CookieHelper>();
-            SimpleIoc.Default.Register<INetworkStateManager, NetworkStateManager>();
-            SimpleIoc.Default.Register<IPlatformService, PlatformService>();
 
             MessagingCenter.Subscribe<Page, AlertArguments>(Loop, Page.AlertSignalName, (page, args) =>
             {
@@ -69,19 +74,24 @@ namespace DALSALIN.Mobile.Host
             return Run(() =>
             {
                 App = new App();
+                App.PropertyChanging += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage)) Disappear(App.MainPage);
+                };
                 App.PropertyChanged += (s, e) =>
                 {
                     if (e.PropertyName != nameof(Application.MainPage)) return;
-                    ((IPageController)App.MainPage).SendAppearing();
-                    Show(App.MainPage);
+                    Appear(App.MainPage);
                     if (App.MainPage is NavigationPage navigation)
                     {
-                        navigation.Pushed += (o, a) => Show(a.Page);
-                        navigation.Popped += (o, a) => Show(navigation.CurrentPage);
+                        navigation.Pushed += (o, a) => Cover(navigation.Navigation.NavigationStack.Reverse().Skip(1).FirstOrDefault(), a.Page);
+                        navigation.Popped += (o, a) => Cover(a.Page, navigation.CurrentPage);
+                        navigation.PoppedToRoot += (o, a) => Cover(((PoppedToRootEventArgs)a).PoppedPages.LastOrDefault(), navigation.CurrentPage);
                     }
                 };
-                ((IPageController)App.MainPage).SendAppearing();
-                Show(App.MainPage);
+                App.ModalPushed += (s, e) => Cover(App.MainPage, e.Modal);
+                App.ModalPopped += (s, e) => Cover(e.Modal, App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage);
+                Appear(App.MainPage);
                 App.SendStart();
                 return App;
             });
@@ -95,6 +105,25 @@ namespace DALSALIN.Mobile.Host
 
         private static readonly PropertyInfo IsPlatformEnabled =
             typeof(VisualElement).GetProperty(nameof(IsPlatformEnabled), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+        /// <summary>What the renderers do when a page is shown over another: Disappearing to the one covered, Appearing to the one shown.</summary>
+        private static void Cover(Page covered, Page shown)
+        {
+            Disappear(covered);
+            Appear(shown);
+        }
+
+        private static void Disappear(Page page)
+        {
+            if (page != null) ((IPageController)page).SendDisappearing();
+        }
+
+        private static void Appear(Page page)
+        {
+            if (page == null) return;
+            ((IPageController)page).SendAppearing();
+            Show(page);
+        }
 
         private static void Show(Page page)
         {

@@ -1,6 +1,7 @@
 // The platform part of Xamarin.Forms on the desktop (what Forms.Init does on Android): main thread, timers, ticker, device info.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -104,7 +105,7 @@ namespace DALSALIN.Mobile.Host
 
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 
-        public void OpenUriAction(Uri uri) => Console.WriteLine($"Launcher: {uri}");
+        public void OpenUriAction(Uri uri) => Console.WriteLine($"Launcher: {uri.OriginalString}");
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
@@ -144,6 +145,20 @@ namespace DALSALIN.Mobile.Host
         public override Size ScaledScreenSize => new Size(App.ScreenWidth, App.ScreenHeight);
 
         public override double ScalingFactor => 1080 / App.ScreenWidth;
+    }
+
+    /// <summary>Keeps Application.Properties across sleep and resume, in memory (Forms.Init registers a file-backed one on Android).</summary>
+    internal class HostDeserializer : IDeserializer
+    {
+        private IDictionary<string, object> saved = new Dictionary<string, object>();
+
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync() => Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>(saved));
+
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        {
+            saved = new Dictionary<string, object>(properties);
+            return Task.CompletedTask;
+        }
     }
 
     internal class HostSystemResources : ISystemResourcesProvider

@@ -45,7 +45,8 @@ namespace Microsoft.AppCenter.Crashes
     {
         public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
         {
-            Console.WriteLine($"AppCenter: error {exception?.GetType().Name}: {exception?.Message}");
+            var where = string.Join(", ", (properties ?? new Dictionary<string, string>()).Select(p => $"{p.Key}={p.Value}"));
+            Console.WriteLine($"AppCenter: error {exception?.GetType().Name}: {exception?.Message} ({where})");
         }
 
         // No report is ever sent, so this is never raised.

@@ -95,7 +95,7 @@ namespace Xamarin.Essentials
             if (uri == null) throw new ArgumentNullException(nameof(uri));
             lock (OpenedUris)
                 OpenedUris.Add(uri);
-            Console.WriteLine($"Launcher: {uri}");
+            Console.WriteLine($"Launcher: {uri.OriginalString}");
             return Task.CompletedTask;
         }
     }

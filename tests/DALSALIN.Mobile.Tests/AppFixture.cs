@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using DALSALIN.Mobile.Host;
+using DALSALIN.Mobile.Utilities;
 using GalaSoft.MvvmLight.Ioc;
 using Xamarin.Forms;
 using Xunit;
@@ -23,6 +24,26 @@ namespace DALSALIN.Mobile.Tests
             Environment.SetEnvironmentVariable("DALSALIN_API_HOST", "localhost:5443");
             DesktopHost.Init();
             DesktopHost.Run(() => Application.Current ?? new App());
+        }
+
+        /// <summary>
+        /// Starts the app as a new process of it would: no view model, service or page of an earlier start is left,
+        /// while what the phone keeps (settings, secure storage) stays. Waits for the first page it lands on.
+        /// </summary>
+        public static async Task<Page> StartAsync()
+        {
+            OnMain(() => TimerManager.TimerManagerInstance.StopTimerActivities());
+            SimpleIoc.Default.Reset();
+            foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(TimerManager), "timerManagerInstance") })
+                field.Item1.GetField(field.Item2, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            var app = DesktopHost.Start();
+            for (var i = 0; i < 300; i++)
+            {
+                var page = DesktopHost.Run(() => (app.MainPage as NavigationPage)?.CurrentPage);
+                if (page != null) return page;
+                await Task.Delay(100);
+            }
+            throw new TimeoutException("the app showed no page");
         }
 
         /// <summary>A new view model as SimpleIoc builds it, with the given fakes in place of the matching parameters.</summary>

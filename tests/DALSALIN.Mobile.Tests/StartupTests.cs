@@ -45,20 +45,7 @@ namespace DALSALIN.Mobile.Tests
             lock (shown) shown.Add(line);
         }
 
-        /// <summary>Starts a new App as the host does and waits for the page it lands on.</summary>
-        private static async Task<Page> StartAsync()
-        {
-            SimpleIoc.Default.Unregister<IDalsalinNavigationService>();
-            SimpleIoc.Default.Unregister<IDialogService>();
-            var app = DesktopHost.Start();
-            for (var i = 0; i < 300; i++)
-            {
-                var page = DesktopHost.Run(() => (app.MainPage as NavigationPage)?.CurrentPage);
-                if (page != null) return page;
-                await Task.Delay(100);
-            }
-            throw new TimeoutException("the app showed no page");
-        }
+        private static Task<Page> StartAsync() => AppFixture.StartAsync();
 
         [Fact]
         public async Task StartWithTheBackendUpLandsOnLandingPageThroughAppStartupPage()
@@ -124,6 +111,19 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
+        public async Task GoingToTheBackgroundAndBackLeavesTheUserOnThePageTheyWereOn()
+        {
+            var landing = (LandingViewModel)(await StartAsync()).BindingContext;
+            var app = DesktopHost.App;
+            await DesktopHost.RunAsync(async () => { landing.SignInCommand.Execute(null); await Task.Delay(1000); return 0; });
+
+            DesktopHost.Run(() => { app.SendSleep(); return 0; });
+            await DesktopHost.RunAsync(async () => { app.SendResume(); await Task.Delay(1000); return 0; });
+
+            Assert.IsType<SignInPage>(DesktopHost.Run(() => ((NavigationPage)app.MainPage).CurrentPage));
+        }
+
+        [Fact]
         public async Task EveryConfiguredPageKeyOpensItsPage()
         {
             await StartAsync();
@@ -150,12 +150,15 @@ namespace DALSALIN.Mobile.Tests
                 var parameter = parameters.ContainsKey(entry.Key) ? parameters[entry.Key] : ctors.Any(c => c.GetParameters().All(p => p.IsOptional)) ? null
                     : ctors.Select(c => c.GetParameters().Single().ParameterType)
                         .Select(t => t == typeof(string) ? string.Empty : Activator.CreateInstance(t)).First();
+                lock (shown) shown.Clear();
                 var current = await DesktopHost.RunAsync(async () =>
                 {
                     await navigation.NavigateToAsync(entry.Key, parameter);
                     return navigation.NavigationPage.CurrentPage;
                 });
-                if (current?.GetType() != entry.Value) notOpened.Add(entry.Key);
+                // Shown, even where its own Appearing then leaves it (a PDF with no statement).
+                lock (shown)
+                    if (current?.GetType() != entry.Value && !shown.Any(l => l.StartsWith($"Page: {entry.Value.Name} "))) notOpened.Add(entry.Key);
             }
 
             Assert.Empty(notOpened);

@@ -1337,7 +1337,7 @@ namespace DALSALIN.Mobile.ViewModels
             Country = new ObservableCollection<string>();
             DeliveryRegions = new List<string>();
             this.CareOf = new ValidatableObject<string>();
-            this.CountrySelectedItem = null;
+            this.CountrySelectedItem = new ValidatableObject<string>();
             this.AddValidationRulesToStreet();
             this.AddValidationRulesToApt();
             this.AddValidationRulesToCity();

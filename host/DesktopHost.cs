@@ -97,8 +97,8 @@ namespace DALSALIN.Mobile.Host
             });
         }
 
-        /// <summary>Runs work on the main thread and waits for it.</summary>
-        public static T Run<T>(Func<T> work) => Loop.InvokeAsync(() => Task.FromResult(work())).GetAwaiter().GetResult();
+        /// <summary>Runs work on the main thread and waits for it (at once when called there).</summary>
+        public static T Run<T>(Func<T> work) => Loop.IsMainThread ? work() : Loop.InvokeAsync(() => Task.FromResult(work())).GetAwaiter().GetResult();
 
         /// <summary>Runs async work on the main thread.</summary>
         public static Task<T> RunAsync<T>(Func<Task<T>> work) => Loop.InvokeAsync(work);

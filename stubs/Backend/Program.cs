@@ -78,6 +78,9 @@ namespace Backend
             // Outage events (OutageService.GetOutageEventsAsync, read by the outage timer from the start on).
             app.MapGet("/micro/v1.0/outage/event", () => Results.Json(Store.OutageEvents));
 
+            Auth.Map(app);
+            AccountApi.Map(app);
+
             return app;
         }
     }

@@ -3,13 +3,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 
 namespace Backend
 {
-    public static class Store
+    public static partial class Store
     {
         /// <summary>The app-support JSON served at /general-information.json, read on every request.</summary>
         public static AppSupport AppSupport { get; set; }
@@ -37,6 +39,50 @@ namespace Backend
             SitecoreQueries = sitecore.Queries;
             SitecoreItems = sitecore.Items;
             OutageEvents = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "outages.json"))).AsObject();
+            var customers = Read<CustomerData>(Path.Combine(dataFolder, "customers.json"));
+            Customers = customers.Customers;
+            Accounts = customers.Accounts;
+            Sessions.Clear();
+            TokenLifetime = TimeSpan.FromHours(1);
+        }
+
+        /// <summary>
+        /// Reads a seed file. Its dates (yyyy-MM-dd...) were written as of its "asOf" day: they are moved by as many
+        /// days as lie between that day and today, so a bill due in five days is due in five days on any run.
+        /// </summary>
+        public static T Read<T>(string path)
+        {
+            var data = JsonNode.Parse(File.ReadAllText(path));
+            var asOf = (string)data["asOf"];
+            if (asOf != null) Shift(data, DateTime.Today - DateTime.Parse(asOf));
+            return data.Deserialize<T>(Json);
+        }
+
+        private static void Shift(JsonNode node, TimeSpan by)
+        {
+            if (node is JsonArray list)
+            {
+                foreach (var element in list) if (element != null) Shift(element, by);
+                return;
+            }
+            if (!(node is JsonObject item)) return;
+            foreach (var entry in item.ToList())
+            {
+                if (entry.Value is JsonValue value && value.TryGetValue(out string text) && Date.IsMatch(text))
+                    item[entry.Key] = DateTime.Parse(text).Add(by).ToString(text.Length > 10 ? "yyyy-MM-ddTHH:mm:ss" : "yyyy-MM-dd");
+                else if (entry.Value != null) Shift(entry.Value, by);
+            }
+        }
+
+        private static readonly Regex Date = new Regex(@"^\d{4}-\d{2}-\d{2}(T\d{2}:\d{2}(:\d{2})?)?$");
+
+        /// <summary>How the seed files and the answers are written: camelCase names, read case-insensitively.</summary>
+        public static readonly JsonSerializerOptions Json = new JsonSerializerOptions(JsonSerializerDefaults.Web);
+
+        private class CustomerData
+        {
+            public List<Customer> Customers { get; set; }
+            public List<Account> Accounts { get; set; }
         }
 
         private class SitecoreData

@@ -36,6 +36,7 @@ namespace DALSALIN.Mobile.Tests
             SimpleIoc.Default.Reset();
             foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(TimerManager), "timerManagerInstance") })
                 field.Item1.GetField(field.Item2, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(AppSession).TypeInitializer.Invoke(null, null);
             var app = DesktopHost.Start();
             for (var i = 0; i < 300; i++)
             {

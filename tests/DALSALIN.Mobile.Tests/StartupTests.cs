@@ -19,41 +19,15 @@ using Xunit;
 namespace DALSALIN.Mobile.Tests
 {
     /// <summary>The start as a user sees it: the host starts the app against the backend stand-in.</summary>
-    [Collection("App")]
-    public class StartupTests : IAsyncLifetime
+    public class StartupTests : AppTest
     {
-        private Microsoft.AspNetCore.Builder.WebApplication backend;
-        private readonly List<string> shown = new List<string>();
-
-        public async Task InitializeAsync()
-        {
-            backend = Server.Create(new string[0]);
-            await backend.StartAsync();
-            DesktopHost.Output += Record;
-        }
-
-        public async Task DisposeAsync()
-        {
-            DesktopHost.Output -= Record;
-            Connectivity.NetworkAccess = NetworkAccess.Internet;
-            await backend.StopAsync();
-            Store.Load();
-        }
-
-        private void Record(string line)
-        {
-            lock (shown) shown.Add(line);
-        }
-
-        private static Task<Page> StartAsync() => AppFixture.StartAsync();
-
         [Fact]
         public async Task StartWithTheBackendUpLandsOnLandingPageThroughAppStartupPage()
         {
             var page = await StartAsync();
 
             Assert.IsType<LandingPage>(page);
-            var pages = shown.Where(l => l.StartsWith("Page: ")).ToList();
+            var pages = Shown.Where(l => l.StartsWith("Page: ")).ToList();
             Assert.StartsWith("Page: AppStartupPage", pages.First());
             Assert.StartsWith("Page: LandingPage", pages.Last());
         }
@@ -150,15 +124,14 @@ namespace DALSALIN.Mobile.Tests
                 var parameter = parameters.ContainsKey(entry.Key) ? parameters[entry.Key] : ctors.Any(c => c.GetParameters().All(p => p.IsOptional)) ? null
                     : ctors.Select(c => c.GetParameters().Single().ParameterType)
                         .Select(t => t == typeof(string) ? string.Empty : Activator.CreateInstance(t)).First();
-                lock (shown) shown.Clear();
+                var before = Shown.Count;
                 var current = await DesktopHost.RunAsync(async () =>
                 {
                     await navigation.NavigateToAsync(entry.Key, parameter);
                     return navigation.NavigationPage.CurrentPage;
                 });
                 // Shown, even where its own Appearing then leaves it (a PDF with no statement).
-                lock (shown)
-                    if (current?.GetType() != entry.Value && !shown.Any(l => l.StartsWith($"Page: {entry.Value.Name} "))) notOpened.Add(entry.Key);
+                if (current?.GetType() != entry.Value && !Shown.Skip(before).Any(l => l.StartsWith($"Page: {entry.Value.Name} "))) notOpened.Add(entry.Key);
             }
 
             Assert.Empty(notOpened);

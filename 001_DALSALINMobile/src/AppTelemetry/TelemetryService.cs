@@ -39,7 +39,8 @@ namespace DALSALIN.Mobile.AppTelemetry
             // Register additional services here..
             TelemetryServices = new List<ITelemetryService>
             {
-                new AppCenterTelemetryService()
+                new AppCenterTelemetryService(),
+                new DebugLoggingService()
             };
         }
 

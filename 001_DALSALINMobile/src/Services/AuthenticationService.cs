@@ -187,7 +187,7 @@ namespace DALSALIN.Mobile.Services
             }
 
             //Reset statics which are holding values from prev session
-            AppSession.Accounts.Clear();
+            AppSession.Accounts?.Clear();
             AppSession.ActiveOutagesNotifications.Clear();
             AppSession.OutageStatusList.Clear();
             AppSession.UsagePoints.Clear();

@@ -220,6 +220,7 @@ namespace DALSALIN.Mobile.Utilities
 
         public void SetupAfterAuthentication()
         {
+            App.Locator.SessionTimerActivity.StartAuthenticatedSession(this.authenticatedService.SessionTimeLeft);
             this.RegisterOutagesNotificationsTimer();
             this.InitiateDataFetching();
 

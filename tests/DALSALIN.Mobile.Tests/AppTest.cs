@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Akavache;
+using Backend;
+using DALSALIN.Mobile.Host;
+using Microsoft.AspNetCore.Builder;
+using Plugin.Settings;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DALSALIN.Mobile.Tests
+{
+    /// <summary>
+    /// A test as a user runs a job: the backend started in-process with its seeded data, a new phone, the app
+    /// started by the host; then a finger on the page shown (type into an Entry, tap a button) and the lines the host prints.
+    /// </summary>
+    [Collection("App")]
+    public abstract class AppTest : IAsyncLifetime
+    {
+        public const string Password = "Sunshine#2026";
+
+        private WebApplication backend;
+        private readonly List<string> shown = new List<string>();
+
+        public virtual async Task InitializeAsync()
+        {
+            backend = Server.Create(new string[0]);
+            await backend.StartAsync();
+            NewPhone();
+            DesktopHost.Output += Record;
+        }
+
+        public virtual async Task DisposeAsync()
+        {
+            DesktopHost.Output -= Record;
+            Connectivity.NetworkAccess = NetworkAccess.Internet;
+            DesktopHost.AlertAnswer = args => args.Cancel == null;
+            await backend.StopAsync();
+            Store.Load();
+        }
+
+        private void Record(string line)
+        {
+            lock (shown) shown.Add(line);
+        }
+
+        /// <summary>What the host printed so far: pages shown, alerts, URIs opened.</summary>
+        protected List<string> Shown
+        {
+            get { lock (shown) return shown.ToList(); }
+        }
+
+        protected List<string> Alerts => Shown.Where(l => l.StartsWith("Alert: ")).ToList();
+
+        /// <summary>A phone the app never ran on: no settings, secure storage or cache.</summary>
+        /// <summary>A text of the app's AppResources.</summary>
+        protected static string Text(string key) =>
+            new System.Resources.ResourceManager("DALSALIN.Mobile.Resx.AppResources", typeof(App).Assembly).GetString(key);
+
+        protected static void NewPhone()
+        {
+            var settings = CrossSettings.Current;
+            var values = settings.GetType().GetField("values", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            ((System.Collections.IDictionary)values.GetValue(settings)).Clear();
+            SecureStorage.RemoveAll();
+            BlobCache.Secure.InvalidateAll();
+            BlobCache.LocalMachine.InvalidateAll();
+        }
+
+        protected static Task<Page> StartAsync() => AppFixture.StartAsync();
+
+        /// <summary>The page on top of the app's navigation.</summary>
+        protected static Page Current => DesktopHost.Run(() => (DesktopHost.App.MainPage as NavigationPage)?.CurrentPage ?? DesktopHost.App.MainPage);
+
+        protected static T ViewModel<T>() => (T)DesktopHost.Run(() => Current.BindingContext);
+
+        /// <summary>Waits, letting the main thread run, until the condition holds on it.</summary>
+        protected static async Task Until(Func<bool> condition, string what, int seconds = 20)
+        {
+            for (var i = 0; i < seconds * 10; i++)
+            {
+                if (DesktopHost.Run(condition)) return;
+                await Task.Delay(100);
+            }
+            throw new TimeoutException($"waited {seconds} s for {what}; shown: {Current?.GetType().Name}");
+        }
+
+        protected static async Task<T> WaitFor<T>(int seconds = 20) where T : Page
+        {
+            await Until(() => Current is T, typeof(T).Name, seconds);
+            return (T)Current;
+        }
+
+        protected static IEnumerable<Element> Descendants(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Descendants));
+
+        /// <summary>The view on the current page with this AutomationId or x:Name.</summary>
+        protected static T Find<T>(string id) where T : Element => DesktopHost.Run(() =>
+            Descendants(Current).OfType<T>().FirstOrDefault(v => v.AutomationId == id || v.StyleId == id)
+            ?? throw new InvalidOperationException($"{Current.GetType().Name} has no {typeof(T).Name} {id}"));
+
+        protected static void OnMain(Action action) => DesktopHost.Run(() => { action(); return 0; });
+
+        protected static void Type(string entry, string text) => OnMain(() => Find<Entry>(entry).Text = text);
+
+        /// <summary>Taps a button, or a view with a tap gesture, found by AutomationId or x:Name.</summary>
+        protected static void Tap(string view) => OnMain(() =>
+        {
+            var found = Find<View>(view);
+            if (found is Button button) button.SendClicked();
+            else foreach (var tap in found.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(found);
+        });
+
+        protected static void Toggle(string view, bool on) => OnMain(() => Find<Switch>(view).IsToggled = on);
+
+        /// <summary>Starts the app on a new phone, signs in from Landing and waits for HomePage.</summary>
+        protected async Task SignInAsync(string username, string password = Password, bool rememberMe = false)
+        {
+            await StartAsync();
+            Tap("LandingSignIn_AutoId");
+            await WaitFor<Views.SignInPage>();
+            Type("eUserName", username);
+            Type("ePassword", password);
+            Toggle("RememberMe_AutoId", rememberMe);
+            Tap("SignIn_AutoId");
+            await WaitFor<Views.HomePage>();
+        }
+    }
+}

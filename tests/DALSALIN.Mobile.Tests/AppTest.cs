@@ -116,8 +116,8 @@ namespace DALSALIN.Mobile.Tests
 
         protected static void Toggle(string view, bool on) => OnMain(() => Find<Switch>(view).IsToggled = on);
 
-        /// <summary>Starts the app on a new phone, signs in from Landing and waits for HomePage.</summary>
-        protected async Task SignInAsync(string username, string password = Password, bool rememberMe = false)
+        /// <summary>Starts the app, opens Sign In from Landing, fills it in and taps Sign In.</summary>
+        protected async Task SubmitSignInAsync(string username, string password = Password, bool rememberMe = false)
         {
             await StartAsync();
             Tap("LandingSignIn_AutoId");
@@ -126,6 +126,12 @@ namespace DALSALIN.Mobile.Tests
             Type("ePassword", password);
             Toggle("RememberMe_AutoId", rememberMe);
             Tap("SignIn_AutoId");
+        }
+
+        /// <summary>Starts the app on a new phone, signs in from Landing and waits for HomePage.</summary>
+        protected async Task SignInAsync(string username, string password = Password, bool rememberMe = false)
+        {
+            await SubmitSignInAsync(username, password, rememberMe);
             await WaitFor<Views.HomePage>();
         }
     }

@@ -49,12 +49,7 @@ namespace DALSALIN.Mobile.Tests
         [Fact]
         public async Task ACustomerWithMoreThanFiveAccountsIsToldToUseTheWebsiteAndSignedOut()
         {
-            await StartAsync();
-            Tap("LandingSignIn_AutoId");
-            await WaitFor<SignInPage>();
-            Type("eUserName", "lee.properties");
-            Type("ePassword", Password);
-            Tap("SignIn_AutoId");
+            await SubmitSignInAsync("lee.properties");
 
             await Until(() => Alerts.Any(), "the five-account alert");
             Assert.Contains(Constants.MoreThanFiveContractAccountsMessage, Alerts.Single());
@@ -110,12 +105,7 @@ namespace DALSALIN.Mobile.Tests
         [Fact]
         public async Task ACustomerWhoMustVerifyTheirEmailSendsTheLinkAndIsSignedOut()
         {
-            await StartAsync();
-            Tap("LandingSignIn_AutoId");
-            await WaitFor<SignInPage>();
-            Type("eUserName", "val.nguyen");
-            Type("ePassword", Password);
-            Tap("SignIn_AutoId");
+            await SubmitSignInAsync("val.nguyen");
             await WaitFor<EmailVerification>();
             await Until(() => Find<Xamarin.Forms.Entry>("emailAccount").Text == "val.nguyen@mail.test", "the profile's email");
 

@@ -16,7 +16,7 @@ namespace Backend
         public static List<Account> Accounts { get; set; }
 
         public static Customer CustomerByUsername(string username) =>
-            Customers.FirstOrDefault(c => string.Equals(c.Username, username?.Trim(), StringComparison.OrdinalIgnoreCase));
+            Customers.FirstOrDefault(c => c.Username != null && string.Equals(c.Username, username?.Trim(), StringComparison.OrdinalIgnoreCase));
 
         public static Account Account(string contractAccountId) =>
             Accounts.FirstOrDefault(a => a.ContractAccountId == contractAccountId?.Trim());

@@ -47,7 +47,7 @@ namespace Backend
             account.StartDate,
             account.StopDate,
             account.Status,
-            dueDate = account.LatestStatement?.DueDate.ToString("yyyy-MM-dd") ?? string.Empty,
+            dueDate = BillingApi.DueDate(account)?.ToString("yyyy-MM-dd") ?? string.Empty,
             amountDue = account.Balance,
         };
     }

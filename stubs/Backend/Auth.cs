@@ -22,7 +22,11 @@ namespace Backend
 
     public static class Auth
     {
-        private static readonly SymmetricSecurityKey Key = new SymmetricSecurityKey(RandomNumberGenerator.GetBytes(32));
+        private static SymmetricSecurityKey Key = new SymmetricSecurityKey(RandomNumberGenerator.GetBytes(32));
+
+        /// <summary>Signs tokens with a new key: those of an earlier start of the servers no longer sign anyone in, like their sessions.</summary>
+        public static void NewKey() => Key = new SymmetricSecurityKey(RandomNumberGenerator.GetBytes(32));
+
         private static readonly JwtSecurityTokenHandler Tokens = new JwtSecurityTokenHandler { MapInboundClaims = false };
 
         /// <summary>The customer whose access token the request carries in Authorization (raw, no "Bearer"), or null.</summary>

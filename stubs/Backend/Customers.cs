@@ -64,6 +64,9 @@ namespace Backend
         public List<Statement> Statements { get; set; } = new List<Statement>();
         public List<Payment> Payments { get; set; } = new List<Payment>();
 
+        /// <summary>Budget billing enrolments and unenrolments, oldest first; while enrolled, each bill is for the budget amount.</summary>
+        public List<BudgetBillEvent> BudgetBilling { get; set; } = new List<BudgetBillEvent>();
+
         public Statement LatestStatement => Statements.OrderByDescending(s => s.StatementDate).FirstOrDefault();
 
         /// <summary>What is owed now: every bill less every payment (negative is a credit).</summary>

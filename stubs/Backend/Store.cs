@@ -43,6 +43,7 @@ namespace Backend
             Customers = customers.Customers;
             Accounts = customers.Accounts;
             Sessions.Clear();
+            Auth.NewKey();
             TokenLifetime = TimeSpan.FromHours(1);
         }
 

@@ -22,6 +22,8 @@ namespace DALSALIN.Mobile.Tests
         public AppFixture()
         {
             Environment.SetEnvironmentVariable("DALSALIN_API_HOST", "localhost:5443");
+            // The host keeps downloaded bills in the temp folder: one of this checkout's own, so that test runs of other checkouts don't delete them.
+            Environment.SetEnvironmentVariable("TMPDIR", System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppContext.BaseDirectory, "tmp")).FullName);
             DesktopHost.Init();
             DesktopHost.Run(() => Application.Current ?? new App());
         }
@@ -37,6 +39,14 @@ namespace DALSALIN.Mobile.Tests
             foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(TimerManager), "timerManagerInstance") })
                 field.Item1.GetField(field.Item2, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(AppSession).TypeInitializer.Invoke(null, null);
+            // Nor any MessagingCenter subscriber of an earlier start (its view models still hold that session): only the host's stay.
+            OnMain(() =>
+            {
+                var subscriptions = (System.Collections.IDictionary)typeof(MessagingCenter).GetField("_subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MessagingCenter.Instance);
+                foreach (System.Collections.IList list in subscriptions.Values)
+                    for (var i = list.Count - 1; i >= 0; i--)
+                        if (((WeakReference)list[i].GetType().GetProperty("Subscriber").GetValue(list[i])).Target != DesktopHost.Loop) list.RemoveAt(i);
+            });
             var app = DesktopHost.Start();
             for (var i = 0; i < 300; i++)
             {

@@ -81,6 +81,7 @@ namespace Backend
             Auth.Map(app);
             AccountApi.Map(app);
             ProfileApi.Map(app);
+            BillingApi.Map(app);
 
             return app;
         }

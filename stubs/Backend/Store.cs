@@ -44,6 +44,7 @@ namespace Backend
             Accounts = customers.Accounts;
             LoadProfile(Path.Combine(dataFolder, "profile.json"));
             Sessions.Clear();
+            Auth.NewKey();
             TokenLifetime = TimeSpan.FromHours(1);
         }
 

@@ -30,6 +30,12 @@ namespace DALSALIN.Mobile.Host
 
         public static event Action<string> Output = Console.WriteLine;
 
+        /// <summary>The phone's OS setting for this app's notifications, as IDeviceNotifications reports it; on unless turned off.</summary>
+        public static bool NotificationsEnabled = true;
+
+        /// <summary>The device token Firebase Messaging hands the app (MyFirebaseMessagingService.OnNewToken) at each start; none unless set.</summary>
+        public static string PushToken;
+
         public static void Init()
         {
             if (!SimpleIoc.Default.IsRegistered<INetworkStateManager>())
@@ -93,6 +99,7 @@ namespace DALSALIN.Mobile.Host
                 App.ModalPopped += (s, e) => Cover(e.Modal, App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage);
                 Appear(App.MainPage);
                 App.SendStart();
+                App.Locator.AppManager.SetDeviceTokenForPush(PushToken);
                 return App;
             });
         }

@@ -59,7 +59,7 @@ namespace DALSALIN.Mobile.Host
 
     internal class DeviceNotifications : IDeviceNotifications
     {
-        public bool AreNotificationsEnabled() => true;
+        public bool AreNotificationsEnabled() => DesktopHost.NotificationsEnabled;
     }
 
     internal class CloseApplication : ICloseApplication

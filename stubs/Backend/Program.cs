@@ -80,6 +80,8 @@ namespace Backend
 
             Auth.Map(app);
             AccountApi.Map(app);
+            NotificationApi.Map(app);
+            WebsiteApi.Map(app);
 
             return app;
         }

@@ -33,6 +33,7 @@ namespace DALSALIN.Mobile.Tests
         public static async Task<Page> StartAsync()
         {
             OnMain(() => TimerManager.TimerManagerInstance.StopTimerActivities());
+            OnMain(DropEarlierSubscriptions);
             SimpleIoc.Default.Reset();
             foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(TimerManager), "timerManagerInstance") })
                 field.Item1.GetField(field.Item2, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -45,6 +46,20 @@ namespace DALSALIN.Mobile.Tests
                 await Task.Delay(100);
             }
             throw new TimeoutException("the app showed no page");
+        }
+
+        /// <summary>
+        /// MessagingCenter is static: the view models and pages of an earlier start would still get (and answer) its
+        /// messages, e.g. each earlier HomeViewModel taking up every "SelectedAccountChanged". Only the host's own stay.
+        /// </summary>
+        private static void DropEarlierSubscriptions()
+        {
+            var subscriptions = (System.Collections.IDictionary)typeof(MessagingCenter)
+                .GetField("_subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MessagingCenter.Instance);
+            foreach (System.Collections.IList list in subscriptions.Values)
+                for (var i = list.Count - 1; i >= 0; i--)
+                    if (((WeakReference)list[i].GetType().GetProperty("Subscriber").GetValue(list[i])).Target != DesktopHost.Loop)
+                        list.RemoveAt(i);
         }
 
         /// <summary>A new view model as SimpleIoc builds it, with the given fakes in place of the matching parameters.</summary>

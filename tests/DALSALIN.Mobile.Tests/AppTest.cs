@@ -128,5 +128,12 @@ namespace DALSALIN.Mobile.Tests
             Tap("SignIn_AutoId");
             await WaitFor<Views.HomePage>();
         }
+
+        /// <summary>
+        /// Waits on HomePage until Home has its account and balance: it then announces the account ("SelectedAccountChanged"),
+        /// which other pages' view models take up, so a page opened or a test ended before that sees it change.
+        /// </summary>
+        protected static Task HomeSettledAsync() => Until(() => Current is Views.HomePage
+            && !string.IsNullOrEmpty(ViewModel<ViewModels.HomeViewModel>().AccountNumber) && !ViewModel<ViewModels.HomeViewModel>().IsContractAccountChangedInProgress, "Home's account");
     }
 }

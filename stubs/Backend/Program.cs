@@ -82,6 +82,8 @@ namespace Backend
             AccountApi.Map(app);
             ProfileApi.Map(app);
             BillingApi.Map(app);
+            NotificationApi.Map(app);
+            WebsiteApi.Map(app);
 
             return app;
         }

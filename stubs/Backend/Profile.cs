@@ -25,9 +25,6 @@ namespace Backend
         public static Dictionary<string, string> States { get; set; }
         public static Dictionary<string, string> Countries { get; set; }
 
-        /// <summary>Customer interaction records posted, by bpId, as the app sent them.</summary>
-        public static Dictionary<string, List<JsonObject>> Interactions { get; } = new Dictionary<string, List<JsonObject>>();
-
         /// <summary>Mails sent (here: recorded): forgotten usernames and password-reset links.</summary>
         public static List<SentMail> SentMail { get; } = new List<SentMail>();
 
@@ -38,7 +35,6 @@ namespace Backend
             SecurityAnswers = data.SecurityAnswers;
             States = data.States;
             Countries = data.Countries;
-            Interactions.Clear();
             SentMail.Clear();
         }
 
@@ -236,16 +232,6 @@ namespace Backend
             // AddressService.GetStates / GetCountry: code → name; the app shows the codes.
             app.MapGet("/micro/v1.0/address/state/list", () => Results.Json(Store.States));
             app.MapGet("/micro/v1.0/address/country/list", () => Results.Json(Store.Countries));
-
-            // CustomerService.CreateCustomerInteractionAsync: CreateCustomerInteractionRequest, kept per customer.
-            app.MapPost("/micro/v1.0/customer/interaction", (HttpRequest request, JsonObject body) =>
-            {
-                var customer = Auth.Customer(request);
-                if (customer == null) return Auth.NotSignedIn();
-                if (!Store.Interactions.TryGetValue(customer.BpId, out var records)) Store.Interactions[customer.BpId] = records = new List<JsonObject>();
-                records.Add(body);
-                return Results.Json(new { });
-            });
         }
 
         /// <summary>The customer of this contract account when the name on its bill matches (case and spacing aside).</summary>

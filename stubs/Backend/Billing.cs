@@ -193,7 +193,7 @@ namespace Backend
         }
 
         /// <summary>The answer for an account of the signed-in customer, or the error when there is no such account of theirs.</summary>
-        private static IResult Owned(HttpRequest request, string contractAccountId, Func<Account, IResult> answer)
+        public static IResult Owned(HttpRequest request, string contractAccountId, Func<Account, IResult> answer)
         {
             var customer = Auth.Customer(request);
             if (customer == null) return Auth.NotSignedIn();

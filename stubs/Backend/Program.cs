@@ -84,6 +84,9 @@ namespace Backend
             BillingApi.Map(app);
             NotificationApi.Map(app);
             WebsiteApi.Map(app);
+            GuestSessionApi.Map(app);
+            PaymentApi.Map(app);
+            BillSettingsApi.Map(app);
 
             return app;
         }

@@ -45,6 +45,8 @@ namespace Backend
             LoadProfile(Path.Combine(dataFolder, "profile.json"));
             LoadNotifications(dataFolder);
             Sessions.Clear();
+            PaymentTokens.Clear();
+            DueDateChanges.Clear();
             Auth.NewKey();
             TokenLifetime = TimeSpan.FromHours(1);
         }

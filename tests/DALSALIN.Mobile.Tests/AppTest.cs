@@ -22,13 +22,14 @@ namespace DALSALIN.Mobile.Tests
     {
         public const string Password = "Sunshine#2026";
 
-        private WebApplication backend;
+        /// <summary>The backend stand-in of this test, started in-process.</summary>
+        protected WebApplication Backend { get; private set; }
         private readonly List<string> shown = new List<string>();
 
         public virtual async Task InitializeAsync()
         {
-            backend = Server.Create(new string[0]);
-            await backend.StartAsync();
+            Backend = Server.Create(new string[0]);
+            await Backend.StartAsync();
             NewPhone();
             DesktopHost.Output += Record;
         }
@@ -38,7 +39,8 @@ namespace DALSALIN.Mobile.Tests
             DesktopHost.Output -= Record;
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             DesktopHost.AlertAnswer = args => args.Cancel == null;
-            await backend.StopAsync();
+            await Backend.StopAsync();
+            await Backend.DisposeAsync();
             Store.Load();
         }
 

@@ -149,7 +149,7 @@ namespace DALSALIN.Mobile.Tests
         {
             await StartAsync();
             if (serversDown)
-                await ((WebApplication)typeof(AppTest).GetField("backend", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this)).StopAsync();
+                await Backend.StopAsync();
             var earlier = AppSession.SessionIDForUnauthenticated;
             Tap("LandingGuestPayment_AutoId");
             await WaitFor<MakePaymentUnauthenticatedPage>();

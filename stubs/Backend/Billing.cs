@@ -193,7 +193,7 @@ namespace Backend
         }
 
         /// <summary>The answer for an account of the signed-in customer, or the error when there is no such account of theirs.</summary>
-        private static IResult Owned(HttpRequest request, string contractAccountId, Func<Account, IResult> answer)
+        public static IResult Owned(HttpRequest request, string contractAccountId, Func<Account, IResult> answer)
         {
             var customer = Auth.Customer(request);
             if (customer == null) return Auth.NotSignedIn();
@@ -235,11 +235,13 @@ namespace Backend
             return last?.Action == "enroll" ? last.Amount : (double?)null;
         }
 
-        /// <summary>An account's activity: its bills, payments and budget billing changes.</summary>
+        /// <summary>An account's activity: its bills, payments, budget billing changes and payment arrangements made and cancelled.</summary>
         public static IEnumerable<Activity> History(Account account) =>
             account.Statements.Select(s => new Activity { Id = s.DocumentId, Type = "Bill due", Amount = AmountDueAt(account, s.StatementDate), ActivityDate = s.StatementDate, DueDate = s.DueDate })
             .Concat(account.Payments.Select(p => new Activity { Type = "Payment", Amount = p.Amount, ActivityDate = p.PostingDate, ActivityType = p.Method }))
-            .Concat(account.BudgetBilling.Select(e => new Activity { Type = "BudgetBill", Amount = e.Amount, ActivityDate = e.Date, ActivityType = e.Action }));
+            .Concat(account.BudgetBilling.Select(e => new Activity { Type = "BudgetBill", Amount = e.Amount, ActivityDate = e.Date, ActivityType = e.Action }))
+            .Concat(Store.Arrangements.Where(a => a.ContractAccountId == account.ContractAccountId).Select(a => new Activity { Id = a.Id.ToString(), Type = "PaymentArrangement", Amount = a.Total, ActivityDate = a.CreatedOn, ActivityType = "active" }))
+            .Concat(Store.Arrangements.Where(a => a.ContractAccountId == account.ContractAccountId && a.CancelledOn != null).Select(a => new Activity { Id = a.Id.ToString(), Type = "PaymentArrangement", Amount = a.Total, ActivityDate = a.CancelledOn.Value, ActivityType = "deactive" }));
 
         /// <summary>Whether bills went out in that month (yyyy-MM), so that an insert went with them.</summary>
         private static bool Inserted(string month) =>

@@ -84,6 +84,7 @@ namespace Backend
             BillingApi.Map(app);
             NotificationApi.Map(app);
             WebsiteApi.Map(app);
+            ArrangementApi.Map(app);
 
             return app;
         }

@@ -44,6 +44,7 @@ namespace Backend
             Accounts = customers.Accounts;
             LoadProfile(Path.Combine(dataFolder, "profile.json"));
             LoadNotifications(dataFolder);
+            LoadArrangements(Path.Combine(dataFolder, "arrangements.json"));
             Sessions.Clear();
             Auth.NewKey();
             TokenLifetime = TimeSpan.FromHours(1);

@@ -87,6 +87,7 @@ namespace Backend
             GuestSessionApi.Map(app);
             PaymentApi.Map(app);
             BillSettingsApi.Map(app);
+            ArrangementApi.Map(app);
 
             return app;
         }

@@ -80,6 +80,7 @@ namespace Backend
 
             Auth.Map(app);
             AccountApi.Map(app);
+            PremisesApi.Map(app);
 
             return app;
         }

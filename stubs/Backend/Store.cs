@@ -42,6 +42,7 @@ namespace Backend
             var customers = Read<CustomerData>(Path.Combine(dataFolder, "customers.json"));
             Customers = customers.Customers;
             Accounts = customers.Accounts;
+            LoadPremises(dataFolder);
             Sessions.Clear();
             TokenLifetime = TimeSpan.FromHours(1);
         }

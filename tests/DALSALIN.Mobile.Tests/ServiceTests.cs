@@ -1,0 +1,122 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Backend;
+using DALSALIN.Mobile.Host;
+using DALSALIN.Mobile.ViewModels;
+using DALSALIN.Mobile.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DALSALIN.Mobile.Tests
+{
+    /// <summary>Start, stop and move service for guests (the hubs) and the signed-in customer's premises.</summary>
+    public class ServiceTests : AppTest
+    {
+        [Theory]
+        [InlineData("StartServiceButtonAutoId", typeof(StartServiceLandingPage), "StartService", "/service-type", "https://www.utility.example/service-type")]
+        [InlineData("StopServiceButtonAutoId", typeof(StopServiceLandingPage), "StopService", "/service-info", "https://localhost:5443/service-id")]
+        [InlineData("MoveServiceButtonAutoId", typeof(MoveServiceLanding), "MoveService", "/service-info", "https://localhost:5443/service-info")]
+        public async Task AGuestIsSentToTheWebsiteOrToCreateAnAccount(string hubButton, Type landing, string prefix, string newServicePath, string existingCustomerUri)
+        {
+            await StartAsync();
+            Tap("LandingStartMoveStop_AutoId");
+            await WaitFor<StartMoveStopLandingPage>();
+            Tap(hubButton);
+            await Until(() => landing.IsInstanceOfType(Current), landing.Name);
+            var opened = Xamarin.Essentials.Launcher.OpenedUris.Count;
+
+            Tap(prefix + "GridGoToWebAutoId");
+            Tap(prefix + "NextButtonAutoId");
+            await Until(() => Xamarin.Essentials.Launcher.OpenedUris.Count == opened + 1, "the website");
+            Assert.Equal("https://localhost:5443" + newServicePath, Xamarin.Essentials.Launcher.OpenedUris.Last().OriginalString);
+
+            Tap(prefix + "GridCreateAccountAutoId");
+            Tap(prefix + "NextButtonAutoId");
+            Assert.True(DesktopHost.Run(() => (bool)((dynamic)Current.BindingContext).IsExistingAccountVisible));
+            Tap(prefix + "BtnGoToWebAutoId");
+            await Until(() => Xamarin.Essentials.Launcher.OpenedUris.Count == opened + 2, "the website");
+            Assert.Equal(existingCustomerUri, Xamarin.Essentials.Launcher.OpenedUris.Last().OriginalString);
+
+            Tap(prefix + "NextButtonAutoId");
+            Tap(prefix + "BtnCreateAccountAutoId");
+            await WaitFor<CreateAccountPage>();
+        }
+
+        [Fact]
+        public async Task AGuestWithAnOnlineAccountSignsInToManageTheirService()
+        {
+            await StartAsync();
+            Tap("LandingStartMoveStop_AutoId");
+            await WaitFor<StartMoveStopLandingPage>();
+            Tap("StartServiceButtonAutoId");
+            await WaitFor<StartServiceLandingPage>();
+            Tap("StartServiceGridSignInAutoId");
+            Tap("StartServiceNextButtonAutoId");
+            await WaitFor<SignInPage>();
+            Type("eUserName", "kim.hale");
+            Type("ePassword", Password);
+            Tap("SignIn_AutoId");
+
+            await WaitFor<ManageMyPremisesPage>();
+            await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count == 2, "the premises");
+        }
+
+        [Fact]
+        public async Task ManageMyServiceListsThePremisesAndEachActionOpensItsFlow()
+        {
+            await OpenPremisesAsync("kim.hale");
+
+            var premises = ViewModel<ManageMyPremisesViewModel>().PremisesModels;
+            Assert.Equal(new[] { "77 Orchard Rd, ", "410 Elm St, " }, premises.Select(p => p.Premisesaddress));
+            Assert.Equal(new[] { "#200000000501", "#200000000502" }, premises.Select(p => p.InstallaccountNumberWithHash));
+            Assert.Equal(new[] { false, true }, premises.Select(p => p.IsMoveInDateVisible));
+            Assert.Equal("Move in Date: " + DateTime.Today.AddDays(10).ToString("MM/dd/yyyy"), premises[1].MoveInDate);
+            Assert.Equal(new[] { "Stop Service", "Move Service", "Edit Mailing Address" }, premises[0].StartActionItem);
+            Assert.Equal(new[] { "Change Start Service Request", "Cancel Start Service Request", "Edit Mailing Address" }, premises[1].StartActionItem);
+
+            Choose(0, "Stop Service");
+            await WaitFor<StopServiceLeasedServiceInstallationPage>();
+            Assert.Equal(Utilities.WorkflowType.Stop, Utilities.StopServiceManager.StopServiceManagerInstance.Workflow);
+            await BackToPremisesAsync();
+            Choose(0, "Move Service");
+            await WaitFor<StopServiceLeasedServiceInstallationPage>();
+            Assert.Equal(Utilities.WorkflowType.Move, Utilities.StopServiceManager.StopServiceManagerInstance.Workflow);
+            await BackToPremisesAsync();
+            Choose(1, "Change Start Service Request");
+            await WaitFor<StartDateChangePage>();
+            await BackToPremisesAsync();
+            Choose(1, "Cancel Start Service Request");
+            await WaitFor<CancelStartServicePage>();
+            await BackToPremisesAsync();
+            Tap("ServiceLocation_AutoId");
+            await WaitFor<TenantOwnerPage>();
+        }
+
+        /// <summary>Signs in and opens Manage My Service from My Account, waiting for the premises.</summary>
+        private async Task OpenPremisesAsync(string username)
+        {
+            await SignInAsync(username);
+            Tap("MyAccount_AutoId");
+            await WaitFor<MyAccountPage>();
+            Tap("ManageMyPremises_AutoId");
+            await WaitFor<ManageMyPremisesPage>();
+            await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count > 0, "the premises");
+        }
+
+        private async Task BackToPremisesAsync()
+        {
+            OnMain(() => Current.Navigation.PopAsync());
+            await WaitFor<ManageMyPremisesPage>();
+            await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count > 0 && !ViewModel<ManageMyPremisesViewModel>().IsActivityInProgress, "the premises");
+        }
+
+        /// <summary>Picks an action for the n-th premise listed and taps its GO button.</summary>
+        private static void Choose(int premise, string action) => OnMain(() =>
+        {
+            var cell = (ViewCell)Find<ListView>("ServiceLocationList_AutoId").TemplatedItems[premise];
+            Descendants(cell.View).OfType<Picker>().Single().SelectedItem = action;
+            Descendants(cell.View).OfType<Button>().Single(b => b.AutomationId == "GO_AutoId").SendClicked();
+        });
+    }
+}

@@ -93,6 +93,48 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<TenantOwnerPage>();
         }
 
+        [Fact]
+        public async Task CancellingAPendingStartDropsItFromTheCustomersPremises()
+        {
+            await OpenPremisesAsync("kim.hale");
+            Choose(1, "Cancel Start Service Request");
+            await WaitFor<CancelStartServicePage>();
+            Assert.Equal("200000000502", ViewModel<CancelStartServiceViewModal>().AccountNumber);
+
+            Tap("CancelConfirmAuto_ID");
+            await WaitFor<CanelStartServiceConfirmationPage>();
+            Tap("CancelStartConfirmation_AutoId");
+
+            await WaitFor<ManageMyPremisesPage>();
+            await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count == 1, "the premises left");
+            Assert.Equal("#200000000501", ViewModel<ManageMyPremisesViewModel>().PremisesModels.Single().InstallaccountNumberWithHash);
+            Assert.Equal(new[] { "200000000501" }, Store.CustomerByUsername("kim.hale").Accounts);
+        }
+
+        [Fact]
+        public async Task ChangingAPendingStartMovesItsDate()
+        {
+            await OpenPremisesAsync("kim.hale");
+            Choose(1, "Change Start Service Request");
+            await WaitFor<StartDateChangePage>();
+            var model = ViewModel<StartDateChangeViewModel>();
+            await Until(() => model.Date.Count > 0, "the dates to choose from");
+            Assert.Equal(DateTime.Today.AddDays(1), model.ChangeStartServiceDateFrom);
+            Assert.Equal(DateTime.Today.AddDays(30), model.ChangeStartServiceDateTo);
+
+            var newDate = DateTime.Today.AddDays(20);
+            PickDate("ChangeStartDatePickerAID", newDate);
+            Tap("ChangeDateSubmitAuto_ID");
+
+            await WaitFor<ChangeStartServiceDateConfirmationPage>();
+            Assert.EndsWith(newDate.ToString("MM/dd/yyyy"), ViewModel<ChangeStartDateConfirmationViewModel>().ContentWithNewDate);
+            Assert.Equal(newDate.ToString("yyyy-MM-dd"), Store.Account("200000000502").StartDate);
+            Tap("ChangeConfirmation_AutoId");
+            await WaitFor<ManageMyPremisesPage>();
+            await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count == 2, "the premises");
+            Assert.Equal("Move in Date: " + newDate.ToString("MM/dd/yyyy"), ViewModel<ManageMyPremisesViewModel>().PremisesModels[1].MoveInDate);
+        }
+
         /// <summary>Signs in and opens Manage My Service from My Account, waiting for the premises.</summary>
         private async Task OpenPremisesAsync(string username)
         {
@@ -110,6 +152,15 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<ManageMyPremisesPage>();
             await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count > 0 && !ViewModel<ManageMyPremisesViewModel>().IsActivityInProgress, "the premises");
         }
+
+        /// <summary>Opens a date picker, picks the day and closes it.</summary>
+        private static void PickDate(string picker, DateTime day) => OnMain(() =>
+        {
+            var view = Find<DatePicker>(picker);
+            ((IVisualElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            view.Date = day;
+            ((IVisualElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+        });
 
         /// <summary>Picks an action for the n-th premise listed and taps its GO button.</summary>
         private static void Choose(int premise, string action) => OnMain(() =>

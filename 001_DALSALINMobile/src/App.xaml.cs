@@ -331,6 +331,7 @@ namespace DALSALIN.Mobile
             navigationService.Configure("NotificationsPage", typeof(NotificationsPage));
 
             navigationService.Configure("StartServiceLeasedServicesCustomerInformationPage", typeof(StartServiceLeasedServicesCustomerInformationPage));
+            navigationService.Configure("StartServiceCustomerInformationPage", typeof(StartServiceLeasedServicesCustomerInformationPage));
             // StartServiceMailingAddressPage
             navigationService.Configure("StartServiceMailingAddressPage",
                 typeof(StartServiceMailingAddressPage));

@@ -51,7 +51,7 @@ namespace Backend
             Premises = data.Premises;
             Holidays = data.Holidays;
             PersonalIdentifiers = data.PersonalIdentifiers;
-            Drafts = new List<Draft>();
+            Drafts = data.Drafts;
             MoveIns = new List<MoveIn>();
             MoveOuts = new List<MoveOut>();
             AuthorizedContacts = new List<JsonObject>();
@@ -70,6 +70,7 @@ namespace Backend
             public List<Premise> Premises { get; set; }
             public List<string> Holidays { get; set; }
             public List<PersonalIdentifier> PersonalIdentifiers { get; set; }
+            public List<Draft> Drafts { get; set; }
         }
     }
 
@@ -394,6 +395,18 @@ namespace Backend
                     ? chosen.Where(i => i.SecDepositAmt > 0).ToDictionary(i => i.InstallationId.ToString(), i => i.SecDepositAmt.ToString("0.00", CultureInfo.InvariantCulture))
                     : new Dictionary<string, string>();
                 return Results.Json(new { contractAccountId = number, depositsByContractId = deposits }, Store.Json);
+            });
+
+            // CustomerService.AddAuthorizedContactAsync: a person the customer lets act on the new account.
+            app.MapPost(Micro + "/customer/authorized-contact", (HttpRequest request, JsonObject body) =>
+            {
+                var account = OwnAccount(request, body?["contractAccountId"]?.ToString(), out var refused);
+                if (account == null) return refused;
+                var contact = body["authorizedContact"];
+                if (string.IsNullOrWhiteSpace(contact?["firstName"]?.ToString()) || string.IsNullOrWhiteSpace(contact?["lastName"]?.ToString()))
+                    return Results.Json(new { errorMessage = "Please enter the contact's first and last name." }, Store.Json);
+                Store.AuthorizedContacts.Add(body.DeepClone().AsObject());
+                return Results.Json(new { errorMessage = (string)null }, Store.Json);
             });
 
             // CustomerService.CancelMoveInAsync: cancels a pending start; the account is dropped from the customer's.

@@ -11,7 +11,7 @@ using Xunit;
 namespace DALSALIN.Mobile.Tests
 {
     /// <summary>Start, stop and move service for guests (the hubs) and the signed-in customer's premises.</summary>
-    public class ServiceTests : AppTest
+    public class ServiceTests : ServiceTest
     {
         [Theory]
         [InlineData("StartServiceButtonAutoId", typeof(StartServiceLandingPage), "StartService", "/service-type", "https://www.utility.example/service-type")]
@@ -134,9 +134,20 @@ namespace DALSALIN.Mobile.Tests
             await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count == 2, "the premises");
             Assert.Equal("Move in Date: " + newDate.ToString("MM/dd/yyyy"), ViewModel<ManageMyPremisesViewModel>().PremisesModels[1].MoveInDate);
         }
+    }
+
+    /// <summary>What a finger does on the start, stop and move pages: pick from lists and pickers, leave a field.</summary>
+    public abstract class ServiceTest : AppTest
+    {
+        /// <summary>A new phone: the app's one handler of saved applications (a static) is made anew too.</summary>
+        public override async Task InitializeAsync()
+        {
+            typeof(Models.ApplicationDraftsHandler).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            await base.InitializeAsync();
+        }
 
         /// <summary>Signs in and opens Manage My Service from My Account, waiting for the premises.</summary>
-        private async Task OpenPremisesAsync(string username)
+        protected async Task OpenPremisesAsync(string username)
         {
             await SignInAsync(username);
             Tap("MyAccount_AutoId");
@@ -146,7 +157,7 @@ namespace DALSALIN.Mobile.Tests
             await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count > 0, "the premises");
         }
 
-        private async Task BackToPremisesAsync()
+        protected async Task BackToPremisesAsync()
         {
             OnMain(() => Current.Navigation.PopAsync());
             await WaitFor<ManageMyPremisesPage>();
@@ -154,7 +165,7 @@ namespace DALSALIN.Mobile.Tests
         }
 
         /// <summary>Opens a date picker, picks the day and closes it.</summary>
-        private static void PickDate(string picker, DateTime day) => OnMain(() =>
+        protected static void PickDate(string picker, DateTime day) => OnMain(() =>
         {
             var view = Find<DatePicker>(picker);
             ((IVisualElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
@@ -163,11 +174,37 @@ namespace DALSALIN.Mobile.Tests
         });
 
         /// <summary>Picks an action for the n-th premise listed and taps its GO button.</summary>
-        private static void Choose(int premise, string action) => OnMain(() =>
+        protected static void Choose(int premise, string action) => OnMain(() =>
         {
             var cell = (ViewCell)Find<ListView>("ServiceLocationList_AutoId").TemplatedItems[premise];
             Descendants(cell.View).OfType<Picker>().Single().SelectedItem = action;
             Descendants(cell.View).OfType<Button>().Single(b => b.AutomationId == "GO_AutoId").SendClicked();
+        });
+        /// <summary>Opens a picker, picks the item and closes it.</summary>
+        protected static void Pick(string picker, string item) => OnMain(() =>
+        {
+            var view = Find<Picker>(picker);
+            ((IVisualElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            view.SelectedItem = item;
+            ((IVisualElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+        });
+
+        /// <summary>Types into an entry and leaves it for the next one.</summary>
+        protected static void TypeAndLeave(string entry, string text) => OnMain(() =>
+        {
+            var view = Find<Entry>(entry);
+            ((IVisualElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            view.Text = text;
+            ((IVisualElementController)view).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+        });
+
+        /// <summary>Taps the row of a list whose item matches.</summary>
+        protected static void TapRow<T>(string list, Func<T, bool> which) => OnMain(() =>
+        {
+            var view = Find<ListView>(list);
+            var index = view.ItemsSource.Cast<object>().ToList().FindIndex(item => item is T row && which(row));
+            var cell = (ViewCell)view.TemplatedItems[index];
+            foreach (var tap in cell.View.GestureRecognizers.OfType<TapGestureRecognizer>()) tap.SendTapped(cell.View);
         });
     }
 }

@@ -375,7 +375,7 @@ namespace DALSALIN.Mobile.ViewModels
                 {
                     try
                     {
-                        var personalIdentifierType = GetPersonalIdentifierEnum(this.SelectedPersonalIdentifier);
+                        var personalIdentifierType = GetPersonalIdentifierEnum(this.FirstExistingPI);
                         var isPIValidated = await this.customerService.ValidatePersonalIdentifierAsync(personalIdentifierType, this.PersonalIdentifierNumber.Value);
                         if (isPIValidated)
                         {

@@ -399,7 +399,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public async void IsApplicationResumed()
         {
-            if ((StartServiceManager.Instance != null) && (StartServiceManager.Instance.ResidentialInformation != null))
+            if ((StartServiceManager.Instance != null) && !string.IsNullOrEmpty(StartServiceManager.Instance.ResidentialInformation?.EmailAddress))
             {
                 try
                 {

@@ -35,13 +35,13 @@ namespace DALSALIN.Mobile.Views
         #endregion
 
         #region Overridden methods
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
 
             try
             {
-                startServiceStartDateRenewableViewModel.OnLoadAsync().Wait();
+                await startServiceStartDateRenewableViewModel.OnLoadAsync();
                 startServiceStartDateRenewableViewModel.VerifiedStartDate.Value = string.Empty;
                 startServiceStartDateRenewableViewModel.IsFormValid = false;
                 startServiceStartDateRenewableViewModel.SetDefaultDate();

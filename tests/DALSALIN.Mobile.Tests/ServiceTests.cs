@@ -134,6 +134,21 @@ namespace DALSALIN.Mobile.Tests
             await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count == 2, "the premises");
             Assert.Equal("Move in Date: " + newDate.ToString("MM/dd/yyyy"), ViewModel<ManageMyPremisesViewModel>().PremisesModels[1].MoveInDate);
         }
+
+        [Fact]
+        public async Task APendingStartCannotBeChangedToTheDateItHas()
+        {
+            await OpenPremisesAsync("kim.hale");
+            Choose(1, "Change Start Service Request");
+            await WaitFor<StartDateChangePage>();
+            await Until(() => ViewModel<StartDateChangeViewModel>().Date.Count > 0, "the dates to choose from");
+
+            PickDate("ChangeStartDatePickerAID", DateTime.Today.AddDays(10));
+            Tap("ChangeDateSubmitAuto_ID");
+
+            await Until(() => Alerts.Any(a => a.Contains("The new date is same as old date.")), "the same-date alert");
+            Assert.Equal(DateTime.Today.AddDays(10).ToString("yyyy-MM-dd"), Store.Account("200000000502").StartDate);
+        }
     }
 
     /// <summary>What a finger does on the start, stop and move pages: pick from lists and pickers, leave a field.</summary>
@@ -144,6 +159,23 @@ namespace DALSALIN.Mobile.Tests
         {
             typeof(Models.ApplicationDraftsHandler).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             await base.InitializeAsync();
+        }
+
+        /// <summary>
+        /// The app that ran is gone: its view models no longer answer the messages of the next one (MessagingCenter is one
+        /// for the process, and several HomeViewModels passing "SelectedAccountChanged" on to each other never stop).
+        /// </summary>
+        public override async Task DisposeAsync()
+        {
+            await base.DisposeAsync();
+            OnMain(() =>
+            {
+                var all = (System.Collections.IDictionary)typeof(MessagingCenter).GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MessagingCenter.Instance);
+                foreach (System.Collections.IList subscriptions in all.Values)
+                    for (var i = subscriptions.Count - 1; i >= 0; i--)
+                        if (((WeakReference)subscriptions[i].GetType().GetProperty("Subscriber").GetValue(subscriptions[i])).Target != DesktopHost.Loop)
+                            subscriptions.RemoveAt(i);
+            });
         }
 
         /// <summary>Signs in and opens Manage My Service from My Account, waiting for the premises.</summary>

@@ -46,11 +46,12 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<StartServiceMailingServiceNavigationPage>();
             await Until(() => !string.IsNullOrEmpty(ViewModel<StartServiceMailingServiceNavigationPageVM>().CompleteAddress), "the mailing address on file");
             Toggle("UpdateMailingAddressSwitchAID", true);
+            // The mailing address page fills itself in from the application once its states and countries are in
+            // (with a new list of regions): the customer types after that.
+            var mailing = DesktopHost.Run(() => App.Locator.StartServiceMailingAddressViewModel);
+            var regions = DesktopHost.Run(() => mailing.DeliveryRegions);
             Tap("MalingAddressLandingScreenNextButtonAID");
             await WaitFor<StartServiceMailingAddressPage>();
-            var mailing = ViewModel<StartServiceMailingAddressViewModel>();
-            // The page fills itself in from the application once the states and countries are in (a new list of regions).
-            var regions = DesktopHost.Run(() => mailing.DeliveryRegions);
             await Until(() => mailing.DeliveryRegions != regions, "the page to settle");
             Type("MailingAddressStreetAID", "PO Box 4410");
             Type("MailingAddressCityAID", "Everett");

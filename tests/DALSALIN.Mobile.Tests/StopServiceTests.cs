@@ -110,6 +110,23 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<StopServiceDateSelectionPage>();
         }
 
+        [Theory]
+        [InlineData(null, null, false, 0)]
+        [InlineData("X", null, false, 1)]
+        [InlineData(null, "X", true, 0)]
+        [InlineData("X", "X", true, 1)]
+        public void StreetLightsLeadToTheIntoLightPageAndLeasesToTheLeasedEquipmentPage(string lease, string streetLight, bool intoLight, int leased)
+        {
+            var installations = new System.Collections.Generic.List<Installation>
+            {
+                new Installation { InstallationId = 1, DivisionId = "10" },
+                new Installation { InstallationId = 2, DivisionId = "10", Lease = lease, StreetLight = streetLight },
+            };
+
+            Assert.Equal(intoLight, new Validation.IntoLightPageValidation().CanStopFlowNavigateToIntoLightPage(installations));
+            Assert.Equal(leased, new Validation.LeasedServiceAvailabilityValidation().GetInstallationOfLeasedAndInCustomerName(installations, "200000000011").Count);
+        }
+
         [Fact]
         public async Task AFullyDisconnectedPremiseCannotBeStoppedOrMovedOnline()
         {

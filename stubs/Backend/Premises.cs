@@ -282,6 +282,37 @@ namespace Backend
                 }, Store.Json);
             });
 
+            // AddressService.GetAddressSuggestions (no token): the served addresses every typed word begins a word of, in
+            // the search service's answer. The query is CloudSearch's "(word |word*) ..." as AddressService.GetCloudSearchQuery writes it.
+            app.MapGet(Micro + "/address/service/search", (string q) =>
+            {
+                var words = System.Text.RegularExpressions.Regex.Matches(q ?? "", @"\(([^ |()]+) \|").Select(m => m.Groups[1].Value.ToUpperInvariant()).ToList();
+                var hits = Store.Premises.Where(p => words.Count > 0 && words.All(word =>
+                        $"{p.ServiceAddress.Line1} {p.ServiceAddress.Line2} {p.ServiceAddress.City}".ToUpperInvariant()
+                            .Split(' ', StringSplitOptions.RemoveEmptyEntries).Any(part => part.StartsWith(word))))
+                    .Take(10)
+                    .Select(p =>
+                    {
+                        var address = p.ServiceAddress;
+                        var house = address.Line1.Split(' ')[0];
+                        return new
+                        {
+                            id = p.PremiseId.ToString(),
+                            fields = new
+                            {
+                                house,
+                                street = address.Line1.Substring(house.Length).Trim(),
+                                city = address.City,
+                                state = address.State,
+                                postal = address.PostalCode,
+                                unit = address.Line2,
+                                full_address = $"{address.Line1} {address.Line2}".Trim() + $", {address.City}, {address.State} {address.PostalCode}",
+                            },
+                        };
+                    });
+                return Results.Json(new { hits = new { hit = hits } }, Store.Json);
+            });
+
             // CustomerService.GetInvalidServiceDatesAsync: the days in the range no crew can reconnect service
             // (weekends and the utility's holidays).
             app.MapGet(Micro + "/customer/invalid-movein-dates", (HttpRequest request, DateTime dateFrom, DateTime dateTo) =>

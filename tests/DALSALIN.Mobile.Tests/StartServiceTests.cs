@@ -83,6 +83,7 @@ namespace DALSALIN.Mobile.Tests
             Tap("StartServiceSummarySubmitAID");
 
             await WaitFor<StartServiceConfirmationPage>();
+            Assert.DoesNotContain(Alerts, a => a.Contains("We had trouble making the following changes"));
             var moveIn = Store.MoveIns.Single();
             Assert.Equal($"Your account number is: {moveIn.ContractAccountId}", ViewModel<StartServiceConfirmationPageViewModel>().ContractAccountNumber);
             Assert.Equal(("Owner", StartDay), (moveIn.CustomerRole, moveIn.MoveInDate));
@@ -138,6 +139,25 @@ namespace DALSALIN.Mobile.Tests
             Tap("ServiceAddressValidateAID");
             await Until(() => Alerts.Any(a => a.Contains("Not finding the address")), "the not-found alert");
             Assert.Empty(address.ServiceAddressItems);
+        }
+
+        [Fact]
+        public async Task TypingAStreetSuggestsTheAddressesServedAndPickingOneFillsTheRest()
+        {
+            await OpenPremisesAsync("kim.hale");
+            Tap("ServiceLocation_AutoId");
+            await WaitFor<TenantOwnerPage>();
+            Tap("grdTenant_AutoId");
+            Tap("btnTenantOwnerNext_AutoId");
+            await WaitFor<StartServiceServiceAddressPage>();
+            var address = ViewModel<StartServiceServiceAddressViewModel>();
+
+            Type("ServiceAddressStreetAID", "1200 Map");
+
+            await Until(() => address.IsAddressSuggestionsShowing, "the suggestions");
+            Assert.Equal(new[] { "1200 Maple Ave, Everett, WA 98201", "1200 Maple Ave Unit B, Everett, WA 98201" }, address.ServiceAddressSuggestionList);
+            OnMain(() => Find<ListView>("ServiceAddressSuggestionsAID").SelectedItem = address.ServiceAddressSuggestionList[1]);
+            Assert.Equal(("1200 Maple Ave", "Unit B", "Everett", "98201"), (address.Line1.Value, address.Line2.Value, address.City.Value, address.ZipCode.Value));
         }
 
         [Theory]

@@ -206,12 +206,12 @@ namespace Backend
             });
 
             // AddressService.MailingValidateAddress: {address1, address2, city, postalCode, stateOrProvince, country}.
-            // A deliverable US address comes back standardized; any other answers 404.
+            // A deliverable US address (a house number and street, or a PO box) comes back standardized; any other answers 404.
             app.MapPost("/micro/v1.0/address/mailing/validate", (MailingAddress body) =>
             {
                 var street = Regex.Replace(body?.Address1 ?? string.Empty, @"\s+", " ").Trim();
                 var zip = Regex.Match(body?.PostalCode ?? string.Empty, @"^(\d{5})(-?\d{4})?$");
-                if (!Regex.IsMatch(street, @"^\d+\s+\S") || string.IsNullOrWhiteSpace(body.City) || !zip.Success
+                if (!Regex.IsMatch(street, @"^(\d+\s+\S|P\.?\s?O\.?\s+Box\s+\d+)", RegexOptions.IgnoreCase) || string.IsNullOrWhiteSpace(body.City) || !zip.Success
                     || body.Country != "US" || !Store.States.ContainsKey(body.StateOrProvince ?? string.Empty))
                     return Auth.Error(404, "Your mailing address is invalid. Please try again.");
                 return Results.Json(new

@@ -88,6 +88,7 @@ namespace Backend
             PaymentApi.Map(app);
             BillSettingsApi.Map(app);
             ArrangementApi.Map(app);
+            PremisesApi.Map(app);
 
             return app;
         }

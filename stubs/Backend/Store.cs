@@ -45,6 +45,7 @@ namespace Backend
             LoadProfile(Path.Combine(dataFolder, "profile.json"));
             LoadNotifications(dataFolder);
             LoadArrangements(Path.Combine(dataFolder, "arrangements.json"));
+            LoadPremises(dataFolder);
             Sessions.Clear();
             PaymentTokens.Clear();
             DueDateChanges.Clear();

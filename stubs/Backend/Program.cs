@@ -75,11 +75,10 @@ namespace Backend
             // Micro API health ping (GeneralInformationService.PingMicroserviceHealthCheck): only the status and time are read.
             app.MapGet("/micro/v1.0/inbound/ping", () => Results.Ok());
 
-            // Outage events (OutageService.GetOutageEventsAsync, read by the outage timer from the start on).
-            app.MapGet("/micro/v1.0/outage/event", () => Results.Json(Store.OutageEvents));
-
             Auth.Map(app);
             AccountApi.Map(app);
+            OutageApi.Map(app);
+            GuestSessionApi.Map(app);
 
             return app;
         }

@@ -22,9 +22,6 @@ namespace Backend
         /// <summary>Sitecore content items, flat, as the item service returns them.</summary>
         public static List<JsonObject> SitecoreItems { get; set; }
 
-        /// <summary>Outage events (the micro API's outage/event), as the app's Models/OutageEvents.</summary>
-        public static JsonObject OutageEvents { get; set; }
-
         /// <summary>Puts back the seeded data from the data folder beside the assembly.</summary>
         public static void Load()
         {
@@ -38,7 +35,7 @@ namespace Backend
             var sitecore = JsonSerializer.Deserialize<SitecoreData>(File.ReadAllText(Path.Combine(dataFolder, "sitecore.json")));
             SitecoreQueries = sitecore.Queries;
             SitecoreItems = sitecore.Items;
-            OutageEvents = JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "outages.json"))).AsObject();
+            LoadOutages(dataFolder);
             var customers = Read<CustomerData>(Path.Combine(dataFolder, "customers.json"));
             Customers = customers.Customers;
             Accounts = customers.Accounts;

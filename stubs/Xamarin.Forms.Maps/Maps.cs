@@ -33,12 +33,17 @@ namespace Xamarin.Forms.Maps
 
     public sealed class MapSpan
     {
-        MapSpan(Distance radius) => Radius = radius;
+        MapSpan(Position center, Distance radius)
+        {
+            Center = center;
+            Radius = radius;
+        }
+
+        public Position Center { get; }
 
         public Distance Radius { get; }
 
-        // The app never reads the centre back, so only the radius is kept.
-        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan(radius);
+        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan(center, radius);
     }
 
     // Values as in the real enum.
@@ -108,9 +113,11 @@ namespace Xamarin.Forms.Maps
 
     public class Geocoder
     {
-        // No geocoding service is reachable from here, so no address ever resolves.
+        // No geocoding service is reachable from here: an address resolves only where a host or test has placed it.
+        public static IDictionary<string, Position> Places { get; } = new Dictionary<string, Position>(StringComparer.OrdinalIgnoreCase);
+
         public Task<IEnumerable<Position>> GetPositionsForAddressAsync(string address) =>
-            Task.FromResult(Enumerable.Empty<Position>());
+            Task.FromResult(Places.TryGetValue(address ?? string.Empty, out var position) ? new[] { position } : Enumerable.Empty<Position>());
     }
 }
 

@@ -249,7 +249,7 @@ namespace DALSALIN.Mobile.ViewModels
         /// <returns>Navigates to the outage confirmation page</returns>
         public async Task NavigateToSigninAsync()
         {
-            await this.navigationService.NavigateToAsync("ConfirmationOutagePage");
+            await this.navigationService.NavigateToAsync("ConfirmationOutagePage", this.CompleteAddress);
         }
 
         /// <summary>

@@ -188,7 +188,7 @@ namespace DALSALIN.Mobile.Views
 
         private void LegendView_Tapped(object sender, EventArgs e)
         {
-            slListView.IsVisible = outageMap.IsVisible = slLegendViewContent.IsVisible = false;
+            slListView.IsVisible = outageMap.IsVisible = slListViewContent.IsVisible = false;
             slLegendViewContent.IsVisible = slMapView.IsVisible = true;
 
             searchGridName.IsVisible = false;

@@ -75,9 +75,6 @@ namespace Backend
             // Micro API health ping (GeneralInformationService.PingMicroserviceHealthCheck): only the status and time are read.
             app.MapGet("/micro/v1.0/inbound/ping", () => Results.Ok());
 
-            // Outage events (OutageService.GetOutageEventsAsync, read by the outage timer from the start on).
-            app.MapGet("/micro/v1.0/outage/event", () => Results.Json(Store.OutageEvents));
-
             Auth.Map(app);
             AccountApi.Map(app);
             ProfileApi.Map(app);
@@ -89,6 +86,7 @@ namespace Backend
             BillSettingsApi.Map(app);
             ArrangementApi.Map(app);
             PremisesApi.Map(app);
+            OutageApi.Map(app);
 
             return app;
         }

@@ -37,9 +37,12 @@ namespace DALSALIN.Mobile.Tests
             OnMain(() => TimerManager.TimerManagerInstance.StopTimerActivities());
             OnMain(DropEarlierSubscriptions);
             SimpleIoc.Default.Reset();
-            foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(TimerManager), "timerManagerInstance") })
+            foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(TimerManager), "timerManagerInstance"), (typeof(Models.ApplicationDraftsHandler), "instance") })
                 field.Item1.GetField(field.Item2, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(AppSession).TypeInitializer.Invoke(null, null);
+            // AppSession's statics as a new process has them: its lists empty, the rest unset.
+            foreach (var field in typeof(AppSession).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+                field.SetValue(null, field.FieldType.IsValueType || (field.FieldType != typeof(string) && typeof(System.Collections.IEnumerable).IsAssignableFrom(field.FieldType))
+                    ? Activator.CreateInstance(field.FieldType) : null);
             var app = DesktopHost.Start();
             for (var i = 0; i < 300; i++)
             {
@@ -55,7 +58,7 @@ namespace DALSALIN.Mobile.Tests
         /// messages, e.g. each earlier HomeViewModel taking up every "SelectedAccountChanged". The app's subscribers go;
         /// the host's and a test's own stay.
         /// </summary>
-        private static void DropEarlierSubscriptions()
+        internal static void DropEarlierSubscriptions()
         {
             var subscriptions = (System.Collections.IDictionary)typeof(MessagingCenter)
                 .GetField("_subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MessagingCenter.Instance);

@@ -36,6 +36,13 @@ namespace DALSALIN.Mobile.Tests
 
         public virtual async Task DisposeAsync()
         {
+            // The page shown finishes loading first: its view model would go on writing into the next test's phone.
+            for (var i = 0; i < 50 && DesktopHost.Run(() => Current?.BindingContext is ExtendedViewModelBase model && model.IsActivityInProgress); i++)
+                await Task.Delay(100);
+            AppFixture.OnMain(AppFixture.DropEarlierSubscriptions);
+            DesktopHost.PushToken = null;
+            DesktopHost.NotificationsEnabled = true;
+            Xamarin.Forms.Maps.Geocoder.Places.Clear();
             DesktopHost.Output -= Record;
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             DesktopHost.AlertAnswer = args => args.Cancel == null;
@@ -75,7 +82,7 @@ namespace DALSALIN.Mobile.Tests
         protected static Task<Page> StartAsync() => AppFixture.StartAsync();
 
         /// <summary>The page on top of the app's navigation.</summary>
-        protected static Page Current => DesktopHost.Run(() => (DesktopHost.App.MainPage as NavigationPage)?.CurrentPage ?? DesktopHost.App.MainPage);
+        protected static Page Current => DesktopHost.Run(() => (DesktopHost.App?.MainPage as NavigationPage)?.CurrentPage ?? DesktopHost.App?.MainPage);
 
         protected static T ViewModel<T>() => (T)DesktopHost.Run(() => Current.BindingContext);
 

@@ -17,14 +17,6 @@ namespace DALSALIN.Mobile.Tests
     /// <summary>Payment arrangements from the Bill tab: eligibility, create, view and cancel, against the backend stand-in.</summary>
     public class ArrangementTests : AppTest
     {
-        /// <summary>Lets the page shown finish loading before the next test's new phone.</summary>
-        public override async Task DisposeAsync()
-        {
-            for (var i = 0; i < 50 && DesktopHost.Run(() => Current?.BindingContext is ExtendedViewModelBase model && model.IsActivityInProgress); i++)
-                await Task.Delay(100);
-            await base.DisposeAsync();
-        }
-
         private static string Shows(string id) => DesktopHost.Run(() => Find<Label>(id).Text);
 
         private static string Day(DateTime date, string format = "dddd, MMM d") => date.ToString(format, new CultureInfo("en-US"));

@@ -15,17 +15,6 @@ namespace DALSALIN.Mobile.Tests
     /// <summary>Home, My Account, switching accounts, the Bill tab, bill PDFs and account history, against the backend stand-in.</summary>
     public class HomeAndBillTests : AppTest
     {
-        /// <summary>
-        /// Lets the page shown finish loading (up to 5 s) before the next test's new phone: its view model would go on
-        /// writing this test's account into that phone's settings.
-        /// </summary>
-        public override async Task DisposeAsync()
-        {
-            for (var i = 0; i < 50 && DesktopHost.Run(() => Current?.BindingContext is ExtendedViewModelBase model && model.IsActivityInProgress); i++)
-                await Task.Delay(100);
-            await base.DisposeAsync();
-        }
-
         private static string Shows(string id) => DesktopHost.Run(() => Find<Label>(id).Text);
 
         private static string Day(DateTime date, string format) => date.ToString(format, new CultureInfo("en-US"));

@@ -14,13 +14,6 @@ namespace DALSALIN.Mobile.Tests
     /// <summary>Notification preferences (NotificationsPage) and push enrolment, against the backend stand-in.</summary>
     public class NotificationTests : AppTest
     {
-        public override async Task DisposeAsync()
-        {
-            DesktopHost.PushToken = null;
-            DesktopHost.NotificationsEnabled = true;
-            await base.DisposeAsync();
-        }
-
         private static Preference Saved(string account, string type, string channel) =>
             Store.Preferences[account].Single(p => p.PreferenceType == type && p.Channel == channel);
 

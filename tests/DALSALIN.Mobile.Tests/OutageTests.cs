@@ -18,25 +18,6 @@ namespace DALSALIN.Mobile.Tests
     /// <summary>The outage map, subscribing to an outage, reporting one signed in and as a guest, storm mode and the outage banners on Home.</summary>
     public class OutageTests : AppTest
     {
-        /// <summary>
-        /// AppSession's outage lists outlive a start here (AppFixture's TypeInitializer.Invoke does not run its
-        /// initializers again), so each test begins with them empty, as on a new phone.
-        /// </summary>
-        public override Task InitializeAsync()
-        {
-            AppSession.UserOutageMapEvents.Clear();
-            AppSession.ActiveOutagesNotifications.Clear();
-            AppSession.UserDeletedNotifications.Clear();
-            AppSession.UsagePoints.Clear();
-            return base.InitializeAsync();
-        }
-
-        public override async Task DisposeAsync()
-        {
-            Geocoder.Places.Clear();
-            await base.DisposeAsync();
-        }
-
         [Fact]
         public async Task TheOutageMapShowsEachOutageAsAPinWithItsDetailsAListAndTheLinks()
         {

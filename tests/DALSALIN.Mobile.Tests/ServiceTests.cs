@@ -154,30 +154,6 @@ namespace DALSALIN.Mobile.Tests
     /// <summary>What a finger does on the start, stop and move pages: pick from lists and pickers, leave a field.</summary>
     public abstract class ServiceTest : AppTest
     {
-        /// <summary>A new phone: the app's one handler of saved applications (a static) is made anew too.</summary>
-        public override async Task InitializeAsync()
-        {
-            typeof(Models.ApplicationDraftsHandler).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            await base.InitializeAsync();
-        }
-
-        /// <summary>
-        /// The app that ran is gone: its view models no longer answer the messages of the next one (MessagingCenter is one
-        /// for the process, and several HomeViewModels passing "SelectedAccountChanged" on to each other never stop).
-        /// </summary>
-        public override async Task DisposeAsync()
-        {
-            await base.DisposeAsync();
-            OnMain(() =>
-            {
-                var all = (System.Collections.IDictionary)typeof(MessagingCenter).GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MessagingCenter.Instance);
-                foreach (System.Collections.IList subscriptions in all.Values)
-                    for (var i = subscriptions.Count - 1; i >= 0; i--)
-                        if (((WeakReference)subscriptions[i].GetType().GetProperty("Subscriber").GetValue(subscriptions[i])).Target != DesktopHost.Loop)
-                            subscriptions.RemoveAt(i);
-            });
-        }
-
         /// <summary>Signs in and opens Manage My Service from My Account, waiting for the premises.</summary>
         protected async Task OpenPremisesAsync(string username)
         {

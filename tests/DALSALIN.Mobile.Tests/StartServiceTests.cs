@@ -122,13 +122,7 @@ namespace DALSALIN.Mobile.Tests
         [Fact]
         public async Task AnAddressMustBeCompleteAndServed()
         {
-            await OpenPremisesAsync("kim.hale");
-            Tap("ServiceLocation_AutoId");
-            await WaitFor<TenantOwnerPage>();
-            Tap("grdTenant_AutoId");
-            Tap("btnTenantOwnerNext_AutoId");
-            await WaitFor<StartServiceServiceAddressPage>();
-            var address = ViewModel<StartServiceServiceAddressViewModel>();
+            var address = await OpenServiceAddressAsTenantAsync();
 
             Tap("ServiceAddressValidateAID");
             Assert.Contains(Constants.AddressRequiredMessage, address.Line1.Errors);
@@ -144,13 +138,7 @@ namespace DALSALIN.Mobile.Tests
         [Fact]
         public async Task TypingAStreetSuggestsTheAddressesServedAndPickingOneFillsTheRest()
         {
-            await OpenPremisesAsync("kim.hale");
-            Tap("ServiceLocation_AutoId");
-            await WaitFor<TenantOwnerPage>();
-            Tap("grdTenant_AutoId");
-            Tap("btnTenantOwnerNext_AutoId");
-            await WaitFor<StartServiceServiceAddressPage>();
-            var address = ViewModel<StartServiceServiceAddressViewModel>();
+            var address = await OpenServiceAddressAsTenantAsync();
 
             Type("ServiceAddressStreetAID", "1200 Map");
 
@@ -317,6 +305,18 @@ namespace DALSALIN.Mobile.Tests
                 Assert.Equal(System.Net.HttpStatusCode.OK, page.StatusCode);
                 Assert.Contains("615 Cascade View Dr Snohomish is ready to continue", await page.Content.ReadAsStringAsync());
             }
+        }
+
+        /// <summary>Kim starts service from Manage My Service as a tenant: the service address page.</summary>
+        private async Task<StartServiceServiceAddressViewModel> OpenServiceAddressAsTenantAsync()
+        {
+            await OpenPremisesAsync("kim.hale");
+            Tap("ServiceLocation_AutoId");
+            await WaitFor<TenantOwnerPage>();
+            Tap("grdTenant_AutoId");
+            Tap("btnTenantOwnerNext_AutoId");
+            await WaitFor<StartServiceServiceAddressPage>();
+            return ViewModel<StartServiceServiceAddressViewModel>();
         }
 
         /// <summary>Signs in, starts service from Manage My Service and finds the address, up to its installations.</summary>

@@ -195,10 +195,16 @@ namespace Backend
         /// <summary>The answer for an account of the signed-in customer, or the error when there is no such account of theirs.</summary>
         public static IResult Owned(HttpRequest request, string contractAccountId, Func<Account, IResult> answer)
         {
+            var account = OwnAccount(request, contractAccountId, out var refused);
+            return account == null ? refused : answer(account);
+        }
+
+        /// <summary>The signed-in customer's account of this number, or null with the answer that refuses it.</summary>
+        public static Account OwnAccount(HttpRequest request, string contractAccountId, out IResult refused)
+        {
             var customer = Auth.Customer(request);
-            if (customer == null) return Auth.NotSignedIn();
-            var account = customer.Accounts.Contains(contractAccountId?.Trim()) ? Store.Account(contractAccountId) : null;
-            return account == null ? Auth.Error(404, "We couldn't find that account.") : answer(account);
+            refused = customer == null ? Auth.NotSignedIn() : Auth.Error(404, "We couldn't find that account.");
+            return customer != null && customer.Accounts.Contains(contractAccountId?.Trim()) ? Store.Account(contractAccountId) : null;
         }
 
         /// <summary>What was owed just after the given day: the bills issued up to it less the payments posted up to it.</summary>

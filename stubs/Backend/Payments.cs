@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Security.Cryptography;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -75,7 +74,7 @@ namespace Backend
                 if (!Actions.TryGetValue(action, out var title)) return Page(404, "Paymentus", "This page was not found.", null);
                 var paid = Paid(authToken);
                 if (paid == null || paid.Guest) return Page(401, title, "Your payment session has expired. Please start again from the app.", null);
-                var autoPay = action == "makepayment" ? "" : $"<p>AutoPay on account {Html(paid.SelectedAccount)}: {(Store.Account(paid.SelectedAccount).AutoPay ? "on" : "off")}</p>";
+                var autoPay = action == "makepayment" ? "" : $"<p>AutoPay on account {WebsiteApi.Html(paid.SelectedAccount)}: {(Store.Account(paid.SelectedAccount).AutoPay ? "on" : "off")}</p>";
                 return Page(200, title, autoPay + Balances(paid), $"https://{request.Host}/paymentus/close/{SignedInClose}");
             });
 
@@ -102,15 +101,11 @@ namespace Backend
 
         /// <summary>Each account the token pays with its balance and due date, the selected one first.</summary>
         private static string Balances(PaymentToken paid) => string.Concat(paid.Accounts.OrderBy(a => a != paid.SelectedAccount).Select(Store.Account).Select(account =>
-            $"<p>Account {Html(account.ContractAccountId)}, {Html(account.ServiceAddress?.Line1)}: amount due ${account.Balance:0.00}, due {BillingApi.DueDate(account):MM/dd/yyyy}</p>"))
+            $"<p>Account {WebsiteApi.Html(account.ContractAccountId)}, {WebsiteApi.Html(account.ServiceAddress?.Line1)}: amount due ${account.Balance:0.00}, due {BillingApi.DueDate(account):MM/dd/yyyy}</p>"))
             + "<p>No payment is made on this page.</p>";
 
-        private static string Html(string text) => WebUtility.HtmlEncode(text);
-
-        private static IResult Page(int status, string title, string body, string close) => Results.Content(
-            $"<!DOCTYPE html><html><head><title>{Html(title)}</title></head><body><h1>{Html(title)}</h1>{body}"
-            + (close == null ? "" : $"<p><a id=\"close\" href=\"{close}\">Close</a></p>") + "</body></html>",
-            "text/html", statusCode: status);
+        private static IResult Page(int status, string title, string body, string close) =>
+            WebsiteApi.Page(status, title, body + (close == null ? "" : $"<p><a id=\"close\" href=\"{close}\">Close</a></p>"));
     }
 
     /// <summary>The app's PaymentTokenRequest.</summary>

@@ -198,7 +198,7 @@ namespace Backend
             // service can be stopped (an active account) or a pending start moved to. MinValue: not allowed.
             app.MapGet(Micro + "/account/{acct}/contractitems", (HttpRequest request, string acct) =>
             {
-                var account = OwnAccount(request, acct, out var refused);
+                var account = BillingApi.OwnAccount(request, acct, out var refused);
                 if (account == null) return refused;
                 var premise = Store.PremiseOf(acct);
                 if (premise == null) return Results.Json(new { contractItems = new object[0] }, Store.Json);
@@ -392,7 +392,7 @@ namespace Backend
             // CustomerService.AddAuthorizedContactAsync: a person the customer lets act on the new account.
             app.MapPost(Micro + "/customer/authorized-contact", (HttpRequest request, JsonObject body) =>
             {
-                var account = OwnAccount(request, body?["contractAccountId"]?.ToString(), out var refused);
+                var account = BillingApi.OwnAccount(request, body?["contractAccountId"]?.ToString(), out var refused);
                 if (account == null) return refused;
                 var contact = body["authorizedContact"];
                 if (string.IsNullOrWhiteSpace(contact?["firstName"]?.ToString()) || string.IsNullOrWhiteSpace(contact?["lastName"]?.ToString()))
@@ -404,7 +404,7 @@ namespace Backend
             // CustomerService.CancelMoveInAsync: cancels a pending start; the account is dropped from the customer's.
             app.MapPost(Micro + "/customer/cancelmovein", (HttpRequest request, ContractRequest body) =>
             {
-                var account = OwnAccount(request, body?.ContractId, out var refused);
+                var account = BillingApi.OwnAccount(request, body?.ContractId, out var refused);
                 if (account == null) return refused;
                 if (!(Day(account.StartDate) > DateTime.Today))
                     return Results.Json(new { success = false, statusMessage = "Service has already started at this address, so the request can't be cancelled." }, Store.Json);
@@ -417,7 +417,7 @@ namespace Backend
             // CustomerService.ChangeMoveInAsync: moves a pending start to another day within the window.
             app.MapPost(Micro + "/customer/change-movein-date/{acct}", (HttpRequest request, string acct, ChangeRequest body) =>
             {
-                var account = OwnAccount(request, acct, out var refused);
+                var account = BillingApi.OwnAccount(request, acct, out var refused);
                 if (account == null) return refused;
                 if (!(Day(account.StartDate) > DateTime.Today))
                     return Results.Json(new { success = false, statusMessage = "Service has already started at this address." }, Store.Json);
@@ -435,7 +435,7 @@ namespace Backend
             // CustomerService.MoveOutStopServiceAsync: stops service on the account at the date; the final bill follows.
             app.MapPost(Micro + "/customer/moveout-stop-service", (HttpRequest request, MoveOutRequest body) =>
             {
-                var account = OwnAccount(request, body?.ContractAccountId.ToString(), out var refused);
+                var account = BillingApi.OwnAccount(request, body?.ContractAccountId.ToString(), out var refused);
                 if (account == null) return refused;
                 if (Day(account.StopDate) != null || Day(account.StartDate) > DateTime.Today)
                     return Auth.Error(400, "Service at this address can't be stopped online. Please call Customer Service at 1-800-555-0100.");
@@ -624,13 +624,6 @@ namespace Backend
             day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday && !Store.Holidays.Contains(day.ToString("MM-dd"));
 
         /// <summary>The signed-in customer's account with this number, or null and the answer refusing it.</summary>
-        private static Account OwnAccount(HttpRequest request, string acct, out IResult refused)
-        {
-            var customer = Auth.Customer(request);
-            refused = customer == null ? Auth.NotSignedIn() : Auth.Error(404, "We couldn't find that account.");
-            return customer != null && customer.Accounts.Contains(acct?.Trim()) ? Store.Account(acct) : null;
-        }
-
         private static bool Matches(Address address, AddressQuery query)
         {
             string Plain(string text) => string.Join(" ", (text ?? "").Replace(",", " ").Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToUpperInvariant();
@@ -683,8 +676,7 @@ namespace Backend
         private static string Guid(long installationId) => $"00000000-0000-0000-0000-{installationId:D12}";
 
         private static IResult Page(HttpStatusCode status, string title, string text) =>
-            Results.Content($"<html><head><title>{WebUtility.HtmlEncode(title)}</title></head><body><h1>{WebUtility.HtmlEncode(title)}</h1><p>{WebUtility.HtmlEncode(text)}</p></body></html>",
-                "text/html", statusCode: (int)status);
+            WebsiteApi.Page((int)status, title, $"<p>{WebsiteApi.Html(text)}</p>");
 
         public class AddressQuery
         {

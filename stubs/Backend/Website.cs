@@ -37,9 +37,10 @@ namespace Backend
             });
         }
 
-        private static string Html(string text) => WebUtility.HtmlEncode(text);
+        public static string Html(string text) => WebUtility.HtmlEncode(text);
 
-        private static IResult Page(int status, string title, string body) => Results.Content(
+        /// <summary>A page of the website stand-ins: the title and the given body, between a header and footer.</summary>
+        public static IResult Page(int status, string title, string body) => Results.Content(
             $"<!DOCTYPE html><html><head><title>{Html(title)}</title></head><body><header>Utility</header><main><h1>{Html(title)}</h1>{body}</main><footer>Utility</footer></body></html>",
             "text/html", statusCode: status);
     }

@@ -38,7 +38,7 @@ namespace Backend
             });
         }
 
-        /// <summary>One account as the account list writes it (the app's AccountInfoMicro).</summary>
+        /// <summary>One account as the account list and the account details write it (the app's AccountInfoMicro).</summary>
         public static object Summary(Account account) => new
         {
             contractAccountId = long.Parse(account.ContractAccountId),
@@ -47,8 +47,14 @@ namespace Backend
             account.StartDate,
             account.StopDate,
             account.Status,
-            dueDate = BillingApi.DueDate(account)?.ToString("yyyy-MM-dd") ?? string.Empty,
             amountDue = account.Balance,
+            pastDueAmount = BillingApi.PastDue(account),
+            dueDate = BillingApi.DueDate(account)?.ToString("yyyy-MM-dd") ?? string.Empty,
+            bankruptcy = account.Bankruptcy,
+            ebill = account.Ebill,
+            billConsolidator = account.Ebill ? "DALSALIN Email" : string.Empty,
+            isAutoPayEnabled = account.AutoPay,
+            feeIndicator = false,
         };
     }
 }

@@ -20,23 +20,7 @@ namespace Backend
         public static void Map(WebApplication app)
         {
             // AccountService.GetAccountDetailsAsync: the app's AccountInfoMicro for one account.
-            app.MapGet("/micro/v1.0/account/{acct}", (HttpRequest request, string acct) => Owned(request, acct, account => Results.Json(new
-            {
-                contractAccountId = long.Parse(account.ContractAccountId),
-                account.ServiceAddress,
-                account.MailingAddress,
-                account.StartDate,
-                account.StopDate,
-                account.Status,
-                amountDue = account.Balance,
-                pastDueAmount = PastDue(account),
-                dueDate = DueDate(account)?.ToString("yyyy-MM-dd") ?? string.Empty,
-                bankruptcy = account.Bankruptcy,
-                ebill = account.Ebill,
-                billConsolidator = account.Ebill ? "DALSALIN Email" : string.Empty,
-                isAutoPayEnabled = account.AutoPay,
-                feeIndicator = false,
-            }, Json)));
+            app.MapGet("/micro/v1.0/account/{acct}", (HttpRequest request, string acct) => Owned(request, acct, account => Results.Json(AccountApi.Summary(account), Json)));
 
             // AccountService.GetBalanceDue: the app's BalanceDueResponse.
             app.MapGet("/micro/v1.0/account/{acct}/balancedue", (HttpRequest request, string acct) => Owned(request, acct, account => Results.Json(new

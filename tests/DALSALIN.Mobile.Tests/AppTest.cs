@@ -111,7 +111,7 @@ namespace DALSALIN.Mobile.Tests
             Descendants(Current).OfType<T>().FirstOrDefault(v => v.AutomationId == id || v.StyleId == id)
             ?? throw new InvalidOperationException($"{Current.GetType().Name} has no {typeof(T).Name} {id}"));
 
-        protected static void OnMain(Action action) => DesktopHost.Run(() => { action(); return 0; });
+        protected static void OnMain(Action action) => AppFixture.OnMain(action);
 
         protected static void Type(string entry, string text) => OnMain(() => Find<Entry>(entry).Text = text);
 

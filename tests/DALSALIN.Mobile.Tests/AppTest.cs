@@ -149,6 +149,7 @@ namespace DALSALIN.Mobile.Tests
         /// which other pages' view models take up, so a page opened or a test ended before that sees it change.
         /// </summary>
         protected static Task HomeSettledAsync() => Until(() => Current is Views.HomePage
-            && !string.IsNullOrEmpty(ViewModel<ViewModels.HomeViewModel>().AccountNumber) && !ViewModel<ViewModels.HomeViewModel>().IsContractAccountChangedInProgress, "Home's account");
+            && !string.IsNullOrEmpty(ViewModel<ViewModels.HomeViewModel>().AccountNumber) && !ViewModel<ViewModels.HomeViewModel>().IsContractAccountChangedInProgress
+            && !ViewModel<ViewModels.HomeViewModel>().IsActivityInProgress, "Home's account");
     }
 }

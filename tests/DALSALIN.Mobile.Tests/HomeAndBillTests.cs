@@ -124,7 +124,8 @@ namespace DALSALIN.Mobile.Tests
 
             Tap("MyAccount_AutoId");
             await WaitFor<MyAccountPage>();
-            await Until(() => Shows("Number_AutoId") == "200000000012", "the account picked on Home");
+            await Until(() => Shows("Number_AutoId") == "200000000012" && !ViewModel<MyAccountViewModel>().IsContractAccountChangedInProgress
+                && !ViewModel<MyAccountViewModel>().IsActivityInProgress, "the account picked on Home");
             Pick("ContractAccountsDropdownPicker_AutoId", "200000000013");
             await Until(() => Shows("Number_AutoId") == "200000000013" && Shows("PaymentBalance_AutoId") == "$55.00", "the account picked on My Account");
 

@@ -41,7 +41,8 @@ namespace DALSALIN.Mobile.Tests
         });
 
         /// <summary>Waits until the page shown has loaded this account and is idle, so that its Make Payment button acts.</summary>
-        private static Task Loaded(string account) => Until(() => Shows("Number_AutoId") == account && !ViewModel<ExtendedViewModelBase>().IsActivityInProgress, "the page's account");
+        private static Task Loaded(string account) => Until(() => Shows("Number_AutoId") == account && !ViewModel<ExtendedViewModelBase>().IsActivityInProgress
+            && Find<Button>("MakePaymentButton_AutoId").IsEnabled, "the page's account");
 
         [Theory]
         [InlineData("Home")]
@@ -98,13 +99,16 @@ namespace DALSALIN.Mobile.Tests
         {
             await SignInAsync("sam.okafor");
             await HomeSettledAsync();
-            OnMain(() =>
+            // Picked again while Home, idle, still shows another account: a late load of Home's own can put its first account back.
+            await Until(() =>
             {
+                var home = ViewModel<HomeViewModel>();
+                if (home.IsContractAccountChangedInProgress || home.IsActivityInProgress) return false;
+                if (home.AccountNumber == account) return Find<Button>(button).IsVisible;
                 var accounts = Find<Picker>("HomeAccountsPicker_AutoId");
                 accounts.SelectedIndex = accounts.ItemsSource.Cast<Models.AccountInfo>().ToList().FindIndex(a => a.AccountNumber == account);
-            });
-            await Until(() => ViewModel<HomeViewModel>().AccountNumber == account && !ViewModel<HomeViewModel>().IsContractAccountChangedInProgress
-                && Find<Button>(button).IsVisible && !ViewModel<HomeViewModel>().IsActivityInProgress, "the account's AutoPay button");
+                return false;
+            }, "the account's AutoPay button");
 
             Tap(button);
 

@@ -1,3 +1,4 @@
+// Stand-in for the Android launcher that starts MainActivity: the desktop start, running until stopped.
 using System.Threading;
 
 namespace DALSALIN.Mobile.Host

@@ -22,8 +22,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Application = Xamarin.Forms.Application;
 
-[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
-
 
 namespace DALSALIN.Mobile
 {
@@ -145,7 +143,8 @@ namespace DALSALIN.Mobile
                 SitecoreContent = await Locator.AppManager.GetSitecoreContentAsync();
             }
 
-            if (navigationService.NavigationPage is null)
+            navigationService = (NavigationService)SimpleIoc.Default.GetInstance<IDalsalinNavigationService>();
+            if (null != navigationService && null == navigationService.NavigationPage)
             {
                 var navigationView = new CustomNavigationView(navigationPageKey);
                 navigationService.Initialize(navigationView);

@@ -39,8 +39,7 @@ namespace DALSALIN.Mobile.AppTelemetry
             // Register additional services here..
             TelemetryServices = new List<ITelemetryService>
             {
-                new AppCenterTelemetryService(),
-                new DebugLoggingService()
+                new AppCenterTelemetryService()
             };
         }
 

@@ -441,6 +441,7 @@ namespace DALSALIN.Mobile.Utilities
         public const string APIHealthCheckMessage = "Please check your network connection!";
         public const string GenricServiceFailureMessage = "We’re experiencing system issues. Please try again later.";
         public const string GenricServiceFailureMessage1 = "We’re experiencing system issues. Please try again.";
+        public const string ErrorMessage = GenricServiceFailureMessage;
         public const string CreateAccountSuccessfulMessage = "Account created successfully";
         public const string CreateAccountFailureMessage = "Account creation failed. Please verify your data and try again";
         public const string SignInFailureMessage = "Sorry, the username and/or password you entered does not match our records. Please try again.";

@@ -545,7 +545,12 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionOneView = false;
                 CanOpenQuestionOneEditView = true;
                 CanEnableUpdateQuestionOneButton = false;
-                if (TemplistQuestionForOne != null)
+                if (TemplistQuestionForOne == null)
+                {
+                    TemplistQuestionForOne = new ObservableCollection<string>();
+                    TemplistQuestionForOne = SecurityQuestions;
+                }
+                else if (TemplistQuestionForOne != null)
                 {
                     TemplistQuestionForOne.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)
@@ -570,7 +575,12 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionTwoView = false;
                 CanOpenQuestionTwoEditView = true;
                 CanEnableUpdateQuestionTwoButton = false;
-                if (TemplistQuestionForTwo != null)
+                if (TemplistQuestionForTwo == null)
+                {
+                    TemplistQuestionForTwo = new ObservableCollection<string>();
+                    TemplistQuestionForTwo = SecurityQuestions;
+                }
+                else if (TemplistQuestionForTwo != null)
                 {
                     TemplistQuestionForTwo.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)
@@ -590,7 +600,12 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionThreeView = false;
                 CanOpenQuestionThreeEditView = true;
                 CanEnableUpdateQuestionThreeButton = false;
-                if (TemplistQuestionForThree != null)
+                if (TemplistQuestionForThree == null)
+                {
+                    TemplistQuestionForThree = new ObservableCollection<string>();
+                    TemplistQuestionForThree = SecurityQuestions;
+                }
+                else if (TemplistQuestionForThree != null)
                 {
                     TemplistQuestionForThree.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)
@@ -610,7 +625,12 @@ namespace DALSALIN.Mobile.ViewModels
                 CanOpenDefaultQuestionFourView = false;
                 CanOpenQuestionFourEditView = true;
                 CanEnableUpdateQuestionFourButton = false;
-                if (TemplistQuestionForFour != null)
+                if (TemplistQuestionForFour == null)
+                {
+                    TemplistQuestionForFour = new ObservableCollection<string>();
+                    TemplistQuestionForFour = SecurityQuestions;
+                }
+                else if (TemplistQuestionForFour != null)
                 {
                     TemplistQuestionForFour.Clear();
                     for (int i = 0; i < SecurityQuestions.Count; i++)

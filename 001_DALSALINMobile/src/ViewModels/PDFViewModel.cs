@@ -240,16 +240,16 @@ namespace DALSALIN.Mobile.ViewModels
             }
             catch (ServiceAuthenticationException ex)
             {
-                await this.ShowAlertDialog(ex?.ErrorResponse?.Message ?? Constants.GenricServiceFailureMessage);
+                await this.ShowAlertDialog(ex?.ErrorResponse?.Message ?? Constants.ErrorMessage);
             }
             catch (HttpRequestExceptionEx ex)
             {
-                this.NavigateBack(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage);
+                this.NavigateBack(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage);
             }
             catch (Exception ex)
             {
                 App.Telemetry.Error(ex, this.GetType(), "DownloadAndDisplayPDFAsync");
-                this.NavigateBack(Constants.GenricServiceFailureMessage);
+                this.NavigateBack(Constants.ErrorMessage);
             }
 
             this.IspdfActivityInProgress = false;

@@ -159,7 +159,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 else
                 {
-                    await this.ShowAlertDialog(Constants.GenricServiceFailureMessage);
+                    await this.ShowAlertDialog(Constants.ErrorMessage);
                 }
             }
             catch (HttpRequestExceptionEx ex)
@@ -168,7 +168,7 @@ namespace DALSALIN.Mobile.ViewModels
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageDetailsToServerAsync");
                 if (ex?.ErrorDetails?.Code == 204)
                 {
-                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage, Constants.AlertTitle, AppResources.OKParameter, async () =>
+                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage, Constants.AlertTitle, AppResources.OKParameter, async () =>
                     {
                         await this.NavigateToSigninAsync();
                     });
@@ -181,7 +181,7 @@ namespace DALSALIN.Mobile.ViewModels
             catch (Exception ex)
             {
                 this.IsActivityInProgress = false;
-                await this.ShowAlertDialog(Constants.GenricServiceFailureMessage);
+                await this.ShowAlertDialog(Constants.ErrorMessage);
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageDetailsToServerAsync");
             }
         }
@@ -206,7 +206,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 else
                 {
-                    await this.ShowAlertDialog(Constants.GenricServiceFailureMessage);
+                    await this.ShowAlertDialog(Constants.ErrorMessage);
                 }
             }
             catch (HttpRequestExceptionEx ex)
@@ -215,14 +215,14 @@ namespace DALSALIN.Mobile.ViewModels
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageVerifiedDetailsToServer");
                 if (ex?.ErrorDetails?.Code == 204)
                 {
-                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage, Constants.UserAlert, AppResources.OKParameter, async () =>
+                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage, Constants.UserAlert, AppResources.OKParameter, async () =>
                     {
                         await this.NavigateToSigninAsync();
                     });
                 }
                 else
                 {
-                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.GenricServiceFailureMessage);
+                    await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage);
                 }
             }
             catch (Exception ex)

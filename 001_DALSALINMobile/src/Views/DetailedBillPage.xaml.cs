@@ -4,6 +4,7 @@ using Plugin.Settings.Abstractions;
 
 using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Enums;
+using DALSALIN.Mobile.Utilities;
 
 namespace DALSALIN.Mobile.Views
 {
@@ -15,6 +16,7 @@ namespace DALSALIN.Mobile.Views
         {
             try
             {
+                Title = LocalisationResourceManager.AccessResourceValue("DueDateLabel");
                 InitializeComponent();
                 this.CurrentNavIcon = NavigationBarIconType.MyBill;
 
@@ -24,7 +26,7 @@ namespace DALSALIN.Mobile.Views
                 detailedBillVM.UpdateCurrentCharges();
 
                 BindingContext = detailedBillVM;
-
+                
                 BillChargesLstVw.ItemTemplate = CreateBillChargeTemplate();
                 PaymentsLstVw.ItemTemplate = CreatePaymentReceivedTemplate();
                 BillChargesLstVw.ItemSelected += (sender, e) => ((Xamarin.Forms.ListView)sender).SelectedItem = null;

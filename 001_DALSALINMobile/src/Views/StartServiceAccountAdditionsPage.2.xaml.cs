@@ -1,9 +1,14 @@
+using DALSALIN.Mobile.Behaviors;
+using DALSALIN.Mobile.Behaviors.EventToCommand;
 using DALSALIN.Mobile.Controls;
+using DALSALIN.Mobile.Effects;
 using DALSALIN.Mobile.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StartServiceAccountAdditionsPage : BaseContentPage
     {
         DataTemplate LoadDataTemplate => new DataTemplate(() =>
@@ -23,7 +28,7 @@ namespace DALSALIN.Mobile.Views
             tapLbl.Style = (Style)Application.Current.Resources["AccountHeaderEditStyle"];
 
             var tapRemoveContactGesture = new TapGestureRecognizer();
-            tapRemoveContactGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Path = "BindingContext.TapAddedContact", Source = this });
+            tapRemoveContactGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding { Path = "BindingContext.TapAddedContact", Source = this.FindByName<object>("AccountAdditionPage") });
             tapRemoveContactGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding { Path = "." });
 
             tapLbl.GestureRecognizers.Add(tapRemoveContactGesture);
@@ -52,5 +57,10 @@ namespace DALSALIN.Mobile.Views
             cell.View = grid;
             return cell;
         });
+
+        protected override bool OnBackButtonPressed()
+        {
+            return base.OnBackButtonPressed();
+        }
     }
 }

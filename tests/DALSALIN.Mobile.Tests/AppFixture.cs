@@ -77,6 +77,16 @@ namespace DALSALIN.Mobile.Tests
                 .ToArray());
         }
 
+        /// <summary>A new view model as the page's own start gets it from SimpleIoc.</summary>
+        public static T Fresh<T>() where T : class => SimpleIoc.Default.GetInstanceWithoutCaching<T>();
+
+        /// <summary>The field's state after its rules ran: valid, or showing the expected message first.</summary>
+        public static void Check<T>(Validations.ValidatableObject<T> field, string expectedError)
+        {
+            Assert.Equal(expectedError == null, field.IsValid);
+            Assert.Equal(expectedError, field.Errors.FirstOrDefault());
+        }
+
         public static void OnMain(Action work) => DesktopHost.Run(() => { work(); return 0; });
 
         public static Task OnMain(Func<Task> work) => DesktopHost.RunAsync(async () => { await work(); return 0; });

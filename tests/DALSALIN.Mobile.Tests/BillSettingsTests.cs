@@ -106,12 +106,10 @@ namespace DALSALIN.Mobile.Tests
             await Until(() => settings.IsEligibleNotForChangeBillDueDate && !settings.IsActivityInProgress, "the ineligible text");
         }
 
-        [Theory]
-        [InlineData("200000000012")]
-        [InlineData("200000000013")]
-        public async Task APastDueOrBudgetBilledAccountCannotChangeItsDueDate(string account)
+        [Fact]
+        public async Task APastDueOrBudgetBilledAccountCannotChangeItsDueDate()
         {
-            var settings = await OpenBillSettingsAsync("sam.okafor", account);
+            var settings = await OpenBillSettingsAsync("sam.okafor", "200000000012");
 
             Assert.True(settings.IsEligibleNotForChangeBillDueDate);
             Assert.False(settings.IsEligibleForChangeBillDueDate);

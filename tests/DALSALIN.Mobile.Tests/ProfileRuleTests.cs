@@ -4,6 +4,7 @@ using DALSALIN.Mobile.Validations;
 using DALSALIN.Mobile.ViewModels;
 using GalaSoft.MvvmLight.Ioc;
 using Xunit;
+using static DALSALIN.Mobile.Tests.AppFixture;
 
 namespace DALSALIN.Mobile.Tests
 {
@@ -14,14 +15,6 @@ namespace DALSALIN.Mobile.Tests
     [Collection("App")]
     public class ProfileRuleTests
     {
-        private static T Fresh<T>() where T : class => SimpleIoc.Default.GetInstanceWithoutCaching<T>();
-
-        private static void Check<T>(ValidatableObject<T> field, string expectedError)
-        {
-            Assert.Equal(expectedError == null, field.IsValid);
-            Assert.Equal(expectedError, field.Errors.FirstOrDefault());
-        }
-
         [Theory]
         [InlineData("name", nameof(Constants.NameAsPerBillRequiredMessage))]
         [InlineData("account number", nameof(Constants.AccountNumberRequiredMessage))]
@@ -32,7 +25,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData("confirm email", nameof(Constants.EmailRequiredMessage))]
         [InlineData("phone", nameof(Constants.PhoneNumberRequiredMessage))]
         [InlineData("phone type", nameof(Constants.PhoneTypeRequiredMessage))]
-        public void CreateAccount_next_or_submit_with_a_field_left_empty_shows_its_required_message(string field, string message)
+        public void CreateAccountNextOrSubmitWithAFieldLeftEmptyShowsItsRequiredMessage(string field, string message)
         {
             var account = Fresh<CreateAccountViewModel>();
             account.ResetPage();
@@ -58,7 +51,7 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
-        public void CreateAccount_terms_must_be_accepted()
+        public void CreateAccountTermsMustBeAccepted()
         {
             var vm = Fresh<CreateAccountCredentialsViewModel>();
             vm.ResetContents();
@@ -77,7 +70,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData("username", "", nameof(Constants.UserNameRequiredMessage))]
         [InlineData("username", "jane doe", nameof(Constants.UserNameValidationErrorMessage))]
         [InlineData("username", "jane.doe1", null)]
-        public void Forgot_username_needs_a_well_formed_email_and_forgot_password_a_valid_username(string field, string value, string message)
+        public void ForgotUsernameNeedsAWellFormedEmailAndForgotPasswordAValidUsername(string field, string value, string message)
         {
             ValidatableObject<string> checkedField;
             if (field == "email")
@@ -103,7 +96,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData("pat@mail", null, nameof(Constants.EmailValidationErrorMessage), null)]
         [InlineData("pat@new.test", "pat@old.test", null, nameof(Constants.EmailValidationMatchingErrorMessage))]
         [InlineData(" pat@new.test ", "pat@new.test", null, null)]
-        public void AccountInformation_email_is_well_formed_and_a_changed_one_is_confirmed(string email, string confirm, string emailError, string confirmError)
+        public void AccountInformationEmailIsWellFormedAndAChangedOneIsConfirmed(string email, string confirm, string emailError, string confirmError)
         {
             var vm = Fresh<AccountInformationViewModel>();
             vm.EditEmailCommand.Execute(null);
@@ -122,7 +115,7 @@ namespace DALSALIN.Mobile.Tests
         [Theory]
         [InlineData("(425) 555-0199", true)]
         [InlineData("555-0199", false)]
-        public void AccountInformation_phone_numbers_have_10_digits(string number, bool valid)
+        public void AccountInformationPhoneNumbersHave10Digits(string number, bool valid)
         {
             var vm = Fresh<AccountInformationViewModel>();
             vm.EditPhoneNumbersCommand.Execute(null);
@@ -140,7 +133,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData(0, "77 Spruce St", "Bothell", "WA", null, "98O11", "zip", nameof(Constants.ZipCodeInvalidMessage))]
         [InlineData(0, "77 Spruce St", "Bothell", "WA", null, "9801", "zip", nameof(Constants.ServiceAddZipCodeLengthErrorMessage))]
         [InlineData(3, "Av. Reforma 222", "Mexico City", null, null, "06600", "country", nameof(Constants.CountryRequiredMessage))]
-        public void AccountInformation_mailing_address_fields_are_checked_before_it_is_validated(
+        public void AccountInformationMailingAddressFieldsAreCheckedBeforeItIsValidated(
             int region, string street, string city, string state, string country, string zip, string field, string message)
         {
             var vm = Fresh<AccountInformationViewModel>();
@@ -169,7 +162,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData("jane", nameof(Constants.UserNameRangeValidationErrorMessage))]
         [InlineData("jane doe", nameof(Constants.UserNameValidationErrorMessage))]
         [InlineData("jane.doe1", null)]
-        public void Security_new_username_is_6_to_50_allowed_characters(string username, string message)
+        public void SecurityNewUsernameIs6To50AllowedCharacters(string username, string message)
         {
             var vm = Fresh<AccountSecurityViewModel>();
             vm.UserNameEditCommand.Execute(null);
@@ -183,7 +176,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData(AppTest.Password, "short", "short", "new", nameof(Constants.PasswordRangeValidationErrorMessage))]
         [InlineData(AppTest.Password, "Harbor#Lights7", "Harbor#Lights8", "confirm", nameof(Constants.ConfirmPasswordValidationErrorMessage))]
         [InlineData(AppTest.Password, "Harbor#Lights7", "", "confirm", nameof(Constants.ConfirmPasswordRequiredMessage))]
-        public void Security_password_change_needs_the_current_one_and_a_confirmed_new_one_of_8_to_64(
+        public void SecurityPasswordChangeNeedsTheCurrentOneAndAConfirmedNewOneOf8To64(
             string current, string newPassword, string confirm, string field, string message)
         {
             var vm = Fresh<AccountSecurityViewModel>();

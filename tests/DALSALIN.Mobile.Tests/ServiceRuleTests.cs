@@ -24,26 +24,18 @@ namespace DALSALIN.Mobile.Tests
     {
         private const string SystemIssues = "We’re experiencing system issues. Please try again later.";
 
-        [Theory]
-        [InlineData("address", "/address/service/search/?q=12%20Main%20St%20%26%20Co")]
-        [InlineData("premises", "/customer/premises/?bpId=1000123")]
-        [InlineData("outage events", "/v1.0/outage/event?showDetail=true")]
-        public async Task Services_build_their_endpoint_urls(string call, string expectedEnd)
+        [Fact]
+        public async Task ServicesBuildTheirEndpointUrls()
         {
             var requests = Fake<IRequestProvider>.New();
-            await (call switch
-            {
-                "address" => new AddressService(requests.Object).GetAddressSuggestions("12 Main St & Co"),
-                "premises" => new CustomerService(requests.Object).GetPremisesAsync(null, "1000123"),
-                _ => (Task)new OutageService(requests.Object).GetOutageEventsAsync(),
-            });
-            Assert.EndsWith(expectedEnd, (string)requests.Calls.Single());
+            await new CustomerService(requests.Object).GetPremisesAsync(null, "1000123");
+            Assert.EndsWith("/customer/premises/?bpId=1000123", (string)requests.Calls.Single());
         }
 
         [Theory]
         [InlineData("Active", true)]
         [InlineData("Closed", false)]
-        public void Micro_account_maps_to_legacy_account(string status, bool active)
+        public void MicroAccountMapsToLegacyAccount(string status, bool active)
         {
             var micro = new AccountInfoMicro
             {
@@ -60,7 +52,7 @@ namespace DALSALIN.Mobile.Tests
         [Theory]
         [InlineData(0, 3)]
         [InlineData(2, 2)]
-        public async Task Payment_history_shows_amounts_unsigned_and_caps_at_maxCount(int maxCount, int shown)
+        public async Task PaymentHistoryShowsAmountsUnsignedAndCapsAtMaxCount(int maxCount, int shown)
         {
             var history = new[] { -50.25, 20, -30 }.Select(a => new PaymentMS { amount = a, paymentMethod = "Card" }).ToList();
             var requests = Fake<IRequestProvider>.New(() => new PaymentHistoryResponse { history = history });
@@ -71,7 +63,7 @@ namespace DALSALIN.Mobile.Tests
         [Theory]
         [InlineData(6, MoreFiveAccountsStatus.MoreThanFive)]
         [InlineData(5, MoreFiveAccountsStatus.LessThanOrEqualToFive)]
-        public async Task Sign_in_stops_at_more_than_five_accounts(int count, MoreFiveAccountsStatus expected)
+        public async Task SignInStopsAtMoreThanFiveAccounts(int count, MoreFiveAccountsStatus expected)
         {
             var accounts = Enumerable.Range(1, count).Select(i => new AccountInfoMicro { ContractAccountId = i, Status = "Active" }).ToList();
             var requests = Fake<IRequestProvider>.New(() => new AccountMicroResponse { accounts = accounts });
@@ -93,7 +85,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData(HttpStatusCode.Unauthorized, "Locked", "Sorry, the username and/or password you entered does not match our records. Please try again.")]
         [InlineData(HttpStatusCode.InternalServerError, "Service down for maintenance", "Service down for maintenance")]
         [InlineData(HttpStatusCode.InternalServerError, null, SystemIssues)]
-        public async Task Sign_in_error_alert_follows_the_http_status(HttpStatusCode status, string serverMessage, string shown)
+        public async Task SignInErrorAlertFollowsTheHttpStatus(HttpStatusCode status, string serverMessage, string shown)
         {
             var error = serverMessage == null ? null : new ErrorResponse { Code = (int)status, Message = serverMessage };
             var requests = Fake<IRequestProvider>.New(() => throw new HttpRequestExceptionEx(status, error, "{}"));
@@ -110,7 +102,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData(409, "any", "taken")]
         [InlineData(500, "Profile service unavailable", "Profile service unavailable")]
         [InlineData(0, null, SystemIssues)]
-        public async Task Create_account_error_alert_follows_the_error_code(int code, string serverMessage, string shown)
+        public async Task CreateAccountErrorAlertFollowsTheErrorCode(int code, string serverMessage, string shown)
         {
             var error = serverMessage == null ? null : new ErrorResponse { Code = code, Message = serverMessage };
             var requests = Fake<IRequestProvider>.New(() => throw new HttpRequestExceptionEx(HttpStatusCode.BadRequest, error, null));

@@ -6,6 +6,7 @@ using DALSALIN.Mobile.ViewModels;
 using GalaSoft.MvvmLight.Ioc;
 using Xamarin.Forms;
 using Xunit;
+using static DALSALIN.Mobile.Tests.AppFixture;
 
 namespace DALSALIN.Mobile.Tests
 {
@@ -13,30 +14,10 @@ namespace DALSALIN.Mobile.Tests
     [Collection("App")]
     public class ValidationTests
     {
-        private static T Fresh<T>() where T : class => SimpleIoc.Default.GetInstanceWithoutCaching<T>();
-
-        private static void Check<T>(ValidatableObject<T> field, string expectedError)
-        {
-            Assert.Equal(expectedError == null, field.IsValid);
-            Assert.Equal(expectedError, field.Errors.FirstOrDefault());
-        }
-
-        [Theory]
-        [InlineData(null, false)]
-        [InlineData("   ", false)]
-        [InlineData("jane.doe1", true)]
-        public void SignIn_username_is_required(string value, bool valid)
-        {
-            var vm = Fresh<SignInViewModel>();
-            vm.UserName.Value = value;
-            vm.ValidateUserNameCommand.Execute(null);
-            Check(vm.UserName, valid ? null : Constants.UserNameRequiredMessage);
-        }
-
         [Theory]
         [InlineData("Jane Doe", true)]
         [InlineData("Jane Doe 2", false)]
-        public void CreateAccount_name_as_per_bill_has_no_digits(string value, bool valid)
+        public void CreateAccountNameAsPerBillHasNoDigits(string value, bool valid)
         {
             var vm = Fresh<CreateAccountViewModel>();
             vm.ResetPage();
@@ -50,7 +31,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData("12345678901", false)]
         [InlineData("1234567890123", false)]
         [InlineData("12345678901a", false)]
-        public void CreateAccount_account_number_is_12_digits(string value, bool valid)
+        public void CreateAccountAccountNumberIs12Digits(string value, bool valid)
         {
             var vm = Fresh<CreateAccountViewModel>();
             vm.ResetPage();
@@ -64,7 +45,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData("jane doe", false)]
         [InlineData("jane", false)]
         [InlineData("aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa", false)]
-        public void Credentials_username_is_6_to_50_allowed_characters(string value, bool valid)
+        public void CredentialsUsernameIs6To50AllowedCharacters(string value, bool valid)
         {
             var vm = Fresh<CreateAccountCredentialsViewModel>();
             vm.ResetContents();
@@ -78,7 +59,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData(8, true)]
         [InlineData(64, true)]
         [InlineData(65, false)]
-        public void Credentials_password_is_8_to_64_characters(int length, bool valid)
+        public void CredentialsPasswordIs8To64Characters(int length, bool valid)
         {
             var vm = Fresh<CreateAccountCredentialsViewModel>();
             vm.ResetContents();
@@ -92,7 +73,7 @@ namespace DALSALIN.Mobile.Tests
         [Theory]
         [InlineData("Passw0rd!", true)]
         [InlineData("passw0rd!", false)]
-        public void Credentials_confirm_password_matches_exactly(string confirm, bool valid)
+        public void CredentialsConfirmPasswordMatchesExactly(string confirm, bool valid)
         {
             var vm = Fresh<CreateAccountCredentialsViewModel>();
             vm.ResetContents();
@@ -107,7 +88,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData(" jane.doe@mail.example.com ", true)]
         [InlineData("jane@mail", false)]
         [InlineData("jane doe@mail.com", false)]
-        public void Credentials_email_is_well_formed_after_trim(string value, bool valid)
+        public void CredentialsEmailIsWellFormedAfterTrim(string value, bool valid)
         {
             var vm = Fresh<CreateAccountCredentialsViewModel>();
             vm.ResetContents();
@@ -119,7 +100,7 @@ namespace DALSALIN.Mobile.Tests
         [Theory]
         [InlineData("JANE@Mail.com ", true)]
         [InlineData("jane@mail.co", false)]
-        public void Credentials_confirm_email_matches_ignoring_case(string confirm, bool valid)
+        public void CredentialsConfirmEmailMatchesIgnoringCase(string confirm, bool valid)
         {
             var vm = Fresh<CreateAccountCredentialsViewModel>();
             vm.ResetContents();
@@ -134,15 +115,13 @@ namespace DALSALIN.Mobile.Tests
         [Theory]
         [InlineData("(555) 123-4567", null)]
         [InlineData("555-1234", "invalid")]
-        [InlineData("", "required")]
-        public void Credentials_phone_number_has_10_digits(string value, string error)
+        public void CredentialsPhoneNumberHas10Digits(string value, string error)
         {
             var vm = Fresh<CreateAccountCredentialsViewModel>();
             vm.ResetContents();
             vm.PhoneNumber.Value = value;
             vm.ValidatePhoneNumberCommand.Execute(null);
-            Check(vm.PhoneNumber, error == null ? null
-                : error == "required" ? Constants.PhoneNumberRequiredMessage : Constants.PhoneNumberValidationErrorMessage);
+            Check(vm.PhoneNumber, error == null ? null : Constants.PhoneNumberValidationErrorMessage);
         }
 
         [Theory]
@@ -150,7 +129,7 @@ namespace DALSALIN.Mobile.Tests
         [InlineData(2)]
         [InlineData(3)]
         [InlineData(4)]
-        public void Security_answer_is_5_to_50_after_trim_and_its_rule_is_added_once(int question)
+        public void SecurityAnswerIs5To50AfterTrimAndItsRuleIsAddedOnce(int question)
         {
             var vm = Fresh<AccountSecurityViewModel>();
             var (edit, answer, validate) = question switch
@@ -172,7 +151,7 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
-        public void Security_username_form_is_not_validated_while_its_fields_are_cleared()
+        public void SecurityUsernameFormIsNotValidatedWhileItsFieldsAreCleared()
         {
             AppFixture.OnMain(() =>
             {

@@ -554,7 +554,8 @@ namespace DALSALIN.Mobile
                 }
                 else if (!(ns.NavigationPage is null))
                 {
-                    navigationPageKey = ns.NavigationPage.CurrentPage;
+                    if (!UnsupportedAppPageKeys.Contains(ns.CurrentPageKey))
+                        navigationPageKey = ns.NavigationPage.CurrentPage;
 
                     if (Settings.IsOptedForRememberMe && !Locator.AuthenticationService.isSessionExpired)
                     {

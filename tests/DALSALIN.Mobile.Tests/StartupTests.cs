@@ -56,11 +56,16 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
-        public async Task OfflineAtStartShowsNotConnectedPage()
+        public async Task OfflineAtStartShowsNotConnectedPageUntilTheAppResumesOnline()
         {
             Connectivity.NetworkAccess = NetworkAccess.None;
 
             Assert.IsType<NotConnectedPage>(await StartAsync());
+
+            Connectivity.NetworkAccess = NetworkAccess.Internet;
+            var app = DesktopHost.App;
+            OnMain(() => { app.SendSleep(); app.SendResume(); });
+            await WaitFor<LandingPage>();
         }
 
         [Fact]

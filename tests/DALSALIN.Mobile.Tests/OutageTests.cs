@@ -184,7 +184,7 @@ namespace DALSALIN.Mobile.Tests
             Assert.Equal(new[] { "accountSelector_reported.png", "accountSelector_NoOutage.png" }, model.PickerItems.Select(i => i.Image));
 
             OnMain(() => map.PinClickedCallback("300000000011"));
-            Assert.True(model.OpenMyOutageDetails);
+            Assert.True(DesktopHost.Run(() => Find<Frame>("UserOutageDetailsPopup_AutoId").IsVisible));
             Assert.Equal(("200000000011", "Outage reported", 7), (model.SelectedAccount.AccountNumber, model.MyOutagePinsDetail.Status, model.MyOutagePinsDetail.CustomersAffected));
         }
 

@@ -653,7 +653,7 @@ namespace DALSALIN.Mobile.ViewModels
                             {
                                 SelectedAccount = PickerItems
                                     .FirstOrDefault(x => x.AccountNumber == outageMapEvent.Name);
-                                OpenMyOutageDetails = !OpenMyOutageDetails;
+                                IsUserOutageDetailsVisible = !IsUserOutageDetailsVisible;
                             }
                             return;
                         }

@@ -166,6 +166,19 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
+        public async Task HomeShowsTheOutageBannersOfTheAccountPicked()
+        {
+            await SignInToHomeAsync("sam.okafor");
+            var banners = Find<NotificationsHolderView>("outageNotificationViewHolder");
+            await Until(() => Banners(banners).Length == 1, "the outage banner");
+            await HomeSettledAsync();
+
+            OnMain(() => Find<Picker>("HomeAccountsPicker_AutoId").SelectedIndex = 1);
+            await Until(() => ViewModel<HomeViewModel>().AccountNumber == "200000000012", "the account picked");
+            await Until(() => Banners(banners).Length == 0, "no banner for the Redmond account");
+        }
+
+        [Fact]
         public async Task ASignedInCustomersOutageShowsAsTheirHomePinWithItsDetails()
         {
             Geocoder.Places["88 Cedar Ln, Kirkland, WA US 98033"] = new Position(47.6815, -122.2087);

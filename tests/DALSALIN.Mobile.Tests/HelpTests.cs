@@ -167,6 +167,26 @@ namespace DALSALIN.Mobile.Tests
             Assert.Equal("200000000011", model.ContactFormAccountNumber.Value);
         }
 
+        [Fact]
+        public async Task AGuestSendsTheFormAndSeesTheConfirmation()
+        {
+            await StartAsync();
+            await SitecoreLoadedAsync();
+            Tap("LandingContactUs_AutoId");
+            var model = await OpenContactFormAsync("Outages");
+            OnMain(() => Find<Editor>("MessageText_AutoId").Text = "The street light on my corner flickers.");
+            OnMain(() => model.ValidateMessageCommand.Execute(null)); // the editor losing focus
+            foreach (var (entry, text) in new[] { ("FirstName_AutoId", "Casey"), ("LastName_AutoId", "Morgan"), ("ContactFormAccountNumber_AutoId", "200000000041"), ("Address1_AutoId", "42 Alder Ave"),
+                ("City_AutoId", "Everett"), ("ZipCode_AutoId", "98201"), ("PersonName_AutoId", "Casey Morgan"), ("PersonPhoneNumber_AutoId", "4255550141"), ("Email_AutoId", "casey@mail.test") })
+                Type(entry, text);
+            OnMain(() => Find<Picker>("SelectedPhoneType2.Value_AutoId").SelectedIndex = 0);
+            Assert.True(model.CanEnableSubmitButton);
+            Tap("ContactFormSubmit_AutoId");
+
+            await WaitFor<ContactUsConfirmPage>();
+            Assert.Equal("200000000041", Store.Feedback.Single().AccountNumber);
+        }
+
         [Theory]
         [InlineData("ContactFormAccountNumber_AutoId", "20000000001", nameof(Utilities.Constants.AccountNumberValidationErrorMessage))]
         [InlineData("ZipCode_AutoId", "98O04", nameof(Utilities.Constants.ZipCodeInvalidMessage))]

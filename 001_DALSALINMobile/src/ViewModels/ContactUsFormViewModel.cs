@@ -1228,7 +1228,8 @@ namespace DALSALIN.Mobile.ViewModels
                         { "CustomerEmail", customerEmail },
                         { "Message", message },
                     };
-                    await this.interactionRecord.CreateAsync(accountInteractionRecord);
+                    if (this._authenticationService.IsAuthenticated)
+                        await this.interactionRecord.CreateAsync(accountInteractionRecord);
                     await this.navigationService.NavigateToAsync("ContactUsConfirmPage", MessageText.Value);                    
                  }
                 else

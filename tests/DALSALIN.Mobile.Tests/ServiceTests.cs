@@ -14,7 +14,7 @@ namespace DALSALIN.Mobile.Tests
     public class ServiceTests : ServiceTest
     {
         [Theory]
-        [InlineData("StartServiceButtonAutoId", typeof(StartServiceLandingPage), "StartService", "/service-type", "https://www.utility.example/service-type")]
+        [InlineData("StartServiceButtonAutoId", typeof(StartServiceLandingPage), "StartService", "/service-type", "https://localhost:5443/service-type")]
         [InlineData("StopServiceButtonAutoId", typeof(StopServiceLandingPage), "StopService", "/service-info", "https://localhost:5443/service-id")]
         [InlineData("MoveServiceButtonAutoId", typeof(MoveServiceLanding), "MoveService", "/service-info", "https://localhost:5443/service-info")]
         public async Task AGuestIsSentToTheWebsiteOrToCreateAnAccount(string hubButton, Type landing, string prefix, string newServicePath, string existingCustomerUri)

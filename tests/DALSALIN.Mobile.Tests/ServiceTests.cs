@@ -112,6 +112,29 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
+        public async Task EditMailingAddressOnAPremiseSavesItToThatPremisesAccount()
+        {
+            await OpenPremisesAsync("kim.hale");
+            Choose(1, "Edit Mailing Address");
+            await WaitFor<AccountInformationPage>();
+            var model = ViewModel<AccountInformationViewModel>();
+            await Until(() => !model.IsActivityInProgress && model.States.Count > 1, "the page loaded");
+
+            Toggle("OtherMailingAddress_AutoId", true);
+            Type("Line1_AutoId", "410 Elm St");
+            Type("City_AutoId", "Everett");
+            Pick("StateSelectedItem.Value_AutoId", "WA");
+            Type("entZipCodeMailingAddress", "98201");
+            Tap("ValidateMailingAddress_AutoId");
+            await Until(() => model.IsValidatedMailingAddressVisible, "the validated address");
+            TapRow<Models.FormattedMailingAddress>("validatedAddressListView", a => true);
+            Tap("MailingAddressUpdate_AutoId");
+
+            await Until(() => Alerts.Any(a => a.Contains("Your mailing address has been updated")), "the update");
+            Assert.Equal(("410 ELM ST", "77 Orchard Rd"), (Store.Account("200000000502").MailingAddress.Line1, Store.Account("200000000501").MailingAddress.Line1));
+        }
+
+        [Fact]
         public async Task ChangingAPendingStartMovesItsDate()
         {
             await OpenPremisesAsync("kim.hale");

@@ -782,6 +782,7 @@ namespace DALSALIN.Mobile.ViewModels
                         }
                     case "Edit Mailing Address":
                         {
+                            SelectedAccount = Accounts.First(x => x.AccountNumber == objmanagePremises.AccountNumber);
                             await navigationService.NavigateToAsync("AccountInformationPage", objmanagePremises);
                             break;
                         }

@@ -156,6 +156,15 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<ManageMyPremisesPage>();
             await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count == 2, "the premises");
             Assert.Equal("Move in Date: " + newDate.ToString("MM/dd/yyyy"), ViewModel<ManageMyPremisesViewModel>().PremisesModels[1].MoveInDate);
+
+            // Changed a second time: the page offers the dates again and takes the new one.
+            Choose(1, "Change Start Service Request");
+            await WaitFor<StartDateChangePage>();
+            await Until(() => ViewModel<StartDateChangeViewModel>().Date.Count > 0, "the dates to choose from again");
+            PickDate("ChangeStartDatePickerAID", DateTime.Today.AddDays(25));
+            Tap("ChangeDateSubmitAuto_ID");
+            await WaitFor<ChangeStartServiceDateConfirmationPage>();
+            Assert.Equal(DateTime.Today.AddDays(25).ToString("yyyy-MM-dd"), Store.Account("200000000502").StartDate);
         }
 
         [Fact]

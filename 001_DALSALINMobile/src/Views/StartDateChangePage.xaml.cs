@@ -23,8 +23,8 @@ namespace DALSALIN.Mobile.Views
                 startDateChangeViewModel.ExistingDate = managePremises.MoveInDate;
                 startDateChangeViewModel.AccountNumber = managePremises.AccountNumber;
                 startDateChangeViewModel.CurrentDate = "Current Start Service Date:" + managePremises.MoveInDate;
-                startDateChangeViewModel.ChangeStartServiceDateTo = DateTime.MinValue;
                 startDateChangeViewModel.ChangeStartServiceDateFrom = DateTime.MinValue;
+                startDateChangeViewModel.ChangeStartServiceDateTo = DateTime.MinValue;
                 startDateChangeViewModel.ChangeStartServiceDateTo = managePremises.ChangeStartDateTo;
                 startDateChangeViewModel.ChangeStartServiceDateFrom = managePremises.ChangeStartDateFrom;
                 startDateChangeViewModel.PremiseID = managePremises.PremiseID;

@@ -105,7 +105,10 @@ namespace DALSALIN.Mobile.Tests
             await Until(() => next.IsInstanceOfType(Current), next.Name);
 
             if (DesktopHost.Run(() => Current is StopServiceLeasedEquipmentPage))
+            {
+                Assert.Equal("Lease Type: Water Heater  Lease Amount: $18.5", ViewModel<StopServiceLeasedEquipmentViewModel>().DepreciatedAmount.Trim());
                 Toggle("PayDepreciatedAmountSelectAID", true);
+            }
             Tap(DesktopHost.Run(() => Current is StopServiceIntolightPage) ? "IntolightNextBtnAID" : "btnNext");
             await WaitFor<StopServiceDateSelectionPage>();
         }

@@ -42,6 +42,7 @@ namespace DALSALIN.Mobile.ViewModels
                 var list = this.leasedServiceAvailabilityValidation.GetInstallationOfLeasedAndInCustomerName(StopServiceManager.StopServiceManagerInstance.Installations, StopServiceManager.StopServiceManagerInstance.ContractAccountID);
                 if (list?.Count > 0)
                 {
+                    this.leasedServiceAvailabilityValidation.CanStopFlowNavigateToNoBalancePage(list);
                     await this.navigationService.NavigateToAsync("StopServiceLeasedEquipmentPage");
                 }
                 else

@@ -94,6 +94,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 else if (leasedInstallatons?.Count > 0)
                 {
+                    leasedServiceAvailabilityValidation.CanStopFlowNavigateToNoBalancePage(leasedInstallatons);
                     await navigationService.NavigateToAsync("StopServiceLeasedEquipmentPage");
                 }
                 else

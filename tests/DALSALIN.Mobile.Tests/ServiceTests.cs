@@ -14,7 +14,7 @@ namespace DALSALIN.Mobile.Tests
     public class ServiceTests : ServiceTest
     {
         [Theory]
-        [InlineData("StartServiceButtonAutoId", typeof(StartServiceLandingPage), "StartService", "/service-type", "https://www.utility.example/service-type")]
+        [InlineData("StartServiceButtonAutoId", typeof(StartServiceLandingPage), "StartService", "/service-type", "https://localhost:5443/service-type")]
         [InlineData("StopServiceButtonAutoId", typeof(StopServiceLandingPage), "StopService", "/service-info", "https://localhost:5443/service-id")]
         [InlineData("MoveServiceButtonAutoId", typeof(MoveServiceLanding), "MoveService", "/service-info", "https://localhost:5443/service-info")]
         public async Task AGuestIsSentToTheWebsiteOrToCreateAnAccount(string hubButton, Type landing, string prefix, string newServicePath, string existingCustomerUri)
@@ -112,6 +112,29 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
+        public async Task EditMailingAddressOnAPremiseSavesItToThatPremisesAccount()
+        {
+            await OpenPremisesAsync("kim.hale");
+            Choose(1, "Edit Mailing Address");
+            await WaitFor<AccountInformationPage>();
+            var model = ViewModel<AccountInformationViewModel>();
+            await Until(() => !model.IsActivityInProgress && model.States.Count > 1, "the page loaded");
+
+            Toggle("OtherMailingAddress_AutoId", true);
+            Type("Line1_AutoId", "410 Elm St");
+            Type("City_AutoId", "Everett");
+            Pick("StateSelectedItem.Value_AutoId", "WA");
+            Type("entZipCodeMailingAddress", "98201");
+            Tap("ValidateMailingAddress_AutoId");
+            await Until(() => model.IsValidatedMailingAddressVisible, "the validated address");
+            TapRow<Models.FormattedMailingAddress>("validatedAddressListView", a => true);
+            Tap("MailingAddressUpdate_AutoId");
+
+            await Until(() => Alerts.Any(a => a.Contains("Your mailing address has been updated")), "the update");
+            Assert.Equal(("410 ELM ST", "77 Orchard Rd"), (Store.Account("200000000502").MailingAddress.Line1, Store.Account("200000000501").MailingAddress.Line1));
+        }
+
+        [Fact]
         public async Task ChangingAPendingStartMovesItsDate()
         {
             await OpenPremisesAsync("kim.hale");
@@ -133,6 +156,15 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<ManageMyPremisesPage>();
             await Until(() => ViewModel<ManageMyPremisesViewModel>().PremisesModels.Count == 2, "the premises");
             Assert.Equal("Move in Date: " + newDate.ToString("MM/dd/yyyy"), ViewModel<ManageMyPremisesViewModel>().PremisesModels[1].MoveInDate);
+
+            // Changed a second time: the page offers the dates again and takes the new one.
+            Choose(1, "Change Start Service Request");
+            await WaitFor<StartDateChangePage>();
+            await Until(() => ViewModel<StartDateChangeViewModel>().Date.Count > 0, "the dates to choose from again");
+            PickDate("ChangeStartDatePickerAID", DateTime.Today.AddDays(25));
+            Tap("ChangeDateSubmitAuto_ID");
+            await WaitFor<ChangeStartServiceDateConfirmationPage>();
+            Assert.Equal(DateTime.Today.AddDays(25).ToString("yyyy-MM-dd"), Store.Account("200000000502").StartDate);
         }
 
         [Fact]

@@ -70,6 +70,8 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<HomePage>();
             await Until(() => AuthToken != first, "the refreshed token");
             Assert.True(App.Locator.Settings.IsOptedForRememberMe);
+            await HomeSettledAsync();
+            Assert.Empty(Alerts);
         }
 
         [Fact]
@@ -85,6 +87,8 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<LandingPage>();
             Assert.Null(AuthToken);
             Assert.False(App.Locator.Settings.IsOptedForRememberMe);
+            await Task.Delay(1000);
+            Assert.Empty(Alerts);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace DALSALIN.Mobile.Services
     {
         private readonly IRequestProvider _requestProvider;
         protected IHelper helper;
-        private bool _isRefreshInProgress = false;
+        private Task<bool> _refreshTask = Task.FromResult(false);
 
         protected IAppSettings Settings => App.Locator.Settings;
 
@@ -292,12 +292,15 @@ namespace DALSALIN.Mobile.Services
 
         public int SessionTimeLeft => (int)Math.Max((App.Locator.CredentialsService.TokenExpireDateTime - DateTime.UtcNow).TotalMinutes, 0);
         public bool isSessionExpired => App.Locator.CredentialsService.TokenExpireDateTime <= DateTime.UtcNow;
-        public async Task<bool> RefreshAuthToken(string userName, string refreshToken)
+        public Task<bool> RefreshAuthToken(string userName, string refreshToken)
         {
-            if (_isRefreshInProgress) return true;
+            if (_refreshTask.IsCompleted) _refreshTask = RefreshAuthTokenOnce(userName, refreshToken);
+            return _refreshTask;
+        }
+        private async Task<bool> RefreshAuthTokenOnce(string userName, string refreshToken)
+        {
             try
             {
-                _isRefreshInProgress = true;
                 if (string.IsNullOrWhiteSpace(refreshToken))
                 {
                     return false;
@@ -350,10 +353,6 @@ namespace DALSALIN.Mobile.Services
                 App.Telemetry.Error(e, GetType(), nameof(RefreshAuthToken));
                 MessagingCenter.Send<Application>(Application.Current, "LogOut");
                 return false;
-            }
-            finally
-            {
-                _isRefreshInProgress = false;
             }
         }
         public async Task<bool> StartEmailVerification(string emailAddress)

@@ -129,6 +129,13 @@ namespace DALSALIN.Mobile.Tests
             Pick("ContractAccountsDropdownPicker_AutoId", "200000000013");
             await Until(() => Shows("Number_AutoId") == "200000000013" && Shows("PaymentBalance_AutoId") == "$55.00", "the account picked on My Account");
 
+            Tap("MyHome_AutoId");
+            await WaitFor<HomePage>();
+            await Until(() => Shows("HomeAccountNumber_AutoId") == "200000000013", "Home on the account picked on My Account");
+            await HomeSettledAsync();
+            Assert.Equal("$55.00", Shows("HomePaymentBalance_AutoId"));
+            Assert.Empty(Alerts);
+
             Tap("MyBill_AutoId");
             await WaitFor<DetailedBillPage>();
             await Until(() => Shows("Number_AutoId") == "200000000013" && Shows("TotalDueAmountAID") == "$55.00", "the bill of the account picked");

@@ -261,7 +261,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             MessagingCenter.Subscribe<AccountInfo>(this, "SelectedAccountChanged", (account) =>
             {
-                SelectedAccount = account;
+                SelectedAccount = Accounts.FirstOrDefault(x => x.AccountNumber == account.AccountNumber);
             });
         }
 

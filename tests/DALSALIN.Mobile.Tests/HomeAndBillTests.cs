@@ -204,8 +204,13 @@ namespace DALSALIN.Mobile.Tests
 
             OnMain(() => Find<ListView>("AccountHistoryList_AutoId").SelectedItem = bill);
             Assert.True(history.IsDetailPageVisible && history.IsDownloadsVisible && !history.IsBillingAndPaymentListVisible);
+            Assert.Equal(Day(latest.DueDate, "M/d/yy"), history.SaveSelectedBillingAndPaymentItem.PaymentDueDate);
             Tap("BackToHistory_AutoId");
             Assert.True(history.IsBillingAndPaymentListVisible && !history.IsDetailPageVisible);
+
+            OnMain(() => Find<ListView>("AccountHistoryList_AutoId").SelectedItem = rows.First(r => r.Type == "Payments"));
+            Assert.True(history.IsPaymentMethodVisible);
+            Assert.Equal(Store.Account("200000000001").Payments.OrderBy(p => p.PostingDate).Last().Method, history.SaveSelectedBillingAndPaymentItem.ActivityType);
         }
 
         [Fact]

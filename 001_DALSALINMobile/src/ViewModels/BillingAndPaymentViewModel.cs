@@ -712,7 +712,7 @@ namespace DALSALIN.Mobile.ViewModels
                         Activity = $"Bill due {date}",
                         Id = items.id,
                         Type = "Bills",
-                        PaymentDueDate = DateTime.Now.ToString("M/d/yy")
+                        PaymentDueDate = date
                     });
                 }
 
@@ -723,6 +723,7 @@ namespace DALSALIN.Mobile.ViewModels
                         Amount = items.amount.ToString(),
                         Date = Convert.ToDateTime(items.activityDate),
                         Activity = "Payment posted",
+                        ActivityType = items.activityType,
                         Type = "Payments"
                     });
                 }

@@ -129,6 +129,13 @@ namespace DALSALIN.Mobile.Tests
             Pick("ContractAccountsDropdownPicker_AutoId", "200000000013");
             await Until(() => Shows("Number_AutoId") == "200000000013" && Shows("PaymentBalance_AutoId") == "$55.00", "the account picked on My Account");
 
+            Tap("MyHome_AutoId");
+            await WaitFor<HomePage>();
+            await Until(() => Shows("HomeAccountNumber_AutoId") == "200000000013", "Home on the account picked on My Account");
+            await HomeSettledAsync();
+            Assert.Equal("$55.00", Shows("HomePaymentBalance_AutoId"));
+            Assert.Empty(Alerts);
+
             Tap("MyBill_AutoId");
             await WaitFor<DetailedBillPage>();
             await Until(() => Shows("Number_AutoId") == "200000000013" && Shows("TotalDueAmountAID") == "$55.00", "the bill of the account picked");
@@ -197,8 +204,13 @@ namespace DALSALIN.Mobile.Tests
 
             OnMain(() => Find<ListView>("AccountHistoryList_AutoId").SelectedItem = bill);
             Assert.True(history.IsDetailPageVisible && history.IsDownloadsVisible && !history.IsBillingAndPaymentListVisible);
+            Assert.Equal(Day(latest.DueDate, "M/d/yy"), history.SaveSelectedBillingAndPaymentItem.PaymentDueDate);
             Tap("BackToHistory_AutoId");
             Assert.True(history.IsBillingAndPaymentListVisible && !history.IsDetailPageVisible);
+
+            OnMain(() => Find<ListView>("AccountHistoryList_AutoId").SelectedItem = rows.First(r => r.Type == "Payments"));
+            Assert.True(history.IsPaymentMethodVisible);
+            Assert.Equal(Store.Account("200000000001").Payments.OrderBy(p => p.PostingDate).Last().Method, history.SaveSelectedBillingAndPaymentItem.ActivityType);
         }
 
         [Fact]

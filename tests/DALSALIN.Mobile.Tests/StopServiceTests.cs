@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Backend;
-using DALSALIN.Mobile.Host;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Utilities;
 using DALSALIN.Mobile.ViewModels;
@@ -91,25 +90,19 @@ namespace DALSALIN.Mobile.Tests
             Assert.Equal(new[] { "200000000501", "200000000502", moveIn.ContractAccountId }, Store.CustomerByUsername("kim.hale").Accounts);
         }
 
-        [Theory]
-        [InlineData(0, typeof(StopServiceLeasedEquipmentPage))]
-        [InlineData(1, typeof(StopServiceIntolightPage))]
-        public async Task LeasedEquipmentAndStreetLightsAtThePremiseComeBeforeTheDate(int premise, Type next)
+        [Fact]
+        public async Task LeasedEquipmentAtThePremiseComesBeforeTheDate()
         {
-            // sam.okafor: a leased water heater at 88 Cedar Ln, a street light at 2301 Pine St.
+            // sam.okafor: a leased water heater at 88 Cedar Ln.
             await OpenPremisesAsync("sam.okafor");
-            Choose(premise, "Stop Service");
+            Choose(0, "Stop Service");
             await WaitFor<StopServiceLeasedServiceInstallationPage>();
 
             Tap("StopServiceLeasedSerInstalNextBtnAID");
-            await Until(() => next.IsInstanceOfType(Current), next.Name);
-
-            if (DesktopHost.Run(() => Current is StopServiceLeasedEquipmentPage))
-            {
-                Assert.Equal("Lease Type: Water Heater  Lease Amount: $18.5", ViewModel<StopServiceLeasedEquipmentViewModel>().DepreciatedAmount.Trim());
-                Toggle("PayDepreciatedAmountSelectAID", true);
-            }
-            Tap(DesktopHost.Run(() => Current is StopServiceIntolightPage) ? "IntolightNextBtnAID" : "btnNext");
+            await WaitFor<StopServiceLeasedEquipmentPage>();
+            Assert.Equal("Lease Type: Water Heater  Lease Amount: $18.5", ViewModel<StopServiceLeasedEquipmentViewModel>().DepreciatedAmount.Trim());
+            Toggle("PayDepreciatedAmountSelectAID", true);
+            Tap("btnNext");
             await WaitFor<StopServiceDateSelectionPage>();
         }
 

@@ -647,7 +647,7 @@ namespace DALSALIN.Mobile.ViewModels
                     await GetBalance(AccountNumber, useCache);
                     MessagingCenter.Send(this, "SelectedAccountChanged", AccountNumber);
                     MessagingCenter.Send(value, "SelectedAccountChanged");
-                    await outagesNotificationTimerActivity.OnScheduleAsync();
+                    outagesNotificationTimerActivity.OnScheduleAsync();
                 }
             }
             catch (HttpRequestExceptionEx ex)

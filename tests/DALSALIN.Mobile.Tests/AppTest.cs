@@ -99,8 +99,9 @@ namespace DALSALIN.Mobile.Tests
 
         protected static async Task<T> WaitFor<T>(int seconds = 20) where T : Page
         {
-            await Until(() => Current is T, typeof(T).Name, seconds);
-            return (T)Current;
+            T page = null;
+            await Until(() => (page = Current as T) != null, typeof(T).Name, seconds);
+            return page;
         }
 
         protected static IEnumerable<Element> Descendants(Element element) =>

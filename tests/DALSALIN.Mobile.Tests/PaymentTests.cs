@@ -42,6 +42,7 @@ namespace DALSALIN.Mobile.Tests
 
         /// <summary>Waits until the page shown has loaded this account and is idle, so that its Make Payment button acts.</summary>
         private static Task Loaded(string account) => Until(() => Shows("Number_AutoId") == account && !ViewModel<ExtendedViewModelBase>().IsActivityInProgress
+            && !(ViewModel<object>() is BillingAndPaymentViewModel history && history.IsContractAccountChangedInProgress)
             && Find<Button>("MakePaymentButton_AutoId").IsEnabled, "the page's account");
 
         [Theory]

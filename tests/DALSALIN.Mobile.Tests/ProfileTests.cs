@@ -396,7 +396,8 @@ namespace DALSALIN.Mobile.Tests
         public async Task SecurityQuestionsThatFailToLoadAreReportedAndThePageIsLeft()
         {
             Store.SecurityQuestions.Clear();
-            await OpenFromMyAccountAsync<AccountSecurityPage>("pat.rivera", "AccountSecurity_AutoId");
+            // The page may be left before it is seen: the alert tells that it was opened.
+            await OpenFromMyAccountAsync<Page>("pat.rivera", "AccountSecurity_AutoId");
 
             await Alerted("We had a problem loading the security questions. Please try again.");
             await WaitFor<MyAccountPage>();

@@ -71,6 +71,8 @@ namespace DALSALIN.Mobile.Tests
                     if (from == "History")
                     {
                         await Loaded("200000000001");
+                        // From sign-in the history's view model follows Home's account in the background; opened before that ends, the page shows no account.
+                        await Until(() => !App.Locator.BillingAndPaymentViewModel.IsContractAccountChangedInProgress, "the history's background load");
                         Tap("AccountHistory_AutoId");
                         await WaitFor<BillingAndPaymentPage>();
                     }

@@ -133,15 +133,17 @@ namespace DALSALIN.Mobile
 
         public static ITelemetryService Telemetry { get; } = new TelemetryService();
 
-        private async Task NavigateToDefaultPageAsync(Page navigationPageKey)
+        private async Task NavigateToDefaultPageAsync(Func<Page> choosePage)
         {
-            Telemetry.Debug($"Navigate To: {navigationPageKey?.GetType().Name}", GetType());
-
             if (SitecoreContent is null)
             {
                 await Locator.SitecoreContentService.LoadStormBasedContentAsync();
                 SitecoreContent = await Locator.AppManager.GetSitecoreContentAsync();
             }
+
+            // Chosen after the content load: where that load's token refresh was refused, its sign-out has turned remember-me off.
+            var navigationPageKey = choosePage();
+            Telemetry.Debug($"Navigate To: {navigationPageKey?.GetType().Name}", GetType());
 
             navigationService = (NavigationService)SimpleIoc.Default.GetInstance<IDalsalinNavigationService>();
             if (null != navigationService && null == navigationService.NavigationPage)
@@ -516,7 +518,7 @@ namespace DALSALIN.Mobile
                 // Handle when your app starts
                 Settings.BiometricAuthComplete = false;
                 
-                await NavigateToDefaultPageAsync(AppSupportNavigate());
+                await NavigateToDefaultPageAsync(AppSupportNavigate);
 
             }
             catch (Exception exc)
@@ -581,7 +583,7 @@ namespace DALSALIN.Mobile
             base.OnResume();
             RedirectChecked = false;
             // Handle when your app resumes
-            await NavigateToDefaultPageAsync(AppSupportNavigate());
+            await NavigateToDefaultPageAsync(AppSupportNavigate);
             ResumeTimerActivities();
         }
 

@@ -37,7 +37,7 @@ namespace DALSALIN.Mobile.Tests
             OnMain(() => TimerManager.TimerManagerInstance.StopTimerActivities());
             OnMain(DropEarlierSubscriptions);
             SimpleIoc.Default.Reset();
-            foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(TimerManager), "timerManagerInstance"), (typeof(Models.ApplicationDraftsHandler), "instance") })
+            foreach (var field in new[] { (typeof(App), "_locator"), (typeof(App), "outagesPage"), (typeof(App), "sitecoreContent"), (typeof(TimerManager), "timerManagerInstance"), (typeof(Models.ApplicationDraftsHandler), "instance") })
                 field.Item1.GetField(field.Item2, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             // AppSession's statics as a new process has them: its lists empty, the rest unset.
             foreach (var field in typeof(AppSession).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))

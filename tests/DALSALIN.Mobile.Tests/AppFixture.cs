@@ -77,8 +77,8 @@ namespace DALSALIN.Mobile.Tests
                 .ToArray());
         }
 
-        /// <summary>A new view model as the page's own start gets it from SimpleIoc.</summary>
-        public static T Fresh<T>() where T : class => SimpleIoc.Default.GetInstanceWithoutCaching<T>();
+        /// <summary>A new view model as SimpleIoc builds it: not the one a page of an earlier start, maybe still running, holds.</summary>
+        public static T Fresh<T>() => Make<T>();
 
         /// <summary>The field's state after its rules ran: valid, or showing the expected message first.</summary>
         public static void Check<T>(Validations.ValidatableObject<T> field, string expectedError)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Akavache;
 using Backend;
@@ -26,9 +27,20 @@ namespace DALSALIN.Mobile.Tests
         protected WebApplication Backend { get; private set; }
         private readonly List<string> shown = new List<string>();
 
+        /// <summary>The app's requests at the backend still being answered, and when the last one came or ended.</summary>
+        private static int requests;
+        private static DateTime lastRequest;
+
         public virtual async Task InitializeAsync()
         {
             Backend = Server.Create(new string[0]);
+            Backend.Use(async (context, next) =>
+            {
+                Interlocked.Increment(ref requests);
+                lastRequest = DateTime.UtcNow;
+                try { await next(); }
+                finally { lastRequest = DateTime.UtcNow; Interlocked.Decrement(ref requests); }
+            });
             await Backend.StartAsync();
             NewPhone();
             DesktopHost.Output += Record;
@@ -39,6 +51,8 @@ namespace DALSALIN.Mobile.Tests
             // The page shown finishes loading first: its view model would go on writing into the next test's phone.
             for (var i = 0; i < 50 && DesktopHost.Run(() => Current?.BindingContext is ExtendedViewModelBase model && model.IsActivityInProgress); i++)
                 await Task.Delay(100);
+            // And what it loads beside the page (outage checks, a token refresh, the content) has arrived: it would reach the next test's app.
+            await QuietAsync();
             AppFixture.OnMain(AppFixture.DropEarlierSubscriptions);
             DesktopHost.PushToken = null;
             DesktopHost.NotificationsEnabled = true;
@@ -97,6 +111,17 @@ namespace DALSALIN.Mobile.Tests
             throw new TimeoutException($"waited {seconds} s for {what}; shown: {Current?.GetType().Name}");
         }
 
+        /// <summary>Waits, as a user waits for the screen to stop changing, until the app has made no request for a moment.</summary>
+        protected static async Task QuietAsync()
+        {
+            for (var i = 0; i < 100 && (requests > 0 || DateTime.UtcNow - lastRequest < TimeSpan.FromMilliseconds(300)); i++)
+                await Task.Delay(100);
+        }
+
+        /// <summary>Waits for the Sitecore content the app loads from the backend in the background.</summary>
+        protected static Task SitecoreLoadedAsync() => Until(() => App.SitecoreContent?.FAQPageItem?.MobHelpCenterCategory?
+            .SelectMany(c => c.MobFAQTopicCategory).SelectMany(t => t.MobFAQuestion).Any(q => q.Link != null) == true, "the Sitecore content");
+
         protected static async Task<T> WaitFor<T>(int seconds = 20) where T : Page
         {
             T page = null;
@@ -147,10 +172,15 @@ namespace DALSALIN.Mobile.Tests
 
         /// <summary>
         /// Waits on HomePage until Home has its account and balance: it then announces the account ("SelectedAccountChanged"),
-        /// which other pages' view models take up, so a page opened or a test ended before that sees it change.
+        /// which other pages' view models take up, so a page opened or a test ended before that sees it change;
+        /// and until the outage checks it runs beside that have ended.
         /// </summary>
-        protected static Task HomeSettledAsync() => Until(() => Current is Views.HomePage
-            && !string.IsNullOrEmpty(ViewModel<ViewModels.HomeViewModel>().AccountNumber) && !ViewModel<ViewModels.HomeViewModel>().IsContractAccountChangedInProgress
-            && !ViewModel<ViewModels.HomeViewModel>().IsActivityInProgress, "Home's account");
+        protected static async Task HomeSettledAsync()
+        {
+            await Until(() => Current is Views.HomePage
+                && !string.IsNullOrEmpty(ViewModel<ViewModels.HomeViewModel>().AccountNumber) && !ViewModel<ViewModels.HomeViewModel>().IsContractAccountChangedInProgress
+                && !ViewModel<ViewModels.HomeViewModel>().IsActivityInProgress, "Home's account");
+            await QuietAsync();
+        }
     }
 }

@@ -18,10 +18,6 @@ namespace DALSALIN.Mobile.Tests
     {
         private static readonly HttpClient Browser = new HttpClient();
 
-        /// <summary>Waits for the Sitecore content the app loads from the backend in the background.</summary>
-        private static Task SitecoreLoadedAsync() => Until(() => App.SitecoreContent?.FAQPageItem?.MobHelpCenterCategory?
-            .SelectMany(c => c.MobFAQTopicCategory).SelectMany(t => t.MobFAQuestion).Any(q => q.Link != null) == true, "the Sitecore content");
-
         [Fact]
         public async Task UsagePostsTheSignInFormToTheOPowerRedirectThatShowsTheAccount()
         {

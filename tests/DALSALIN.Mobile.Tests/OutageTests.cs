@@ -361,6 +361,7 @@ namespace DALSALIN.Mobile.Tests
             await WaitFor<OutagesPage>();
             var map = Find<CustomMap>("OutagesMap_AutoId");
             await Until(() => map.CustomPins.Count == 3, "the outage pins");
+            await QuietAsync();
             return map;
         }
 

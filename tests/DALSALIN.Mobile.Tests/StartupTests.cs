@@ -106,6 +106,7 @@ namespace DALSALIN.Mobile.Tests
         public async Task EveryConfiguredPageKeyOpensItsPage()
         {
             await StartAsync();
+            await SitecoreLoadedAsync();
             var navigation = (NavigationService)SimpleIoc.Default.GetInstance<IDalsalinNavigationService>();
             var pages = (Dictionary<string, Type>)typeof(NavigationService)
                 .GetField("_pagesByKey", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(navigation);

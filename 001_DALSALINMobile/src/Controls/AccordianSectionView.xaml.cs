@@ -71,8 +71,8 @@ namespace DALSALIN.Mobile.Controls
 
         public string HeaderFormattedText
         {
-            get { return (string)GetValue(HeaderFormattedTextProperty); }
-            set { SetValue(HeaderFormattedTextProperty, value); }
+            get { return ((FormattedString)GetValue(HeaderFormattedTextProperty))?.ToString(); }
+            set { SetValue(HeaderFormattedTextProperty, value == null ? null : (FormattedString)value); }
         }
 
         public Color BodyTextColor
@@ -89,8 +89,8 @@ namespace DALSALIN.Mobile.Controls
 
         public string BodyFormattedText
         {
-            get { return (string)GetValue(BodyFormattedTextProperty); }
-            set { SetValue(BodyFormattedTextProperty, value); }
+            get { return ((FormattedString)GetValue(BodyFormattedTextProperty))?.ToString(); }
+            set { SetValue(BodyFormattedTextProperty, value == null ? null : (FormattedString)value); }
         }
 
         public bool IsBodyVisible

@@ -12,7 +12,7 @@ namespace DALSALIN.Mobile.Controls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NotificationsHolderView : ContentView
     {
-        private static Dictionary<string, string> NoticationIDToViewRelationDictionary = new Dictionary<string, string>();
+        private Dictionary<string, string> NoticationIDToViewRelationDictionary = new Dictionary<string, string>();
         public NotificationsHolderView()
         {
             InitializeComponent();
@@ -49,7 +49,7 @@ namespace DALSALIN.Mobile.Controls
             lock (notificationsHolder.OutagesNotifications)
             {
                 notificationsHolder.NotificationsHolderStackLayout.Children.Clear();
-                NoticationIDToViewRelationDictionary.Clear();
+                notificationsHolder.NoticationIDToViewRelationDictionary.Clear();
                 AddNotificationToHolder(notificationsHolder, notificationsHolder.OutagesNotifications);
             }
         }
@@ -72,7 +72,7 @@ namespace DALSALIN.Mobile.Controls
             {
                 var outageNotificationView = new OutageNotificationView();
                 outageNotificationView.StyleId = notification.ID;
-                SetNotificationId(notification.ID, outageNotificationView.StyleId);
+                notificationsHolder.SetNotificationId(notification.ID, outageNotificationView.StyleId);
 
                 outageNotificationView.BindingContext = notification;
                 outageNotificationView.DeleteButton.Clicked += (sender, e) =>
@@ -113,7 +113,7 @@ namespace DALSALIN.Mobile.Controls
             }
         }
 
-        private static void SetNotificationId(string notificationId, string notificationViewUniqueId)
+        private void SetNotificationId(string notificationId, string notificationViewUniqueId)
         {
             if (string.IsNullOrWhiteSpace(notificationId))
             {
@@ -129,7 +129,7 @@ namespace DALSALIN.Mobile.Controls
             }
         }
 
-        private static string GetViewIdFromNotificationId(string notificationId)
+        private string GetViewIdFromNotificationId(string notificationId)
         {
             if (NoticationIDToViewRelationDictionary.ContainsKey(notificationId))
             {
@@ -138,7 +138,7 @@ namespace DALSALIN.Mobile.Controls
             return null;
         }
 
-        private static string GetNotificationIDForViewID(string notificationViewUniqueId)
+        private string GetNotificationIDForViewID(string notificationViewUniqueId)
         {
             return NoticationIDToViewRelationDictionary.Values.ToList().FirstOrDefault(q => q == notificationViewUniqueId);
         }

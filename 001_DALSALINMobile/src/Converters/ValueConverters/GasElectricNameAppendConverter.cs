@@ -32,9 +32,9 @@ namespace DALSALIN.Mobile.Converters.ValueConverters
                         break;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                App.Telemetry.Error(ex, GetType(), nameof(Convert));
             }
             return formattedValue;
         }

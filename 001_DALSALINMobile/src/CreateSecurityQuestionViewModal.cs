@@ -465,7 +465,7 @@ namespace DALSALIN.Mobile
             {
                 IsTapped = true;
 
-                if (selectedSecurityQuestionTwo == null)
+                if (selectedSecurityQuestionTwo.Value == null)
                     return;
 
                 ValidateSecuirtyQuestionTwo();
@@ -493,7 +493,7 @@ namespace DALSALIN.Mobile
             {
                 IsTapped = true;
 
-                if (selectedSecurityQuestionThree == null)
+                if (selectedSecurityQuestionThree.Value == null)
                     return;
 
                 ValidateSecuirtyQuestionTwo();
@@ -520,7 +520,7 @@ namespace DALSALIN.Mobile
             {
                 IsTapped = true;
 
-                if (selectedSecurityQuestionFour == null)
+                if (selectedSecurityQuestionFour.Value == null)
                     return;
                 ValidateSecuirtyQuestionTwo();
                 ValidateSecuirtyQuestionFour();
@@ -691,7 +691,7 @@ namespace DALSALIN.Mobile
             }
             catch (HttpRequestExceptionEx httpRequestExceptionEx)
             {
-                ShowAlertDialog(httpRequestExceptionEx.ErrorDetails.Message, "", "");
+                ShowAlertDialog(httpRequestExceptionEx.ErrorDetails?.Message, "", "");
                 IssdfActivityInProgress = false;
                 return null;                
             }
@@ -785,13 +785,13 @@ namespace DALSALIN.Mobile
         #region Update and Set
         public async Task OnNextClickedAsync()
         {
-            IssdfActivityInProgress = true;
-            this.UpdateSecurityModels.Clear();
-            this.SetSecurityModels.Clear();
             if (this.IsTapped)
             {
                 return;
             }
+            IssdfActivityInProgress = true;
+            this.UpdateSecurityModels.Clear();
+            this.SetSecurityModels.Clear();
             
             try
             {
@@ -864,7 +864,7 @@ namespace DALSALIN.Mobile
                                 foreach (var set in SetSecurityModels)
                                 {
                                     var response = await this.authenticatedService.UpdateSelectedSecurityQuestion_Micro(set.sequence, set.question, set.answer);
-                                    updateSetValue = response.summary.securityQuestionsSet;
+                                    updateSetValue = response?.summary?.securityQuestionsSet ?? 0;
                                     if (response?.summary != null&& response.summary.minimumSecurityQuestionsRequired <= response.summary.securityQuestionsSet)
                                     {
                                         credentialsService.SaveSecurityQuestionStatus(false);
@@ -875,7 +875,7 @@ namespace DALSALIN.Mobile
                             if (ListSecurityQuestion != null)
                             {
                                 var response = await this.authenticatedService.SetUpSecurityQuestion_Micro(ListSecurityQuestion);
-                                SetValue = response.summary.securityQuestionsSet;
+                                SetValue = response?.summary?.securityQuestionsSet ?? 0;
                                 if (response?.summary != null && response.summary.minimumSecurityQuestionsRequired <= response.summary.securityQuestionsSet)
                                 {
                                     credentialsService.SaveSecurityQuestionStatus(false);

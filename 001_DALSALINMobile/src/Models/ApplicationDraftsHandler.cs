@@ -217,9 +217,9 @@ namespace DALSALIN.Mobile.Models
                 StartServiceManager.Instance.PurchaseAmountForGreenPower = applicationDetailsResponse.PurchaseAmountForGreenPower;
                 StartServiceManager.Instance.PurchaseAmountForSolarChoice = applicationDetailsResponse.PurchaseAmountForSolarChoice;
                 StartServiceManager.Instance.PurchaseBlocksForSolarChoice = applicationDetailsResponse.PurchaseBlocksForSolarChoice;
-                // The ObservableCollection constructor throws on a null list, so the response must
-                // carry addedContactCustomerList.
-                StartServiceManager.Instance.AddedContactCustomerList = new System.Collections.ObjectModel.ObservableCollection<AuthorizedContactRequest>(applicationDetailsResponse.addedContactCustomerList);
+                // The ObservableCollection constructor throws on a null list, so a missing
+                // addedContactCustomerList is replaced with an empty one.
+                StartServiceManager.Instance.AddedContactCustomerList = new System.Collections.ObjectModel.ObservableCollection<AuthorizedContactRequest>(applicationDetailsResponse.addedContactCustomerList ?? Enumerable.Empty<AuthorizedContactRequest>());
                 // A resumed draft always runs the start workflow, whatever workflow was active
                 // before.
                 StartServiceManager.Instance.Workflow = WorkflowType.Start;

@@ -144,7 +144,7 @@ namespace DALSALIN.Mobile.Models
             {
                 // Reached when the last installment was edited. Example: baseline 50, 25, 25 with
                 // the last set to 20 gives a leftover of 5, so the middle one becomes 30.
-                var previousInstallment = arrangementDetail.Installments[counter - 1];
+                var previousInstallment = arrangementDetail.Installments[Math.Max(counter - 1, 0)];
                 previousInstallment.AmountDue = Math.Round(previousInstallment.AmountDue + leftOverDueAmount, 2);
             }
         }

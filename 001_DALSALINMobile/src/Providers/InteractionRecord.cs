@@ -46,7 +46,7 @@ namespace DALSALIN.Mobile.Providers
                 InteractionRecordCategory1GUID = string.Empty,
                 InteractionRecordCategory2GUID = string.Empty,
                 ChannelID = "Z14", //This is the ChannelID that represents the mobile app
-                DateFrom = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:sszzz"),
+                DateFrom = DateTimeOffset.UtcNow.ToString("yyyy-MM-ddTHH:mm:sszzz"),
                 IncomingFlag = true,
                 DocumentStatusID = string.Empty
             };

@@ -60,7 +60,7 @@ namespace DALSALIN.Mobile.Services
 		        url = GlobalSetting.Instance.ServiceAddressQASearchAutocompleteEndpoint;
 		    }
 		    
-			var uri = new UriBuilder(url + searchString);
+			var uri = new UriBuilder(url + Uri.EscapeDataString(searchString ?? string.Empty));
 			var shareInformation = await _requestProvider.GetAsyncWithNoToken<ServiceAddressSuggestionResponse>(uri.ToString(),false);
 			return shareInformation;
 		}

@@ -314,7 +314,7 @@ namespace DALSALIN.Mobile.Services
             };
 
 
-            if (letterOfCredit.Value)
+            if (letterOfCredit.GetValueOrDefault())
             {
                 request.letterOfCredit = "X";
             }

@@ -108,9 +108,15 @@ namespace DALSALIN.Mobile.Services
                     using (var request = new HttpRequestMessage(HttpMethod.Get, requestUri))
                     {
                         using (var response = await httpClient.SendAsync(request))
-                        using (System.IO.Stream contentStream = await response.Content.ReadAsStreamAsync(), fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.Read, 8388608, true))
                         {
-                            await contentStream.CopyToAsync(fileStream);
+                            if (!response.IsSuccessStatusCode)
+                            {
+                                return false;
+                            }
+                            using (System.IO.Stream contentStream = await response.Content.ReadAsStreamAsync(), fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.Read, 8388608, true))
+                            {
+                                await contentStream.CopyToAsync(fileStream);
+                            }
                         }
 
 

@@ -19,6 +19,8 @@ namespace DALSALIN.Mobile.Services
 
         private CustomNavigationView _navigation;
 
+        private readonly SemaphoreSlim _navigationLock = new SemaphoreSlim(1, 1);
+
         public string CurrentPageKey
         {
             get
@@ -102,7 +104,7 @@ namespace DALSALIN.Mobile.Services
                 return;
             }
             
-            Monitor.Enter(_pagesByKey);
+            await _navigationLock.WaitAsync();
             try
             {
                 if (_pagesByKey.ContainsKey(pageKey))
@@ -187,7 +189,7 @@ namespace DALSALIN.Mobile.Services
             }
             finally
             {
-                Monitor.Exit(_pagesByKey);
+                _navigationLock.Release();
             }
         }
 

@@ -94,7 +94,7 @@ namespace DALSALIN.Mobile.Services.UserPreference
         {
             UriBuilder uri = new UriBuilder(GlobalSetting.Instance.NotificationPreferenceUpdateAllEndPoint);
 
-            return await this.requestProvider.NoContentReturningPutAsync(uri.ToString(), preferenceSet, true);
+            return await this.requestProvider.NoContentReturningPutAsync(uri.ToString(), preferenceSet, useCache);
         }
 
         public async Task<PreferenceResponse> GetAllPreferencesForAllAccountpdateAsync(

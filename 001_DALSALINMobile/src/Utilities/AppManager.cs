@@ -69,8 +69,12 @@ namespace DALSALIN.Mobile.Utilities
                 AccountsFetchingTaskAsync.ContinueWith((t) =>
                 {
                     // get the usage points for a specific account number
-                    UsagePointsFetchingForSpecificContractAccountTaskAsync =
-                    GetUsagePointsFromServiceAsync((this.GetLastViewedAccountFromLocalDB()?.AccountNumber) ?? AppSession.Accounts.FirstOrDefault().AccountNumber, false);
+                    var accountNumber = (this.GetLastViewedAccountFromLocalDB()?.AccountNumber) ?? AppSession.Accounts.FirstOrDefault()?.AccountNumber;
+                    if (accountNumber != null)
+                    {
+                        UsagePointsFetchingForSpecificContractAccountTaskAsync =
+                        GetUsagePointsFromServiceAsync(accountNumber, false);
+                    }
                 });
             }
             catch (Exception ex)

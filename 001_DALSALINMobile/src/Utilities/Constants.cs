@@ -384,7 +384,7 @@ namespace DALSALIN.Mobile.Utilities
 
         #region ValidatorRegex
         // Used in online account
-        public const string OnlyAlphabetAndNumberRegexPattern = @"^[a-zA-Z0-9_-]";
+        public const string OnlyAlphabetAndNumberRegexPattern = @"^[a-zA-Z0-9_-]+$";
         /// <summary>
         /// A lookahead on its own is zero-width and unanchored. It matches when a letter appears
         /// anywhere in the value, consumes nothing, and so can be combined with other patterns.
@@ -413,9 +413,9 @@ namespace DALSALIN.Mobile.Utilities
         /// <summary>
         /// The two negative lookaheads reject a value made only of digits or only of letters:
         /// "12345678" and "abcdefgh" fail, while "abcd1234" matches. The length is bounded by the
-        /// {8,50} written inside the pattern itself.
+        /// {8,64} written inside the pattern itself.
         /// </summary>
-        public const string PasswordRegexPattern = @"(?!^[0-9]*$)(?!^[a-zA-Z]*$)^([a-zA-Z0-9!@#\\$%\\^&\\*\\(\\)_\\+\\=\\?:-]{8,50})$";
+        public const string PasswordRegexPattern = @"(?!^[0-9]*$)(?!^[a-zA-Z]*$)^([a-zA-Z0-9!@#\\$%\\^&\\*\\(\\)_\\+\\=\\?:-]{8,64})$";
         public const string EmailRegexPattern = @"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-\.]+)\.([a-zA-Z]{2,5})$";
         public const string PhoneNumberRegexPattern = @"^[0-9]+$";
         /// <summary>
@@ -432,7 +432,7 @@ namespace DALSALIN.Mobile.Utilities
         public const string ZipCodeInvalidRegexPattern = @"^[0-9]*$";
         public const string ZipCodeAlphanumericInvalidRegexPattern = @"^[A-Za-z0-9]*$";
         public const string AlphaNumbricWithSlashCharRegexPattern = @"^[A-Za-z0-9/]*$";
-        public const string BeginWhiteSpacePattern = @" ^[\S]+";
+        public const string BeginWhiteSpacePattern = @"^[\S]+";
         public const string EndWhitespacePattern = @"^[\S]+$";
         #endregion ValidatorRegex
 

@@ -32,10 +32,11 @@ namespace DALSALIN.Mobile.Utilities
         /// </summary>
         public IEnumerable<DateTime> GetDateRange()
         {
-            while (Start <= End)
+            var day = Start;
+            while (day <= End)
             {
-                Range.Add(Start);
-                Start = Start.AddDays(1);
+                Range.Add(day);
+                day = day.AddDays(1);
             }
 
             return Range;

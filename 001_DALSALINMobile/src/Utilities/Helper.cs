@@ -364,7 +364,7 @@ namespace DALSALIN.Mobile.Utilities
         {
             var formattedSearchUrl = unformattedUrl;
 
-            if (!formattedSearchUrl.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            if (!formattedSearchUrl.StartsWith("https://", StringComparison.OrdinalIgnoreCase) && !formattedSearchUrl.Contains("://"))
             {
                 formattedSearchUrl = "https://" + formattedSearchUrl;
             }

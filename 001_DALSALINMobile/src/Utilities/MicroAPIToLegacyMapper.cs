@@ -297,7 +297,8 @@ namespace DALSALIN.Mobile.Utilities
             ServiceType value = ServiceType.None;
             try
             {
-                Enum.TryParse(serviceType.ToUpper(), out value);
+                if (!Enum.TryParse(serviceType, true, out value))
+                    value = ServiceType.None;
                 switch(value)
                 {
                     case ServiceType.E:

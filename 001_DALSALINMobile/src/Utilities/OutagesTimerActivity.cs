@@ -6,6 +6,7 @@ using DALSALIN.Mobile.ViewModels;
 using DALSALIN.Mobile.Models;
 using DALSALIN.Mobile.Utilities.TimerActivities;
 using System.Collections.Generic;
+using System.Globalization;
 using Xamarin.Forms.Maps;
 using DALSALIN.Mobile.Services.DTO;
 using GalaSoft.MvvmLight;
@@ -50,13 +51,14 @@ namespace DALSALIN.Mobile.Utilities
         {
             try
             {
+                AppSession.OutageEvents = await outageService.GetOutageEventsAsync();
                 if (!String.IsNullOrEmpty(App.Locator.CredentialsService.AuthToken))
                 {
                     await SetAuthenticatedUserOutageMapEventsAsync();
                 }
-                AppSession.OutageEvents = await outageService.GetOutageEventsAsync();
                 OutagesViewModel outagesViewModel = App.Locator.OutagesViewModel;
-                outagesViewModel.OutagesListUpdateDateTime = AppSession.OutageEvents.LastUpdated;
+                if (AppSession.OutageEvents != null)
+                    outagesViewModel.OutagesListUpdateDateTime = AppSession.OutageEvents.LastUpdated;
                 if (AppSession.OutageEvents?.OutageMapEvents?.Count > 0)
                 {
                     outagesViewModel.OutageMapEvents = new System.Collections.ObjectModel.ObservableCollection<OutageMapEvent>(AppSession.OutageEvents.OutageMapEvents);
@@ -128,12 +130,12 @@ namespace DALSALIN.Mobile.Utilities
                                                         Math.Round(o.Latitude, 2) ==
                                                         Math.Round(
                                                             double.Parse(
-                                                                outageStatusResponse.status.latitude),
+                                                                outageStatusResponse.status.latitude, CultureInfo.InvariantCulture),
                                                             2) &&
                                                         Math.Round(o.Longitude, 2) ==
                                                         Math.Round(
                                                             double.Parse(
-                                                                outageStatusResponse.status.longitude),
+                                                                outageStatusResponse.status.longitude, CultureInfo.InvariantCulture),
                                                             2));
                                                     if (eventForUsagePointLocation != null)
                                                     {

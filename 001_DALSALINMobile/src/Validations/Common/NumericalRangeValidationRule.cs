@@ -30,8 +30,16 @@ namespace DALSALIN.Mobile.Validations.Common
         /// </summary>
         public string ValidationMessage { get; set; }
 
+        private string _configuredMessage;
+
         public bool Check(T value)
         {
+            if (_configuredMessage != null)
+            {
+                ValidationMessage = _configuredMessage;
+                _configuredMessage = null;
+            }
+
             if (value == null)
             {
                 return false;
@@ -48,6 +56,7 @@ namespace DALSALIN.Mobile.Validations.Common
 
                 if ((float)(textAsNum * multiplier) != (float)Math.Floor((float)(textAsNum * multiplier)))
                 {
+                    _configuredMessage = ValidationMessage;
                     ValidationMessage = $"Only {NumDecimalPlaces} decimal places are allowed.";
                     return false;
                 }

@@ -180,7 +180,7 @@ namespace DALSALIN.Mobile.ViewModels
                             lastViewedAccount = this.appManager.GetLastViewedAccountFromLocalDB();
                             bool accountExistInAccountsList = false;
 
-                            if (lastViewedAccount != null && (this.accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber)?.ToList()?.Count > 0))
+                            if (lastViewedAccount != null && (this.accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim())?.ToList()?.Count > 0))
                             {
                                 accountExistInAccountsList = true;
                             }
@@ -265,7 +265,10 @@ namespace DALSALIN.Mobile.ViewModels
 
                 if (value != null)
                 {
-                    this.CurrentPageViewModel.IsActivityInProgress = true;
+                    if (this.CurrentPageViewModel != null)
+                    {
+                        this.CurrentPageViewModel.IsActivityInProgress = true;
+                    }
 
                     // Empty currently loaded data
                     this.ResetContent("AccountsSelectionChange");
@@ -285,15 +288,21 @@ namespace DALSALIN.Mobile.ViewModels
             }
             catch (HttpRequestExceptionEx ex)
             {
-                this.CurrentPageViewModel.IsActivityInProgress = false;
-                await CurrentPageViewModel.ShowAlertDialog("We’re experiencing system issues. Please try again later.", Resx.AppResources.Error);
+                if (this.CurrentPageViewModel != null)
+                {
+                    this.CurrentPageViewModel.IsActivityInProgress = false;
+                    await CurrentPageViewModel.ShowAlertDialog("We’re experiencing system issues. Please try again later.", Resx.AppResources.Error);
+                }
 
                 App.Telemetry.Error(ex, this.GetType(), nameof(ContractAccountSelectionChanged));
             }
             catch (Exception ex)
             {
-                this.CurrentPageViewModel.IsActivityInProgress = false;
-                await CurrentPageViewModel.ShowAlertDialog("We’re experiencing system issues. Please try again later.", Resx.AppResources.Error);
+                if (this.CurrentPageViewModel != null)
+                {
+                    this.CurrentPageViewModel.IsActivityInProgress = false;
+                    await CurrentPageViewModel.ShowAlertDialog("We’re experiencing system issues. Please try again later.", Resx.AppResources.Error);
+                }
 
                 App.Telemetry.Error(ex, this.GetType(), nameof(ContractAccountSelectionChanged));
             }
@@ -301,7 +310,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 this.IsContractAccountChangedInProgress = false;
 
-                if (value != null)
+                if (value != null && this.CurrentPageViewModel != null)
                 {
                     this.CurrentPageViewModel.IsActivityInProgress = false;
                 }

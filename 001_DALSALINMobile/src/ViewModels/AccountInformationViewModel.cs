@@ -347,6 +347,7 @@ namespace DALSALIN.Mobile.ViewModels
                     {
                         App.Telemetry.Error($"Biometrics Error {response.Status}", new Exception(response.ErrorMessage), this.GetType(), nameof(DoBiometricAuthenticationAsync));
                         await ShowAlertDialog("Cannot enable biometric authentication", "Error").ConfigureAwait(false);
+                        isWaitingForBiometricAuthentication = false;
                         IsBiometricAuthEnabled = false;
                     }
 
@@ -641,7 +642,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             bool isWorkNumberChanged = oldWorkPhoneNumber != RegexPatternChecker.GetDigitsFromString(this.workPhoneNumber.Value);
 
-            var landLinePhonenumberExistingDetails = this.CurrentProfile.PhoneNumbers.Find(q => q.LocationCode == PhoneType.HOME.ToString());
+            var landLinePhonenumberExistingDetails = this.CurrentProfile.PhoneNumbers?.Find(q => q.LocationCode == PhoneType.HOME.ToString());
 
             if (landLinePhonenumberExistingDetails != null)
             {
@@ -666,7 +667,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
 
 
-            var cellPhonenumberExistingDetails = this.CurrentProfile.PhoneNumbers.Find(q => q.LocationCode == PhoneType.CELL.ToString());
+            var cellPhonenumberExistingDetails = this.CurrentProfile.PhoneNumbers?.Find(q => q.LocationCode == PhoneType.CELL.ToString());
             if (cellPhonenumberExistingDetails != null && !isMobileNumberChanged)
             {
                 updatedPhoneNumbers.Add(new LegacyPhoneNumberInfo()
@@ -693,7 +694,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             }
 
-            var workPhonenumberExistingDetails = this.CurrentProfile.PhoneNumbers.Find(q => q.LocationCode == PhoneType.WORK.ToString());
+            var workPhonenumberExistingDetails = this.CurrentProfile.PhoneNumbers?.Find(q => q.LocationCode == PhoneType.WORK.ToString());
 
             if (workPhonenumberExistingDetails != null)
             {
@@ -1760,7 +1761,7 @@ namespace DALSALIN.Mobile.ViewModels
                 {
                     if (!this.IsEnableConfirmEmail || (this.IsEnableConfirmEmail && !string.IsNullOrWhiteSpace(this.verifyEmail.Value) && this.verifyEmail.Validate() && this.Email.Value.Equals(this.VerifyEmail.Value, StringComparison.CurrentCultureIgnoreCase)))
                     {
-                        var oldEmail = CurrentProfile.EmailAddress;
+                        var oldEmail = CurrentProfile?.EmailAddress;
                         IsActivityInProgress = true;
                         var isEmailUpdated = false;
                         try
@@ -1769,7 +1770,8 @@ namespace DALSALIN.Mobile.ViewModels
                         }
                         catch (Exception)
                         {
-                            //Exception will be show in else part with error message
+                            //Exception is handled by the outer catch blocks with its error message
+                            throw;
                         }
 
                         if (isEmailUpdated)
@@ -1789,7 +1791,7 @@ namespace DALSALIN.Mobile.ViewModels
                                 InteractionType = Constants.InteractionRecord.InteractionType.UpdateEmailAddress,
                                 Tokens = new Dictionary<string, string> {
                                     { "OldEmail", oldEmail},
-                                    { "NewEmail", CurrentProfile.EmailAddress}
+                                    { "NewEmail", this.Email.Value}
                                 }
                             });
                             await ShowAlertDialog("Your email has been updated and must be validated before your next login. We have sent a link to your new email address.", "Success!");
@@ -1811,7 +1813,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 if (error.HttpCode == HttpStatusCode.BadRequest)
                 {
-                    if (error.Message?.IndexOf(AppResources.EmailVerificationExceedRequestsCheck) > 0)
+                    if (error.Message?.IndexOf(AppResources.EmailVerificationExceedRequestsCheck) >= 0)
                     {
                         await ShowAlertDialog(AppResources.EmailVerificationExceedRequests);
                         return;
@@ -2262,7 +2264,7 @@ namespace DALSALIN.Mobile.ViewModels
                     }
                     else
                     {
-                        this.StateSelectedItem.Value = state.Where(x => x.Equals("WA")).First().ToString();
+                        this.StateSelectedItem.Value = state.Where(x => x.Equals("WA")).FirstOrDefault();
                     }
                 }
             }
@@ -2346,6 +2348,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddValidationRulesToZipCode()
         {
+            this.zipcode.Validations.Clear();
             this.AddIsNullOrEmptyRule(this.zipcode, Constants.ZipCodeRequiredMessage);
             this.zipcode.Validations.Add(new RegexPatternMatchRule<string>()
             {
@@ -2362,6 +2365,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddValidationRulesToZipCodeForeign()
         {
+            this.zipcode.Validations.Clear();
             this.AddIsNullOrEmptyRule(this.zipcode, Constants.ZipCodeRequiredMessage);
 
             this.zipcode.Validations.Add(new RegexPatternMatchRule<string>()

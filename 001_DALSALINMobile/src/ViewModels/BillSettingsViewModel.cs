@@ -502,7 +502,7 @@ namespace DALSALIN.Mobile.ViewModels
 						accountsNew.Add(account);
 					}
 
-					if (accountsNew.Count != Accounts.Count || !accountsNew.Any(q => Accounts.Any(p => p.AccountNumber == q.AccountNumber)))
+					if (accountsNew.Count != Accounts.Count || !accountsNew.All(q => Accounts.Any(p => p.AccountNumber == q.AccountNumber)))
 						Accounts = accountsNew;
 
 					var lastViewedAccount = appManager.GetLastViewedAccountFromLocalDB();
@@ -522,6 +522,8 @@ namespace DALSALIN.Mobile.ViewModels
 					if (!useCache)
 						IsUserRefreshing = true;
 
+					currentProfile = await customerService.GetProfileInfoAsync(App.Locator.CredentialsService.AuthToken, useCache);
+
 					if (SelectedAccount?.AccountNumber != lastViewedAccount?.AccountNumber)
 						SelectedAccount = lastViewedAccount;
 					else
@@ -533,7 +535,6 @@ namespace DALSALIN.Mobile.ViewModels
 					appManager.IsUserNavigatingThroughSpecificContractAccount = true;
 
 					MessagingCenter.Send(this, "AccountsChanged");
-					currentProfile = await customerService.GetProfileInfoAsync(App.Locator.CredentialsService.AuthToken, useCache);
 				}
 
 			}

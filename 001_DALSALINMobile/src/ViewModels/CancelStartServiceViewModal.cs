@@ -56,6 +56,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 if (((App.Locator.DependencyService.Get<INetworkStateManager>().IsConnected ? AppResources.NetworkConnected : AppResources.NetworkNotConnected) == AppResources.NetworkNotConnected))
                 {
+                    this.IsActivityInProgress = false;
                     await ShowAlertDialog(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter);
                     return;
                 }

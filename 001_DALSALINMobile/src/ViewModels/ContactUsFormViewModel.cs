@@ -1229,7 +1229,16 @@ namespace DALSALIN.Mobile.ViewModels
                         { "Message", message },
                     };
                     if (this._authenticationService.IsAuthenticated)
-                        await this.interactionRecord.CreateAsync(accountInteractionRecord);
+                    {
+                        try
+                        {
+                            await this.interactionRecord.CreateAsync(accountInteractionRecord);
+                        }
+                        catch (Exception recordException)
+                        {
+                            App.Telemetry.Error(recordException, this.GetType(), "NavigateToContactUsConfirmPageAsync");
+                        }
+                    }
                     await this.navigationService.NavigateToAsync("ContactUsConfirmPage", MessageText.Value);                    
                  }
                 else
@@ -1510,7 +1519,7 @@ namespace DALSALIN.Mobile.ViewModels
                     }
                     if (CurrentProfile?.MiddleName?.Length > 0)
                     {
-                        this.Initials.Value = CurrentProfile?.MiddleName?.Substring(0);
+                        this.Initials.Value = CurrentProfile?.MiddleName?.Substring(0, 1);
                     }
                     else
                     {

@@ -161,7 +161,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void OnUserNameEditing()
         {
-            if (userName.Value.Length == 6 && !IsUserNameLengthValidationRuleAdded())
+            if (userName.Value?.Length == 6 && !IsUserNameLengthValidationRuleAdded())
             {
                  AddUserNameLengthValidationRule();
             }

@@ -312,7 +312,7 @@ namespace DALSALIN.Mobile.ViewModels
             try
             {
                 IsTapped = true;
-                if (selectedSecurityQuestion == null)
+                if (selectedSecurityQuestion.Value == null)
                 {
                     return;
                 }
@@ -345,7 +345,7 @@ namespace DALSALIN.Mobile.ViewModels
             try
             {
                 IsTapped = true;
-                if (selectedSecurityQuestionTwo == null)
+                if (selectedSecurityQuestionTwo.Value == null)
                 {
                     return;
                 }
@@ -377,7 +377,7 @@ namespace DALSALIN.Mobile.ViewModels
             try
             {
                 IsTapped = true;
-                if (selectedSecurityQuestionThree == null)
+                if (selectedSecurityQuestionThree.Value == null)
                 {
                     return;
                 }
@@ -407,7 +407,7 @@ namespace DALSALIN.Mobile.ViewModels
             try
             {
                 IsTapped = true;
-                if (selectedSecurityQuestionFour == null)
+                if (selectedSecurityQuestionFour.Value == null)
                 {
                     return;
                 }
@@ -485,7 +485,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
             catch (HttpRequestExceptionEx e)
             {
-                ShowAlertDialog(e.Message, "", "");
+                await ShowAlertDialog(e.Message, "", "");
                 return null;
             }
             catch (System.Exception ex)

@@ -224,6 +224,9 @@ namespace DALSALIN.Mobile.ViewModels
         {
             NameAsPerBill = new ValidatableObject<string>();
             AccountNumber = new ValidatableObject<string>();
+
+            AddValidationsToNameAsPerBill();
+            AddValidationsToAccountNumber();
         }
 
         public void OnLoadMoreTapped(object parameter)

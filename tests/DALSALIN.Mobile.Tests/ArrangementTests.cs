@@ -54,6 +54,9 @@ namespace DALSALIN.Mobile.Tests
             Toggle("IsWeeklyToggled_AutoId", true);
             Assert.Equal(("Number of weekly payments", 2, 72), (create.NumberOfInstallmentsLabel, create.NumberOfInstallments.First(), create.NumberOfInstallments.Last()));
             await Until(() => create.PaymentInstallments.Count == 6 && create.PaymentInstallments[1].SelectedDate == Day(first.AddDays(7), "dddd, MMM dd") && !create.IsActivityInProgress, "the six weekly installments");
+            OnMain(() => Find<Picker>("NumberOfInstallments_AutoId").SelectedIndex = 3);
+            await Until(() => create.PaymentInstallments.Count == 5 && !create.IsActivityInProgress, "the five weekly installments");
+            Assert.True(DesktopHost.Run(() => Find<Button>("ShowMore_AutoId").IsVisible));
             OnMain(() => Find<Picker>("NumberOfInstallments_AutoId").SelectedIndex = 2);
             await Until(() => create.PaymentInstallments.Count == 4 && !create.IsActivityInProgress, "the four weekly installments");
             Assert.Equal(new[] { 0, 7, 14, 21 }.Select(days => Day(first.AddDays(days), "dddd, MMM dd")), create.PaymentInstallments.Select(i => i.SelectedDate));

@@ -239,7 +239,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public string ShowMoreButtonText { get { if (maxDisplayedPayments == DefaultInstallmentDisplayCount) { return ShowMoreText; } else { return ShowLessText; } } }
 
-        public bool IsShowMoreButtonVisible { get { return selectedInstallmentNumberIndex > 3; } }
+        public bool IsShowMoreButtonVisible { get { return selectedInstallmentNumberIndex > 2; } }
 
         #endregion Properties
 
@@ -625,11 +625,11 @@ namespace DALSALIN.Mobile.ViewModels
             }
             catch(ServiceAuthenticationException ex)
             {
-                await ShowAlertDialog(ex.ErrorResponse.Message, "Error", "OK");
+                await ShowAlertDialog(ex.ErrorResponse?.Message ?? "We’re experiencing system issues. Please try again later.", "Error", "OK");
             }
             catch (HttpRequestExceptionEx ex)
             {
-                await ShowAlertDialog(ex.ErrorDetails.Message ?? "We’re experiencing system issues. Please try again later.", "Error", "OK");
+                await ShowAlertDialog(ex.ErrorDetails?.Message ?? "We’re experiencing system issues. Please try again later.", "Error", "OK");
             }
             catch (Exception ex)
             {
@@ -693,7 +693,6 @@ namespace DALSALIN.Mobile.ViewModels
                 {
                     return;
                 }
-                SumOfInstallmentAmount = InstallmentEligibility.Installments.Sum(x => x.AmountDue);
                 string frequency=string.Empty;
                 if (IsWeeklyToggled)
                 {
@@ -710,6 +709,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                 var installmentResponse =  await installmentService.GetEligibility(AccountNumber, Enums.InstallmentPlanType.EnergyStandard_PA1, frequency, selectedInstallmentNumberIndex+2);
                 InstallmentEligibility = installmentResponse;
+                SumOfInstallmentAmount = InstallmentEligibility.Installments.Sum(x => x.AmountDue);
                 InitializePaymentInstallments(installmentEligibility);
                
             }

@@ -393,7 +393,7 @@ namespace DALSALIN.Mobile.ViewModels
                         accountList.Add(account);
                     }
 
-                    if (accountList.Count != Accounts.Count || !accountList.Any(o => Accounts.Any(p => p.AccountNumber == o.AccountNumber)))
+                    if (accountList.Count != Accounts.Count || !accountList.All(o => Accounts.Any(p => p.AccountNumber == o.AccountNumber)))
                     {
                         Accounts = accountList;
                     }

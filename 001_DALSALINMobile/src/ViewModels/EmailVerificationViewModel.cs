@@ -159,7 +159,7 @@ namespace DALSALIN.Mobile.ViewModels
                     {
                         if (ex.HttpCode == HttpStatusCode.BadRequest)
                         {
-                            if (ex.Message?.IndexOf(AppResources.EmailVerificationExceedRequestsCheck) > 0)
+                            if (ex.Message?.IndexOf(AppResources.EmailVerificationExceedRequestsCheck) >= 0)
                             {
                                 await ShowAlertDialog(AppResources.EmailVerificationExceedRequests);
                                 return;
@@ -293,10 +293,12 @@ namespace DALSALIN.Mobile.ViewModels
             catch (HttpRequestExceptionEx ex)
             {
                 App.Telemetry.Error(ex, GetType());
+                throw;
             }
             catch (Exception ex)
             {
                 App.Telemetry.Error(ex, GetType());
+                throw;
             }
         }
 

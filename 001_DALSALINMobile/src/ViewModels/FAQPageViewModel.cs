@@ -146,6 +146,10 @@ namespace DALSALIN.Mobile.ViewModels
                     {
                         bool _ShouldAddResult = false;
 
+                        question.FormattedQuestion = question.QuestionTitle;
+                        question.FormattedAnswer = question.Answer;
+                        question.IsAnsVisible = false;
+
                         //if question matches
                         if (question.QuestionTitle.ToUpper().Contains(SearchText.ToUpper()))
                         {

@@ -48,6 +48,7 @@ namespace DALSALIN.Mobile.ViewModels
         public void OnCancelClicked()
         {
             Email = new ValidatableObject<string>();
+            AddValidationRulesToEmail();
         }
         public void ResetPage()
         {

@@ -415,6 +415,7 @@ namespace DALSALIN.Mobile.ViewModels
                         });
                     }
                     MessagingCenter.Send(this, "AccountsChanged");
+                    isLoadingData = false;
                 }
                 else
                 {
@@ -560,7 +561,7 @@ namespace DALSALIN.Mobile.ViewModels
                         DueDate = dueDateTemp.ToString("M/dd/yyyy", new CultureInfo("en-US"));
                         LatePaymentAlert1 += AppResources.DueText + " " + DueDate;
                     }
-                    else if (paymentBalance < 0)
+                    else if (paymentBalance < 0 && paymentBalance != double.MinValue)
                     {
                         ShouldDisplayCreditText = true;
                     }
@@ -568,7 +569,7 @@ namespace DALSALIN.Mobile.ViewModels
                     if (latePaymentBalance > 0 && result > 0 && dueDateTemp != DateTime.MaxValue && dueDateTemp != DateTime.MinValue)
                     {
                         IsPaymentAmountPositive = true;
-                        LatePaymentAlert1 = AppResources.AsOfText + DueDate;
+                        LatePaymentAlert1 = AppResources.AsOfText + dueDateTemp.ToString("M/dd/yyyy", new CultureInfo("en-US"));
 
                         if (!AppSession.IsUserDeletedLatePaymentAlert)
                         {
@@ -669,6 +670,8 @@ namespace DALSALIN.Mobile.ViewModels
                 {
                     IsActivityInProgress = false;
                 }
+                if (selectedAccount != value)
+                    ContractAccountSelectionChanged(selectedAccount, !IsUserRefreshing).ConfigureAwait(false);
             }
         }
 

@@ -120,9 +120,17 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 return;
             }
-            if (StartServiceManager.Instance.LeasedServicesScreenData != null && StartServiceManager.Instance.ActiveInstallations != null)
+            try
             {
-                await DisplayInstallations(StartServiceManager.Instance.PremiseDetails.PremiseId);
+                if (StartServiceManager.Instance.LeasedServicesScreenData != null && StartServiceManager.Instance.ActiveInstallations != null)
+                {
+                    await DisplayInstallations(StartServiceManager.Instance.PremiseDetails.PremiseId);
+                }
+            }
+            catch (Exception ex)
+            {
+                App.Telemetry.Error(ex, this.GetType());
+                await ShowAlertDialog("We’re experiencing system issues. Please try again later.");
             }
         }
         async Task OnNextClickCommandAsync()
@@ -358,7 +366,10 @@ namespace DALSALIN.Mobile.ViewModels
             StartServiceManager.Instance.PremiseDetails = premiseInstallation;
             List<InstallationHistoryItem> installationHistoryList = await installationService.GetPremiseInstallationHistory(premiseId, false);
             StartServiceManager.Instance.InstallationHistory = installationHistoryList;
-            ServiceAddress = helper.GetFormattedAddrress(premiseInstallation.ServiceAddress);
+            if (premiseInstallation != null)
+            {
+                ServiceAddress = helper.GetFormattedAddrress(premiseInstallation.ServiceAddress);
+            }
 
             Installations.Clear();
             List<InstallationWrapper> listOfOtherInstallation = new List<InstallationWrapper>();

@@ -733,7 +733,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                                 var contractItemsResponse = await accountService.GetContractItems(objmanagePremises.AccountNumber, credentialsService.AuthToken, false);
                                 var contractItemList = contractItemsResponse?.contractItems?.ToList();
-                                if (contractItemList.Count > 0)
+                                if (contractItemList != null && contractItemList.Count > 0)
                                 {
                                     Dictionary<string, DateTime> startDateRange = GetRestrictiveMoveInDateRange(contractItemList);
 
@@ -824,7 +824,7 @@ namespace DALSALIN.Mobile.ViewModels
                     requestMoveInDateString = requestMoveInDateString.Replace(moveInDateText, "");
                     requestMoveInDateString = Convert.ToDateTime(requestMoveInDateString).ToString("MM/dd/yyyy");
                 }
-                StopServiceManager.StopServiceManagerInstance.MoveInDate = DateTime.ParseExact(requestMoveInDateString.Trim(), "MM/dd/yyyy", new System.Globalization.CultureInfo("en-US"));
+                StopServiceManager.StopServiceManagerInstance.MoveInDate = DateTime.ParseExact(requestMoveInDateString.Trim(), new[] { "MM/dd/yyyy", "M/dd/yyyy" }, new System.Globalization.CultureInfo("en-US"), System.Globalization.DateTimeStyles.None);
             }
             catch (Exception ex)
             {

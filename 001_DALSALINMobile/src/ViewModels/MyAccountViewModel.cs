@@ -31,6 +31,8 @@ namespace DALSALIN.Mobile.ViewModels
 
         bool isOnLoadInitilizer;
 
+        int balanceRequestId;
+
         string accountName;
         public string AccountName
         {
@@ -333,7 +335,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                         var lastViewedAccount = appManager.GetLastViewedAccountFromLocalDB();
                         bool lastViewedAccountcontains = false;
-                        if (lastViewedAccount != null && this.accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                        if (lastViewedAccount != null && this.accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                         {
                             lastViewedAccountcontains = true;
                         }
@@ -388,7 +390,7 @@ namespace DALSALIN.Mobile.ViewModels
                 UnitNumber = string.Empty;
                 Accounts.Clear();
                 this.PaymentBalance = double.MinValue;
-                this.balanceTitle = string.Empty;
+                this.BalanceTitle = string.Empty;
                 IsAccountsPickerIconVisible = false;
                 ShouldDisplayCreditText = false;
             }
@@ -463,6 +465,7 @@ namespace DALSALIN.Mobile.ViewModels
                     this.BalanceTitle = App.Locator.Helper.GetBalanceTitleString(selectedAccount.PayAmount);
                     this.ShouldDisplayCreditText = selectedAccount.PayAmount < 0;
                     
+                    var requestId = ++balanceRequestId;
                     var balanceTask =
                     Task.Run(async () =>
                     {
@@ -472,6 +475,8 @@ namespace DALSALIN.Mobile.ViewModels
                         AccountInfo accountDetailsResponse = accountDetails;
                         Device.BeginInvokeOnMainThread(() =>
                         {
+                            if (requestId != balanceRequestId)
+                                return;
                             if (balanceDueResponse != null)
                             {
                             this.PaymentBalance = balanceDueResponse.amountDue;

@@ -18,6 +18,7 @@ namespace DALSALIN.Mobile.ViewModels
         IOutageService outagesService;
         ObservableCollection<OutageNotificationInfo> outagesNotifications;
         bool canShowParentView;
+        readonly object notificationsLock = new object();
 
         public OutageNotificationsViewModel(IDalsalinNavigationService navigationService, IDialogService dialogService, IOutageService outageService,
             IOutagesNotificationTimerActivity outagesNotificationTimerActivity)
@@ -55,7 +56,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                 CurrentPageViewModel = currentPageViewModel;
                 UpdateParentViewVisibility();
-                lock (OutagesNotifications)
+                lock (notificationsLock)
                 {
                     OutagesNotifications = new ObservableCollection<OutageNotificationInfo>(AppSession.ActiveOutagesNotifications);
                 }
@@ -95,7 +96,10 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void OnNotificationsChanged(object sender, OutageNotificationEventArgs args)
         {
-            OutagesNotifications = new ObservableCollection<OutageNotificationInfo>(args.Notifications);
+            lock (notificationsLock)
+            {
+                OutagesNotifications = new ObservableCollection<OutageNotificationInfo>(args.Notifications);
+            }
         }
 
         public async Task CheckingForUpdatedETRAsync()

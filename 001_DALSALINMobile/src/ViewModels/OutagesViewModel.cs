@@ -173,6 +173,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 Set(ref outagesListUpdateDateTime, value);
                 RaisePropertyChanged(() => OutagesListUpdateDateTime);
+                RaisePropertyChanged(() => OutagesListUpdateDateTimeString);
             }
         }
 
@@ -409,9 +410,9 @@ namespace DALSALIN.Mobile.ViewModels
 
                     if (IsAuthenticated)
                     {
-                        Email.Value = CurrentProfile.EmailAddress;
+                        Email.Value = CurrentProfile?.EmailAddress;
                         RaisePropertyChanged(() => Email);
-                        PhoneNumber.Value = CurrentProfile.PhoneNumbers.FirstOrDefault().Number;
+                        PhoneNumber.Value = CurrentProfile?.PhoneNumbers?.FirstOrDefault()?.Number;
                         RaisePropertyChanged(() => PhoneNumber);
 
                     }
@@ -749,7 +750,7 @@ namespace DALSALIN.Mobile.ViewModels
                             await ShowAlertDialog("Subscription for email updates failed. Please try again later.", "", "", null);
                             return;
                         }
-                        await ShowAlertDialog("Subscription for email updates failed. Please try again later.", "", "", null);
+                        await ShowAlertDialog("Subscription for text updates failed. Please try again later.", "", "", null);
                         return;
                     }
                 }

@@ -187,7 +187,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 if ((App.Locator.DependencyService.Get<INetworkStateManager>().IsConnected ? AppResources.NetworkConnected : AppResources.NetworkNotConnected) == AppResources.NetworkNotConnected)
                 {
-                    await this.ShowAlertDialog(AppResources.Alert, AppResources.InternetConnectivity);
+                    await this.ShowAlertDialog(AppResources.InternetConnectivity, AppResources.Alert);
                     return;
                 }
 
@@ -298,7 +298,7 @@ namespace DALSALIN.Mobile.ViewModels
             else
             {
                 this.IspdfActivityInProgress = false;
-                await this.ShowAlertDialog(Constants.AlertTitle, AppResources.PDFNotFound);
+                await this.ShowAlertDialog(AppResources.PDFNotFound, Constants.AlertTitle);
             }
 
             this.IspdfActivityInProgress = false;

@@ -72,7 +72,7 @@ namespace DALSALIN.Mobile.ViewModels
             get { return selected_Original_DateTime; }
             set
             {
-                if (value != null && value != selectedDate)
+                if (value != null && value != selected_Original_DateTime)
                 {
                     SetObservableProperty(ref selected_Original_DateTime, value);
                 }

@@ -550,6 +550,8 @@ namespace DALSALIN.Mobile.ViewModels
             }
             catch (Exception ex)
             {
+                IsActivityInProgress = false;
+                await ShowAlertDialog("", Resx.AppResources.Error, "", null);
                 App.Telemetry.Error(ex, GetType(), "ExecuteTapMakePaymentAsync");
             }
             finally

@@ -272,10 +272,12 @@ namespace DALSALIN.Mobile.Tests
             OnMain(() => picker.SelectedItem = "88 Cedar Ln, Kirkland, WA US 98033");
             await WaitFor<ReportPhoneNumberOutagePage>();
             Type("outagePhoneNumber", "4255550102");
+            Toggle("outagePhoneNumberSwitch", true);
             Tap("outagePhoneNumberButton");
 
             await WaitFor<ConfirmationOutagePage>();
             Assert.Contains(Alerts, a => a.EndsWith(": An outage has already been reported at this address. We'll keep you posted on its restoration."));
+            await Until(() => Store.OutageSubscriptions.Any(s => s.Channel == "SMS" && s.Target == "4255550102"), "the text updates subscribed");
             Assert.Equal("88 Cedar Ln" + Environment.NewLine + "Kirkland, WA US 98033", Find<Label>("ConfirmOutagePageLabel").Text);
             Assert.Equal(7, Store.Outages.Single(o => o.OutageEventId == "OE-1002").CustomersAffected);
         }

@@ -63,6 +63,7 @@ namespace DALSALIN.Mobile.ViewModels
         private string accountNumber;
         private string sessionId;
         private string transactionId;
+        private bool outageReported;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ReportOutagePhoneNumberViewModel" /> class
@@ -100,6 +101,7 @@ namespace DALSALIN.Mobile.ViewModels
                 // Send the phone number and the selected address
                 string parsedPhoneNumber = RegexPatternChecker.GetDigitsFromString(this.phoneNumber.Value);
                 this.IsActivityInProgress = true;
+                this.outageReported = false;
 
                 if (this.SelectedUsagePoint != null)
                 {
@@ -124,9 +126,16 @@ namespace DALSALIN.Mobile.ViewModels
                     deviceId = this.VerifyAddressData.Id;
                 }
 
-                if (this.NotificationOptIn && !string.IsNullOrEmpty(deviceId))
+                if (this.NotificationOptIn && this.outageReported && !string.IsNullOrEmpty(deviceId))
                 {
-                    await this.outageService.SubscribeToNotificationsWithDeviceLocationIDAsync(deviceId, null, parsedPhoneNumber);
+                    try
+                    {
+                        await this.outageService.SubscribeToNotificationsWithDeviceLocationIDAsync(deviceId, null, parsedPhoneNumber);
+                    }
+                    catch (Exception ex)
+                    {
+                        App.Telemetry.Error(ex, this.GetType(), "OnPhoneNumberReportOutageClickedAsync");
+                    }
                 }
             }
             else
@@ -145,6 +154,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 if ((App.Locator.DependencyService.Get<INetworkStateManager>().IsConnected ? AppResources.NetworkConnected : AppResources.NetworkNotConnected) == AppResources.NetworkNotConnected)
                 {
+                    this.IsActivityInProgress = false;
                     await this.ShowAlertDialog(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter);
                     return;
                 }
@@ -155,6 +165,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                 if (outageResponse == true)
                 {
+                    this.outageReported = true;
                     await this.navigationService.NavigateToAsync("ConfirmationOutagePage", this.CompleteAddress);
                 }
                 else
@@ -168,6 +179,7 @@ namespace DALSALIN.Mobile.ViewModels
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageDetailsToServerAsync");
                 if (ex?.ErrorDetails?.Code == 204)
                 {
+                    this.outageReported = true;
                     await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage, Constants.AlertTitle, AppResources.OKParameter, async () =>
                     {
                         await this.NavigateToSigninAsync();
@@ -192,6 +204,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 if ((App.Locator.DependencyService.Get<INetworkStateManager>().IsConnected ? AppResources.NetworkConnected : AppResources.NetworkNotConnected) == AppResources.NetworkNotConnected)
                 {
+                    this.IsActivityInProgress = false;
                     await this.ShowAlertDialog(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter);
                     return;
                 }
@@ -202,6 +215,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                 if (outageResponse == true)
                 {
+                    this.outageReported = true;
                     await this.navigationService.NavigateToAsync("ConfirmationOutagePage", this.CompleteAddress);
                 }
                 else
@@ -215,6 +229,7 @@ namespace DALSALIN.Mobile.ViewModels
                 App.Telemetry.Error(ex, this.GetType(), "SendOutageVerifiedDetailsToServer");
                 if (ex?.ErrorDetails?.Code == 204)
                 {
+                    this.outageReported = true;
                     await this.ShowAlertDialog(ex?.ErrorDetails?.Message ?? Constants.ErrorMessage, Constants.UserAlert, AppResources.OKParameter, async () =>
                     {
                         await this.NavigateToSigninAsync();

@@ -410,6 +410,7 @@ namespace DALSALIN.Mobile.ViewModels
                 if (currentConnectionProfile == AppResources.NetworkNotConnected)
                 {
                     await this.ShowAlertDialog(AppResources.InternetConnectivity, AppResources.Alert, AppResources.OKParameter, null);
+                    this.IsActivityInProgress = false;
                     return;
                 }
 
@@ -572,6 +573,7 @@ namespace DALSALIN.Mobile.ViewModels
                 {
                     this.IsActivityInProgress = true;
                     this.UsageData.Clear();
+                    this.accounNumberUsagePointMapperList.Clear();
 
                     await this.appManager.GetUsagePointsForAllAccountsFromServiceAsync(useCache);
                     this.completeAddresses.Clear();
@@ -583,7 +585,7 @@ namespace DALSALIN.Mobile.ViewModels
                             var usagePoints = this.appManager.GetUsagePointsFromSession(account.AccountNumber);
                             if (usagePoints == null)
                             {
-                                return;
+                                continue;
                             }
 
                             foreach (var usagePoint in usagePoints)

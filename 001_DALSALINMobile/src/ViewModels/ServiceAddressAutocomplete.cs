@@ -134,6 +134,10 @@ namespace DALSALIN.Mobile.ViewModels
                 {
                     this.searchString = searchValue;
                     cloudSearchServiceAddress = await this.addressService.GetAddressSuggestionList(this.searchString);
+                    if (this.searchString != searchValue)
+                    {
+                        return;
+                    }
                 }
             }
 

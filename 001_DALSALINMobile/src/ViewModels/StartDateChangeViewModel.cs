@@ -240,7 +240,7 @@ namespace DALSALIN.Mobile.ViewModels
                             {
 
                                 Set(ref selectedStartDate, DateTime.MinValue);
-                                Set(ref selectedStartDate, DateTime.Parse(Date[0]));
+                                Set(ref selectedStartDate, DateTime.ParseExact(Date[0].Trim(), "MM/dd/yyyy", new CultureInfo("en-US")));
                             }
                         }
                         else
@@ -472,7 +472,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ServiceAuthenticationException) && !(ex is HttpRequestExceptionEx))
             {
 
                 await ShowAlertDialog("We’re experiencing system issues. Please try again later.", "");

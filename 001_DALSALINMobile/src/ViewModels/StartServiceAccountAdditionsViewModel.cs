@@ -988,7 +988,7 @@ namespace DALSALIN.Mobile.ViewModels
         /// </summary>
         public void OnFirstNameEditCompleted()
         {
-            if (this.FirstName.Value.Length == 1 && !this.IsFirstNameLengthValidationRuleAdded())
+            if (this.FirstName.Value?.Length == 1 && !this.IsFirstNameLengthValidationRuleAdded())
             {
                 this.AddValidationRulesToFirstName();
             }
@@ -1019,7 +1019,7 @@ namespace DALSALIN.Mobile.ViewModels
         /// </summary>
         public void OnLastNameEditCompleted()
         {
-            if (this.LastName.Value.Length == 1 && !this.IsLastNameLengthValidationRuleAdded())
+            if (this.LastName.Value?.Length == 1 && !this.IsLastNameLengthValidationRuleAdded())
             {
                 this.AddValidationRulesToLastName();
             }
@@ -1094,7 +1094,11 @@ namespace DALSALIN.Mobile.ViewModels
         {
             if (this.email.IsValid == true)
             {
-                ((ConfirmEmailValidationRule<string>)this.confirmEmail.Validations.FirstOrDefault(q => q.GetType() == typeof(ConfirmEmailValidationRule<string>))).ReferenceFieldValue = this.email.Value;
+                var confirmRule = this.confirmEmail.Validations.FirstOrDefault(q => q.GetType() == typeof(ConfirmEmailValidationRule<string>)) as ConfirmEmailValidationRule<string>;
+                if (confirmRule != null)
+                {
+                    confirmRule.ReferenceFieldValue = this.email.Value;
+                }
                 this.confirmEmail.Validate();
             }
 
@@ -1376,7 +1380,8 @@ namespace DALSALIN.Mobile.ViewModels
                 // SetNotifications
                 this.SetPreferenceEmail = string.Empty;
                 this.SetPreferenceMobileNumber = string.Empty;
-                this.setPreferenceHomeNumber = string.Empty;
+                this.SetPreferenceHomeNumber = string.Empty;
+                this.SetPreferenceWorkNumber = string.Empty;
                 this.SelectedUnplannedOutageNumber = null;
                 this.SelectedUnplannedOutageContactType = "none";
                 this.UnplannedOutageCallMeNumbers.Clear();
@@ -2015,7 +2020,7 @@ namespace DALSALIN.Mobile.ViewModels
                         {
                             if (preference.channel == "SMS")
                             {
-                                this.SMSUnplannedOutage = preference.isSubscribed;
+                                this.Set<bool>(ref this.sMSUnplannedOutage, preference.isSubscribed, nameof(this.SMSUnplannedOutage));
                                 this.DNDUnplannedOutage = preference.doNotDisturb;
                             }
                             else if (preference.channel == "EMAIL")
@@ -2031,7 +2036,7 @@ namespace DALSALIN.Mobile.ViewModels
                         {
                             if (preference.channel == "SMS")
                             {
-                                this.SMSAccountService = preference.isSubscribed;
+                                this.Set<bool>(ref this.sMSAccountService, preference.isSubscribed, nameof(this.SMSAccountService));
                                 this.DNDAccountService = preference.doNotDisturb;
                             }
                         }

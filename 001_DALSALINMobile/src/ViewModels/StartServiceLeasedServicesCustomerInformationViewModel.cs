@@ -408,6 +408,11 @@ namespace DALSALIN.Mobile.ViewModels
                     this.FirstName = StartServiceManager.Instance.ResidentialInformation.FirstName ?? "";
                     this.LastName = StartServiceManager.Instance.ResidentialInformation.LastName ?? "";
                     this.Email.Value = StartServiceManager.Instance.ResidentialInformation.EmailAddress ?? "";
+                    var confirmRule = (ConfirmEmailValidationRule<string>)ConfirmEmail.Validations.FirstOrDefault(q => q.GetType() == typeof(ConfirmEmailValidationRule<string>));
+                    if (confirmRule != null)
+                    {
+                        confirmRule.ReferenceFieldValue = this.Email.Value;
+                    }
                     this.ConfirmEmail.Value = StartServiceManager.Instance.ResidentialInformation.EmailAddress ?? "";
                     this.Initials = StartServiceManager.Instance.ResidentialInformation.MiddleName ?? "";
                     this.BindPhoneNumbers();

@@ -256,7 +256,7 @@ namespace DALSALIN.Mobile.ViewModels
         {
             if (SelectedAddress == null || SelectedAddress.ServiceAddressInfo == null)
             {
-                await this.ShowAlertDialog(SitecoreContent.SelectAddressText, SitecoreContent.SorryText, string.Empty);
+                await this.ShowAlertDialog(SitecoreContent?.SelectAddressText ?? string.Empty, SitecoreContent?.SorryText ?? string.Empty, string.Empty);
                 return;
             }
 

@@ -234,7 +234,7 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
-        public async Task TheFirstDayOpenIsRefusedAsAnotherStartThereAndLeadsHome()
+        public async Task TheFirstDayOpenIsTakenWhenNoOtherStartIsNear()
         {
             await ToStartDateAsync("");
             var dates = ViewModel<StartServiceStartDateRenewableViewModel>();
@@ -243,9 +243,8 @@ namespace DALSALIN.Mobile.Tests
             PickDate("StartDateRenewablePickerAID", dates.StartFromDate);
             Tap("StartDateRenewableNextAID");
 
-            await Until(() => Alerts.Any(a => a.Contains("A request to start service within 7 days")), "the prior start alert");
-            await WaitFor<HomePage>();
-            Assert.Empty(Store.MoveIns);
+            await WaitFor<StartServiceMailingServiceNavigationPage>();
+            Assert.DoesNotContain(Alerts, a => a.Contains("A request to start service within 7 days"));
         }
 
         [Fact]

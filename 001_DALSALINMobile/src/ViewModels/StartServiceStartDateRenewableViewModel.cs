@@ -595,7 +595,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
             // Moves back to home page if a prior move in or neighbor start service
-            if (StartFromDate == selectedStartDate)
+            if (HasPriorMoveIn())
             {
                 await ShowAlertDialog(string.Format("A request to start service within {0} days of the date you selected has been requested for this address. If you feel this is an error, please email customercare@utility.example. You will now be redirected to the homepage.",
                  Constants.StartServicePriorMoveinDaysToCheck),

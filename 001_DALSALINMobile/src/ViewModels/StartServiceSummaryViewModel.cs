@@ -898,8 +898,8 @@ namespace DALSALIN.Mobile.ViewModels
             StartServiceDate = string.Empty;
             ServiceAddress = string.Empty;
             ServicesInstallationLineOne = string.Empty;
-            servicesInstallationLineTwo = string.Empty;
-            servicesInstallationLineThree = string.Empty;
+            ServicesInstallationLineTwo = string.Empty;
+            ServicesInstallationLineThree = string.Empty;
             IsLeasedTypeAvailable = false;
             ContactInformation = string.Empty;
             PersonalIdentifierKey = string.Empty;

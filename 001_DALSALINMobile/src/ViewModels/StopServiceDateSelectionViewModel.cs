@@ -133,7 +133,7 @@ namespace DALSALIN.Mobile.ViewModels
                 throw new ArgumentException("endDate must be greater than or equal to startDate");
             }
 
-            if (endDate < DateTime.Now)
+            if (endDate.Date < DateTime.Today)
             {
                 throw new ArgumentException("only current date and future dates SHALL be available for selection");
             }

@@ -114,7 +114,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             PremiseInstallation premiseInstallation = StopServiceManager.StopServiceManagerInstance.PremiseDetails;
 
-            ServiceAddress = helper.GetFormattedAddrress(premiseInstallation.ServiceAddress);
+            ServiceAddress = premiseInstallation != null ? helper.GetFormattedAddrress(premiseInstallation.ServiceAddress) : string.Empty;
             StopServiceManager.StopServiceManagerInstance.Address = ServiceAddress;
 
             if (premiseInstallation != null && premiseInstallation.Installations?.Count > 0)

@@ -688,6 +688,7 @@ namespace DALSALIN.Mobile.ViewModels
             IntoLightIsAvailable = false;
             IsSecurityDepositVisible = false;
             CustomerName = string.Empty;
+            RenewablesProgram = string.Empty;
             IsSecurityDepositVisible = false;
             AccountsEffected = string.Empty;
             ServicesList = new ObservableCollection<ServiceName>();

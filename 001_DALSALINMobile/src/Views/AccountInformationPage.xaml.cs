@@ -30,7 +30,7 @@ namespace DALSALIN.Mobile.Views
 
             if (managePremises != null)
             {
-                ScrollToMailingAddress();
+                this.frmMailingAddress.SizeChanged += MailingAddressSizeChanged;
             }
         }
         #endregion
@@ -82,9 +82,15 @@ namespace DALSALIN.Mobile.Views
         #endregion
 
         #region Privates
-        private void ScrollToMailingAddress()
+        private async void ScrollToMailingAddress()
         {
-            this.scAccountInformationView.ScrollToAsync(0, scAccountInformationView.Y + frmMailingAddress.Y, true);
+            await this.scAccountInformationView.ScrollToAsync(0, scAccountInformationView.Y + frmMailingAddress.Y, true);
+        }
+
+        private void MailingAddressSizeChanged(object sender, EventArgs e)
+        {
+            this.frmMailingAddress.SizeChanged -= MailingAddressSizeChanged;
+            ScrollToMailingAddress();
         }
 
         /// <summary>

@@ -49,6 +49,7 @@ namespace DALSALIN.Mobile.Views
 
             MessagingCenter.Subscribe<Application>(this, "ConnectionLost", async (sender) =>
             {
+                if (App.Locator.Navigation.NavigationPage?.CurrentPage != this) return;
                 await App.Locator.Navigation.NavigateToAsync("NotConnectedPage");
             });
 

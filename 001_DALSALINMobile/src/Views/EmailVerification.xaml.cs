@@ -31,6 +31,7 @@ namespace DALSALIN.Mobile.Views
            base.OnAppearing();
 
             NavigationPage.SetHasBackButton(this, false);
+            emailVerificationViewModel = emailVerificationViewModel ?? BindingContext as EmailVerificationViewModel;
 
             if (emailVerificationViewModel != null)
             {

@@ -35,17 +35,17 @@ namespace DALSALIN.Mobile.Views
 
         void Handle_TextChanged(object sender, Xamarin.Forms.TextChangedEventArgs e)
 		{
-			if (timer!=null)
-			{ 
-				timer.Dispose();
-				timer = null;
-			}
+			System.Threading.Interlocked.Exchange(ref timer, null)?.Dispose();
 			string searchText = e.NewTextValue;
 
-            timer = new System.Threading.Timer(new System.Threading.TimerCallback((state) =>
+            System.Threading.Timer newTimer = null;
+            newTimer = new System.Threading.Timer(new System.Threading.TimerCallback((state) =>
             {
                 TimerElapsed(searchText);
+                System.Threading.Interlocked.CompareExchange(ref timer, null, newTimer);
+                newTimer?.Dispose();
             }), null, idleSearchTime, -1); // fire only once
+            timer = newTimer;
         }
 
         private void TimerElapsed(string searchText)
@@ -65,11 +65,6 @@ namespace DALSALIN.Mobile.Views
 						FAQPageVM.ResetContent();
 						Device.BeginInvokeOnMainThread(() => { SearchResultsLabel.IsVisible = false; });
 					}
-				}
-				if (timer != null)
-				{
-					timer.Dispose();
-					timer = null;
 				}
 			}
             catch (Exception ex)

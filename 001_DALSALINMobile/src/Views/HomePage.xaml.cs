@@ -141,7 +141,7 @@ namespace DALSALIN.Mobile.Views
             }
             else
             {
-                StormHomeAccordion.BackgroundColor = Color.Transparent;
+                StormHomeFrameLayer.BackgroundColor = Color.Transparent;
             }
 
         }

@@ -96,7 +96,7 @@ namespace DALSALIN.Mobile.Views
             {
                 App.Telemetry.Error(ex, this.GetType(), nameof(OnBackButtonPressed));
             }
-            return true;
+            return base.OnBackButtonPressed();
         }
 
         /// <summary>

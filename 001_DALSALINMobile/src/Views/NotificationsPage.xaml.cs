@@ -51,7 +51,7 @@ namespace DALSALIN.Mobile.Views
                 await notificationsViewModel.OnLoadInitializerAsync(false);
             }
         }
-        protected override void OnDisappearing()
+        protected override async void OnDisappearing()
         {
             if (!termsAndConditionsPopupOverlay.IsHyperLinkClicked)
             {
@@ -59,7 +59,14 @@ namespace DALSALIN.Mobile.Views
                 termsAndConditionsPopupOverlay.PostiveButtonEventHandler -= TermsAndConditionsPostiveButtonHandler;
                 termsAndConditionsPopupOverlay.NegativeButtonEventHandler -= TermsAndConditionsNegativeButtonHandler;
                 RemoveCustomeBindings();
-                notificationsViewModel.OnDisappearingAsync();
+                try
+                {
+                    await notificationsViewModel.OnDisappearingAsync();
+                }
+                catch (Exception exc)
+                {
+                    App.Telemetry.Error(exc, GetType(), nameof(OnDisappearing));
+                }
             }
         }
         #region Commands

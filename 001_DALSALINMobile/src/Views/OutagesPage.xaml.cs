@@ -222,8 +222,9 @@ namespace DALSALIN.Mobile.Views
 
                 searchBarName.Text = string.Empty;
             }
-            catch
+            catch (Exception ex)
             {
+                App.Telemetry.Error(ex, GetType());
             }
 
         }

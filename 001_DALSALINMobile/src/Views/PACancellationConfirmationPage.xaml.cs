@@ -42,10 +42,17 @@ namespace DALSALIN.Mobile.Views
             base.OnAppearing();
             await PACancellationConfirmationViewModel.OnAppearingAsync();
         }
-        protected override void OnDisappearing()
+        protected async override void OnDisappearing()
         {
             base.OnDisappearing();
-            PACancellationConfirmationViewModel.OnDisappearingAsync();
+            try
+            {
+                await PACancellationConfirmationViewModel.OnDisappearingAsync();
+            }
+            catch (Exception ex)
+            {
+                App.Telemetry.Error(ex, GetType(), "OnDisappearing");
+            }
         }
         protected override bool OnBackButtonPressed()
         {

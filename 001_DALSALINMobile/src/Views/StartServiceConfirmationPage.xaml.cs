@@ -89,7 +89,7 @@ namespace DALSALIN.Mobile.Views
                         {
                             foreach (KeyValuePair<string, string> keyValue in cleanMoveInResponse?.depositsByContractId)
                             {
-                                depositTotalAmount += Convert.ToDouble(keyValue.Value);
+                                depositTotalAmount += Convert.ToDouble(keyValue.Value, System.Globalization.CultureInfo.InvariantCulture);
                             }
                         }
                         catch (Exception ex)

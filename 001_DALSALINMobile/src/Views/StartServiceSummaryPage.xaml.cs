@@ -20,6 +20,7 @@ namespace DALSALIN.Mobile.Views
             catch (Exception ex)
             {
                 _ = ex.Message;
+                throw;
             }
         }
 

@@ -34,6 +34,7 @@ namespace DALSALIN.Mobile.Views
             catch (Exception exception)
             {
                 var HandleException = exception.Message;
+                Crashes.TrackError(exception);
             }            
         }
 
@@ -72,7 +73,7 @@ namespace DALSALIN.Mobile.Views
             }
             if (!string.IsNullOrEmpty(FailureMessage))
             {
-                stopServiceConfirmSummaryViewModel.ShowAlertDialog(FailureMessage, "Failure", "", null);
+                stopServiceConfirmSummaryViewModel?.ShowAlertDialog(FailureMessage, "Failure", "", null);
             }
         }
     }

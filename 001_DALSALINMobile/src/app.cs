@@ -36,7 +36,7 @@ namespace DALSALIN.Mobile {
 			// after platform services are done initializing, create Ioc
 			Locator.Instance.Init (LocalAppContext);
 
-			if (!await this.InitAppAsync ().ConfigureAwait (false))
+			if (!await this.InitAppAsync ())
 				return;
 
 			if (!Settings.IsAppUpToDate (CurrentAppSettings.CurrentVersion)) {
@@ -56,7 +56,7 @@ namespace DALSALIN.Mobile {
 		}
 
 		private async Task<bool> InitAppAsync () {
-			var response = await Locator.AuthManager.AppSupportRequestAsync ().ConfigureAwait (false);
+			var response = await Locator.AuthManager.AppSupportRequestAsync ();
 			Analytics.SetEnabledAsync (response.SharingAllowed);
 			Crashes.SetEnabledAsync (response.SharingAllowed);
 

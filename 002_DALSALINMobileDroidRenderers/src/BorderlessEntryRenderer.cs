@@ -1,4 +1,6 @@
+using System.ComponentModel;
 using Android.Content;
+using Android.Content.Res;
 using Android.Graphics;
 using DALSALIN.Mobile.Controls;
 using DALSALIN.Mobile.Droid.Renderers;
@@ -14,8 +16,37 @@ namespace DALSALIN.Mobile.Droid.Renderers
     /// </summary>
     public class BorderlessEntryRenderer : EntryRenderer
     {
+        private ColorStateList _enabledTextColors;
+
         public BorderlessEntryRenderer(Context context) : base(context)
         {
+        }
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+
+            if (e.PropertyName == VisualElement.IsEnabledProperty.PropertyName && Control != null)
+            {
+                UpdateDisabledTextColor();
+            }
+        }
+
+        private void UpdateDisabledTextColor()
+        {
+            if (!Control.Enabled)
+            {
+                if (_enabledTextColors == null)
+                {
+                    _enabledTextColors = Control.TextColors;
+                }
+                Control.SetTextColor(Android.Graphics.Color.Black);
+            }
+            else if (_enabledTextColors != null)
+            {
+                Control.SetTextColor(_enabledTextColors);
+                _enabledTextColors = null;
+            }
         }
 
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
@@ -29,11 +60,8 @@ namespace DALSALIN.Mobile.Droid.Renderers
                 Control.Background = null;
             }
 
-            // Checked on every element change, so disabled entries get black text.
-            if (!Control.Enabled)
-            {
-                Control.SetTextColor(Android.Graphics.Color.Black);
-            }
+            // Checked on every element change and on enabled changes, so disabled entries get black text.
+            UpdateDisabledTextColor();
         }
     }
 }

@@ -230,7 +230,7 @@ namespace DALSALIN.Mobile.Droid.Renderers
                     infoSnippet.Text = marker.Snippet;
                 }
 
-                return null;
+                return view;
             }
             return null;
         }

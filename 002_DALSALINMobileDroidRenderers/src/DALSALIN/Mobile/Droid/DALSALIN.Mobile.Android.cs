@@ -228,6 +228,7 @@ namespace DALSALIN.Mobile.Droid
             base.OnResume();
 
             StartActivity(typeof(MainActivity));
+            Finish();
         }
     }
 
@@ -365,6 +366,7 @@ namespace DALSALIN.Mobile.Droid.Helpers
 
             return policy.Execute(() =>
             {
+                cookies.Clear();
 
                 foreach (System.Collections.DictionaryEntry domainEntry in domains)
                 {
@@ -464,7 +466,7 @@ namespace DALSALIN.Mobile.Droid.Services
 
         public void Alert(string title, string message, List<AlertOption> options = null)
         {
-            var builder = new AlertDialog.Builder(Application.Context);
+            var builder = new AlertDialog.Builder(Xamarin.Essentials.Platform.CurrentActivity);
             var dialog = builder.Create();
             dialog.SetTitle(title);
             dialog.SetMessage(message);
@@ -535,7 +537,8 @@ namespace DALSALIN.Mobile.Droid.Effects
 
                 var backgroundColor = ((SwitchCompat)Control).Checked ? _trueColorDarker.ToAndroid() : _falseColorDarker.ToAndroid();
                 ((SwitchCompat)Control).TrackDrawable.SetColorFilter(backgroundColor, PorterDuff.Mode.Multiply);
-                ((SwitchCompat)Control).ThumbDrawable.SetColorFilter(_thumbColor.ToAndroid(), PorterDuff.Mode.Multiply);
+                var thumbColor = !((SwitchCompat)Control).Checked && _falseThumbColor != Color.Default ? _falseThumbColor : _thumbColor;
+                ((SwitchCompat)Control).ThumbDrawable.SetColorFilter(thumbColor.ToAndroid(), PorterDuff.Mode.Multiply);
             }
         }
 
@@ -551,6 +554,8 @@ namespace DALSALIN.Mobile.Droid.Effects
             else
             {
                 ((SwitchCompat)Control).TrackDrawable.SetColorFilter(_falseColorDarker.ToAndroid(), PorterDuff.Mode.Multiply);
+                if (_falseThumbColor != Color.Default)
+                    ((SwitchCompat)Control).ThumbDrawable.SetColorFilter(_falseThumbColor.ToAndroid(), PorterDuff.Mode.Multiply);
             }
 
         }
@@ -630,7 +635,7 @@ namespace DALSALIN.Mobile.Droid.DependencyService {
         public void closeApplication() {
             try
             {
-                ((Android.App.Activity)Android.App.Application.Context).MoveTaskToBack(true);
+                Xamarin.Essentials.Platform.CurrentActivity.MoveTaskToBack(true);
             }
             catch (System.Exception ex)
             {

@@ -29,6 +29,7 @@ namespace DALSALIN.Mobile.Droid
         internal static readonly string CHANNEL_ID = "myDALSALIN_Channel";
         internal static readonly int NOTIFICATION_ID = 100;
         const int REQUEST_LOCATION = 0;
+        const int REQUEST_PLAY_SERVICES = 1;
 
         string[] PERMISSIONS_LOCATION = {
          Manifest.Permission.AccessCoarseLocation,
@@ -83,6 +84,8 @@ namespace DALSALIN.Mobile.Droid
             catch(Exception e)
             {
                 string ResError=e.Message;
+                Android.Util.Log.Error("myDALSALIN", e.ToString());
+                Android.Widget.Toast.MakeText(this, ResError, Android.Widget.ToastLength.Long).Show();
             }
         }
         private void CreateNotificationChannel()
@@ -134,7 +137,9 @@ namespace DALSALIN.Mobile.Droid
             if (resultCode != Common.ConnectionResult.Success)
             {
                 if (Common.GoogleApiAvailability.Instance.IsUserResolvableError(resultCode))
-                    Common.GoogleApiAvailability.Instance.GetErrorString(resultCode);
+                {
+                    Common.GoogleApiAvailability.Instance.GetErrorDialog(this, resultCode, REQUEST_PLAY_SERVICES)?.Show();
+                }
                 else
                 {
                     Finish();

@@ -121,7 +121,7 @@ namespace DALSALIN.Mobile.Droid.Renderers
             }
             textviw.LayoutParameters = textParams;
             layout.AddView(textviw, textParams);
-            return textviw;
+            return layout;
         }
     }
 }

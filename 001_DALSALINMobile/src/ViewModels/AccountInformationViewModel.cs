@@ -1161,7 +1161,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                     // Check the Last viewed account in present in the returned set of accounts
                     var checkForLastViewedAccount = false;
-                    if (lastViewedAccount != null && accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                    if (lastViewedAccount != null && accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                     {
                         checkForLastViewedAccount = true;
                     }

@@ -790,7 +790,7 @@ namespace DALSALIN.Mobile.ViewModels
                         {
                             // Account numbers from the list are trimmed before comparing. The
                             // saved last-viewed number is compared as stored.
-                            if (accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                            if (accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                             {
                                 IsAccountNumberAvailable = true;
                             }

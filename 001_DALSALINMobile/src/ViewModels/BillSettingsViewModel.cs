@@ -508,7 +508,7 @@ namespace DALSALIN.Mobile.ViewModels
 					var lastViewedAccount = appManager.GetLastViewedAccountFromLocalDB();
 
 					var isAccExist = false;
-					if (lastViewedAccount != null && accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+					if (lastViewedAccount != null && accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
 					{
 						isAccExist = true;
 					}

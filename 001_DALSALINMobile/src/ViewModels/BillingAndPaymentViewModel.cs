@@ -836,7 +836,7 @@ namespace DALSALIN.Mobile.ViewModels
                     var lastViewedAccount = appManager.GetLastViewedAccountFromLocalDB();
                     bool accountExists = false;
 
-                    if (lastViewedAccount != null && accounts.Where(ul => ul.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                    if (lastViewedAccount != null && accounts.Where(ul => ul.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                         accountExists = true;
 
                     if (lastViewedAccount == null || !accountExists)

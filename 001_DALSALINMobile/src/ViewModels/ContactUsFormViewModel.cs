@@ -1444,7 +1444,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                         // Verify that the last viewed account exists in the Accounts GetAcounts payload.
                         bool doesLastViewedAccountExist = false;
-                        if (lastViewedAccount != null && this.accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                        if (lastViewedAccount != null && this.accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                         {
                             doesLastViewedAccountExist = true;
                         }

@@ -410,7 +410,7 @@ namespace DALSALIN.Mobile.ViewModels
                     bool accountExists = false;
 
                     if (lastViewedAccount != null &&
-                        accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                        accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                     {
                         accountExists = true;
                     }

@@ -773,7 +773,7 @@ namespace DALSALIN.Mobile.ViewModels
             var found = false;
             if (lastViewedAccount != null)
             {
-                var results = accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList();
+                var results = accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList();
                 if (results.Count > 0)
                 {
                     found = true;

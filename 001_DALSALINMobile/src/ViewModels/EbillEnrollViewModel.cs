@@ -404,7 +404,7 @@ namespace DALSALIN.Mobile.ViewModels
 
                     if (lastViewedAccount != null)
                     {
-                        if (accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                        if (accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                         {
                             contractAccountExist = true;
                         }

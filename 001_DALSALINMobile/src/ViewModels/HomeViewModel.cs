@@ -394,7 +394,7 @@ namespace DALSALIN.Mobile.ViewModels
                     bool doesAccountExist = false;
                     if (lastViewedAccount != null)
                     {
-                        var specificAccount = accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList();
+                        var specificAccount = accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList();
                         if (specificAccount.Count > 0)
                         {
                             doesAccountExist = true;

@@ -213,7 +213,7 @@ namespace DALSALIN.Mobile.ViewModels
             // Check if Last viewed account number is one of the account numbers(previously viewed account number has 
             // been deleted and got registered again so it will show up in the accounts recieved from the services)
 
-            if (lastViewedAccount != null && accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+            if (lastViewedAccount != null && accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                 isLastViewedADraftApplication = true;
 
             // AppUsage is fulfilled (Should Last viewed account be pointing to a draft application, push first account to the app usage)

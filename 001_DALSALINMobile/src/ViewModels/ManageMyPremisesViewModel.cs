@@ -526,7 +526,7 @@ namespace DALSALIN.Mobile.ViewModels
                         }
                         AccountInfo lastViewedAccount = appManager.GetLastViewedAccountFromLocalDB();
                         bool acc = false;
-                        if (lastViewedAccount != null && Accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber).ToList().Count > 0)
+                        if (lastViewedAccount != null && Accounts.Where(x => x.AccountNumber.Trim() == lastViewedAccount.AccountNumber?.Trim()).ToList().Count > 0)
                             acc = true;
 
                         if (lastViewedAccount == null || acc == false)

@@ -145,7 +145,7 @@ namespace DALSALIN.Mobile.Views
             }
             else
             {
-                StormLandingAccordion.BackgroundColor = Color.Transparent;
+                StormLandingFrameLayer.BackgroundColor = Color.Transparent;
             }
         }
 

@@ -1161,7 +1161,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
             else
             {
-                await ShowAlertDialog(SitecoreContent.SelectAddressText, SitecoreContent.SorryText, "");
+                await ShowAlertDialog(SitecoreContent?.SelectAddressText ?? string.Empty, SitecoreContent?.SorryText ?? string.Empty, "");
 
             }
             

@@ -51,7 +51,7 @@ namespace DALSALIN.Mobile.Views
                     {
                         foreach (KeyValuePair<string, string> pair in cleanMoveInResponse?.depositsByContractId)
                         {                           
-                            deposit += Convert.ToDouble(pair.Value);
+                            deposit += Convert.ToDouble(pair.Value, System.Globalization.CultureInfo.InvariantCulture);
                         }
                     }
                     catch (Exception ex)

@@ -127,6 +127,9 @@ namespace DALSALIN.Mobile.ViewModels
                 {
                     foreach (var quest in faqs.MobFAQuestion)
                     {
+                        quest.FormattedQuestion = quest.QuestionTitle;
+                        quest.FormattedAnswer = quest.Answer;
+                        quest.IsAnsVisible = false;
                         bool isAdded = false;
                         if (quest.QuestionTitle.ToUpper().Contains(SearchText.ToUpper()))
                         {

@@ -188,10 +188,12 @@ namespace DALSALIN.Mobile.Utilities
                 {
                     // Uses the last viewed account if there is one, otherwise the first account in
                     // the session.
-                    appManager.UsagePointsFetchingForSpecificContractAccountTaskAsync = appManager.GetUsagePointsFromServiceAsync(appManager.GetLastViewedAccountFromLocalDB()?.AccountNumber ?? AppSession.Accounts.FirstOrDefault().AccountNumber, true);
+                    var accountNumber = appManager.GetLastViewedAccountFromLocalDB()?.AccountNumber ?? AppSession.Accounts.FirstOrDefault()?.AccountNumber;
+                    if (accountNumber != null)
+                        appManager.UsagePointsFetchingForSpecificContractAccountTaskAsync = appManager.GetUsagePointsFromServiceAsync(accountNumber, true);
                 }
 
-                if (!appManager.UsagePointsFetchingForSpecificContractAccountTaskAsync.IsCompleted)
+                if (appManager.UsagePointsFetchingForSpecificContractAccountTaskAsync?.IsCompleted == false)
                 {
                     await appManager.UsagePointsFetchingForSpecificContractAccountTaskAsync;
                 }

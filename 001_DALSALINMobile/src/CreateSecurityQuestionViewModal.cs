@@ -44,7 +44,7 @@ namespace DALSALIN.Mobile
 
         private ObservableCollection<string> securityQuestionsDescription = new ObservableCollection<string>();
 
-        private bool issdfActivityInProgress;
+        private bool isSecurityQuestionActivityInProgress;
 
         private ValidatableObject<string> securityQuestionAnswer = new ValidatableObject<string>();
 
@@ -117,15 +117,15 @@ namespace DALSALIN.Mobile
 
         public ICommand NewAndSubmitCommand { get; set; }
 
-        public bool IssdfActivityInProgress
+        public bool IsSecurityQuestionActivityInProgress
         {
             get
             {
-                return issdfActivityInProgress;
+                return isSecurityQuestionActivityInProgress;
             }
             set
             {
-                Set(ref issdfActivityInProgress, value);
+                Set(ref isSecurityQuestionActivityInProgress, value);
             }
         }
 
@@ -543,7 +543,7 @@ namespace DALSALIN.Mobile
         {
             try
             {
-                IssdfActivityInProgress = true;
+                IsSecurityQuestionActivityInProgress = true;
                 SecurityQuestions.Clear();
                 securityQuestions.Clear();
                 var response = await FetchSecurityQuestions();
@@ -560,11 +560,11 @@ namespace DALSALIN.Mobile
                     await dialogService.ShowError("We had a problem loading the security questions. Please try again.", Constants.AlertTitle, AppResources.OKParameter, () => navigationService.GoBackAsync());
                 }
 
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
             }
             catch (Exception ex)
             {
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
                 App.Telemetry.Error(ex, GetType(), "LoadSecurityQuestions");
             }
         }
@@ -597,7 +597,7 @@ namespace DALSALIN.Mobile
         {
             try
             {
-                IssdfActivityInProgress = true;
+                IsSecurityQuestionActivityInProgress = true;
 
                 var response = await FetchSelectedSecurityQuestions();
                 SelectedQuestionList = response.securityQuestions;
@@ -668,11 +668,11 @@ namespace DALSALIN.Mobile
                     }
                 }
 
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
             }
             catch (Exception ex)
             {
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
                 App.Telemetry.Error(ex, GetType(), "LoadSelectedSecurityQuestion");
             }
         }
@@ -692,12 +692,12 @@ namespace DALSALIN.Mobile
             catch (HttpRequestExceptionEx httpRequestExceptionEx)
             {
                 ShowAlertDialog(httpRequestExceptionEx.ErrorDetails?.Message, "", "");
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
                 return null;                
             }
             catch (Exception ex)
             {
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
                 App.Telemetry.Error(ex, GetType(), "FetchSelectedSecurityQuestions");
                 return null;
 
@@ -789,7 +789,7 @@ namespace DALSALIN.Mobile
             {
                 return;
             }
-            IssdfActivityInProgress = true;
+            IsSecurityQuestionActivityInProgress = true;
             this.UpdateSecurityModels.Clear();
             this.SetSecurityModels.Clear();
             
@@ -885,7 +885,7 @@ namespace DALSALIN.Mobile
                             if (updateSetValue == 4 && SetValue == 4)
                             {
                                 App.Locator.SetUpSecurityQuestionViewModal.SubmitCommand.Execute(null);
-                                IssdfActivityInProgress = false; 
+                                IsSecurityQuestionActivityInProgress = false; 
                             }
                             else if (SetValue == 4)
                             {
@@ -893,7 +893,7 @@ namespace DALSALIN.Mobile
                             }
                             else
                             {
-                                IssdfActivityInProgress = false;
+                                IsSecurityQuestionActivityInProgress = false;
                                 ShowAlertDialog("Your Security Question update has failed", "We're sorry.", "");
                             }
                         }
@@ -901,14 +901,14 @@ namespace DALSALIN.Mobile
                         {
                             var errorMessage = serviceAuthException?.ErrorResponse?.Message ?? "We’re experiencing system issues. Please try again later.";
                             ShowAlertDialog(errorMessage, "", "");
-                            IssdfActivityInProgress = false;
+                            IsSecurityQuestionActivityInProgress = false;
 
                         }
                         catch (HttpRequestExceptionEx httpRequestExceptionEx)
                         {
                             string message = httpRequestExceptionEx?.ErrorDetails?.Message ?? "We’re experiencing system issues. Please try again later.";
                             await ShowAlertDialog(message, "", "");
-                            IssdfActivityInProgress = false;
+                            IsSecurityQuestionActivityInProgress = false;
                             selectedSecurityQuestion.Validate();
                             securityQuestionAnswer.Validate();
                             selectedSecurityQuestionTwo.Validate();
@@ -921,7 +921,7 @@ namespace DALSALIN.Mobile
                         catch (Exception ex)
                         {
                             ShowAlertDialog("We’re experiencing system issues. Please try again later.", "", "");
-                            IssdfActivityInProgress = false;
+                            IsSecurityQuestionActivityInProgress = false;
                             App.Telemetry.Error(ex, GetType(), "OnNextClickedAsync");
                         }
                     }
@@ -940,13 +940,13 @@ namespace DALSALIN.Mobile
             }
             catch (Exception ex)
             {
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
                 App.Telemetry.Error(ex, GetType(), "OnNextClickedAsync");
             }
             finally
             {
                 IsTapped = false;
-                IssdfActivityInProgress = false;
+                IsSecurityQuestionActivityInProgress = false;
             }
         }
         #endregion

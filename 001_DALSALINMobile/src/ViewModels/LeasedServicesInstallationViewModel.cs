@@ -417,8 +417,8 @@ namespace DALSALIN.Mobile.ViewModels
         {
             StartServiceManager.Instance.IsElectricReconnectingWithFee = false;
             List<Installation> selectedInstallations = StartServiceManager.Instance.PremiseDetails.Installations.FindAll(q => { return StartServiceManager.Instance.ActiveInstallations.Any(p => p.InstallationId == q.InstallationId); });
-            bool isPlanetDown = StartServiceManager.Instance.PremiseDetails.StormModeAct == "X";
-            PremiseCheckFailureType premiseCheckResult = premiseCheck.PerformPremiseCheck(selectedInstallations, isPlanetDown);
+            bool isStormMode = StartServiceManager.Instance.PremiseDetails.StormModeAct == "X";
+            PremiseCheckFailureType premiseCheckResult = premiseCheck.PerformPremiseCheck(selectedInstallations, isStormMode);
 
             switch (premiseCheckResult)
             {

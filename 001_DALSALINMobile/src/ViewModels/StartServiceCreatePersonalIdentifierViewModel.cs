@@ -461,9 +461,9 @@ namespace DALSALIN.Mobile.ViewModels
         {
             StartServiceManager.Instance.IsElectricReconnectingWithFee = false;
             var willBeBilledPremiseInstallations = StartServiceManager.Instance.PremiseDetails.Installations.FindAll(q => StartServiceManager.Instance.ActiveInstallations.Any(p => p.InstallationId == q.InstallationId));
-            var isPremiseFirstTech = StartServiceManager.Instance.PremiseDetails.StormModeAct == "X";
+            var isStormMode = StartServiceManager.Instance.PremiseDetails.StormModeAct == "X";
 
-            switch (premiseCheck.PerformPremiseCheck(willBeBilledPremiseInstallations, isPremiseFirstTech))
+            switch (premiseCheck.PerformPremiseCheck(willBeBilledPremiseInstallations, isStormMode))
             {
                 case PremiseCheckFailureType.FraudExists:
                     EndWorkFlow();

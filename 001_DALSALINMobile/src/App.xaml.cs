@@ -142,13 +142,13 @@ namespace DALSALIN.Mobile
             }
 
             // Chosen after the content load: where that load's token refresh was refused, its sign-out has turned remember-me off.
-            var navigationPageKey = choosePage();
-            Telemetry.Debug($"Navigate To: {navigationPageKey?.GetType().Name}", GetType());
+            var navigationPage = choosePage();
+            Telemetry.Debug($"Navigate To: {navigationPage?.GetType().Name}", GetType());
 
             navigationService = (NavigationService)SimpleIoc.Default.GetInstance<IDalsalinNavigationService>();
             if (null != navigationService && null == navigationService.NavigationPage)
             {
-                var navigationView = new CustomNavigationView(navigationPageKey);
+                var navigationView = new CustomNavigationView(navigationPage);
                 navigationService.Initialize(navigationView);
                 dialogService.Initialize(navigationView);
                 MainPage = navigationView;
@@ -156,7 +156,7 @@ namespace DALSALIN.Mobile
                 return;
             }
 
-            await navigationService.NavigateToAsync(navigationPageKey);
+            await navigationService.NavigateToAsync(navigationPage);
         }
 
         private static List<string> UnsupportedAppPageKeys = new List<string>
@@ -410,11 +410,11 @@ namespace DALSALIN.Mobile
             navigationService.Configure("UpdatePage", typeof(UpdatePage));
         }
 
-        private bool AppSupported(out Page navigationPageKey)
+        private bool AppSupported(out Page navigationPage)
         {
             Telemetry.Debug("AppSupported", GetType(), "AppSupported");
             bool appsupported = true;
-            navigationPageKey = null;
+            navigationPage = null;
             if (networkStateManager.IsConnected)
             {
                 try
@@ -450,17 +450,17 @@ namespace DALSALIN.Mobile
 
                         if (isRedirectApp)
                         {
-                            navigationPageKey = new RedirectPage();
+                            navigationPage = new RedirectPage();
                         }
                         else
                         {
-                            navigationPageKey = new UpdatePage();
+                            navigationPage = new UpdatePage();
                         }
                     }
                     else if (!Settings.IsOptedForRememberMe)
-                        navigationPageKey = new LandingPage();
+                        navigationPage = new LandingPage();
                     else
-                        navigationPageKey = new HomePage();
+                        navigationPage = new HomePage();
 
                 }
                 catch (Exception ex)
@@ -471,7 +471,7 @@ namespace DALSALIN.Mobile
             }
             else
             {
-                navigationPageKey = new NotConnectedPage();
+                navigationPage = new NotConnectedPage();
                 return false;
             }
             return appsupported;
@@ -540,10 +540,10 @@ namespace DALSALIN.Mobile
         {
             Telemetry.Debug("AppSupportNavigate", GetType(), "AppSupportNavigate");
 
-            Page navigationPageKey = null; ;
+            Page navigationPage = null; ;
 
             var ns = (NavigationService)SimpleIoc.Default.GetInstance<IDalsalinNavigationService>();
-            bool isSuppotred = AppSupported(out navigationPageKey);            
+            bool isSuppotred = AppSupported(out navigationPage);            
             RedirectChecked = true;
 
             if (isSuppotred)
@@ -551,31 +551,31 @@ namespace DALSALIN.Mobile
                 // Send to Email Verification Page if required & is enabled
                 if (Features.EmailVerification.Enabled && Locator.CredentialsService.RequiresEmailVerification)
                 {
-                    navigationPageKey = new EmailVerification(); ;
+                    navigationPage = new EmailVerification(); ;
                 }
                 else if (!(ns.NavigationPage is null))
                 {
                     if (!UnsupportedAppPageKeys.Contains(ns.CurrentPageKey))
-                        navigationPageKey = ns.NavigationPage.CurrentPage;
+                        navigationPage = ns.NavigationPage.CurrentPage;
 
                     if (Settings.IsOptedForRememberMe && !Locator.AuthenticationService.isSessionExpired)
                     {
                         //when opt for remember me, if application is manually closed and opened then 
                         // it should navigate to home page.
-                        navigationPageKey = new HomePage();
+                        navigationPage = new HomePage();
 
                     }
                 }
-                else if (navigationPageKey is null)
+                else if (navigationPage is null)
                 {
                     if (!Settings.IsOptedForRememberMe)
-                        navigationPageKey = new LandingPage();
+                        navigationPage = new LandingPage();
                     else
-                        navigationPageKey = new HomePage();
+                        navigationPage = new HomePage();
                 }
             }
 
-            return navigationPageKey;
+            return navigationPage;
         }
 
         protected override async void OnResume()

@@ -740,8 +740,8 @@ namespace DALSALIN.Mobile.ViewModels
                         // Settings.
                         if (string.IsNullOrEmpty(Settings.UserFullName) || Settings.IsUserNameUpdated)
                         {
-                            var customerException =  await customerService.GetCustomerNameAsync(App.Locator.CredentialsService.AuthToken, useCache);
-                            AccountName = customerException?.FullName;
+                            var customerName =  await customerService.GetCustomerNameAsync(App.Locator.CredentialsService.AuthToken, useCache);
+                            AccountName = customerName?.FullName;
                             Settings.UserFullName = AccountName;
                             Settings.UserName = CurrentUserName.Value;
                         }

@@ -206,8 +206,8 @@ namespace DALSALIN.Mobile.ViewModels
             this.InitializeData();
             this.ServiceAndInstallation = StopServiceManager.StopServiceManagerInstance.ServiceNames;
             this.CustomerName = "Name: " + StopServiceManager.StopServiceManagerInstance.CustomerFullInformation.Split('\n')[0];
-            var hmiUpdateMailingAddressInfo = StopServiceManager.StopServiceManagerInstance.MailingAddress;
-            this.MailingAddress = $"{hmiUpdateMailingAddressInfo.line_1} {hmiUpdateMailingAddressInfo.line_2}, {hmiUpdateMailingAddressInfo.city}, {hmiUpdateMailingAddressInfo.state} {hmiUpdateMailingAddressInfo.postal_code}";
+            var mailingAddressInfo = StopServiceManager.StopServiceManagerInstance.MailingAddress;
+            this.MailingAddress = $"{mailingAddressInfo.line_1} {mailingAddressInfo.line_2}, {mailingAddressInfo.city}, {mailingAddressInfo.state} {mailingAddressInfo.postal_code}";
             this.AccountsEffected = string.Empty;
 
             this.IsActivityInProgress = false;

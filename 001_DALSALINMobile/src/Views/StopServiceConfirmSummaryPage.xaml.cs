@@ -43,9 +43,9 @@ namespace DALSALIN.Mobile.Views
             base.OnAppearing();
             NavigationService _navigationService = (NavigationService)App.Locator.Navigation;
             //Remove All Pages from stack that were added for Extra Services
-            var ak = ((NavigationService)App.Locator.Navigation).NavigationPage;
+            var navigationPage = ((NavigationService)App.Locator.Navigation).NavigationPage;
             List<Page> itemsToRemove = new List<Page>();
-            var stack = ak.Navigation.NavigationStack;
+            var stack = navigationPage.Navigation.NavigationStack;
             foreach (var s in stack)
             {
                 if(s.GetType() == _navigationService.GetTypeFromKey("StopServiceLeasedServiceInstallationPage"))

@@ -144,9 +144,7 @@ namespace DALSALIN.Mobile.Services
                     {
                         request.Headers.Add("Authorization", authToken);
                     }
-                    var tt = await _httpClient.SendAsync(request);
-
-                    return tt;
+                    return await _httpClient.SendAsync(request);
                 });
 
 				await HandleResponseAsync(response, uri);

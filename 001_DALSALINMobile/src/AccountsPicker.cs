@@ -1,9 +1,8 @@
-using Control = Xamarin.Forms.Picker;
 using Xamarin.Forms;
 
 namespace DALSALIN.Mobile
 {
-    public class AccountsPicker : Control
+    public class AccountsPicker : Picker
     {
 
     }

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using IFeatures = DALSALIN.Mobile.FeatureToggle.Features;
 using DALSALIN.Mobile.Models.Sitecore;
 using DALSALIN.Mobile.Models;
 
@@ -178,7 +177,7 @@ namespace DALSALIN.Mobile.ViewModels
             }
         }
 
-        public bool IsEmailVerificationEnabled => IFeatures.EmailVerification.Enabled;
+        public bool IsEmailVerificationEnabled => FeatureToggle.Features.EmailVerification.Enabled;
 
         public ObservableCollection<AccountInfo> Accounts
         {

@@ -341,7 +341,7 @@ namespace DALSALIN.Mobile.Views
 
 		private static string Translate(string key)
 		{
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+			return (string)new TranslateExtension { Text = key }.ProvideValue(null);
 		}
 	}
 }

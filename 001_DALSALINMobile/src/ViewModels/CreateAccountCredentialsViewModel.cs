@@ -343,11 +343,11 @@ namespace DALSALIN.Mobile.ViewModels
             catch (HttpRequestExceptionEx ex)
             {
                 App.Telemetry.Error(ex, this.GetType(), "SendAccountDetailsToServer");
-                if(ex?.ErrorDetails?.Code == 7501)
+                if(ex?.ErrorDetails?.Code == Constants.AccountAlreadyExistsCode)
                 {
                     await ShowAlertDialog(Constants.AccountAlreadyExistsContent, Constants.UserAlert, AppResources.ExistingUserSignInParameter, async () => { await NavigateToSigninAsync(); } );
                 }
-                else if (ex?.ErrorDetails?.Code == 409)
+                else if (ex?.ErrorDetails?.Code == Constants.UserNameAlreadyExistsCode)
                 {
                     await ShowAlertDialog(Constants.UserNameAlreadyExistsContent, "", "");
                 }

@@ -98,7 +98,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 IsActivityInProgress = false;
                 App.Telemetry.Error(ex, GetType(), nameof(SendAccountDetailsToServer));
-                if (ex != null && ex.ErrorDetails?.Code == 204)
+                if (ex != null && ex.ErrorDetails?.Code == ForgotUserPasswordCode)
                 {
                     await ShowAlertDialog(ex?.ErrorDetails?.Message ?? "We’re experiencing system issues. Please try again later.", UserAlert, AppResources.ExistingUserSignInParameter, async () => await NavigateToSigninAsync());
                     return;

@@ -39,7 +39,7 @@ namespace DALSALIN.Mobile.Services
         public async Task<MicroserviceNetworkHealthCheckResponse> PingMicroserviceHealthCheck(int MicroserviceHealthCheckRetries = 1)
         {
             var response = await _requestProvider.GetHealthCheckPingWithTimingInfo(GlobalSetting.Instance.MicroserviceHealthCheckEndPoint);
-            if (response?.HealthCheckTimeSpan > 10 && MicroserviceHealthCheckRetries <= 3)//Retry logic to check microservice health for 3 times
+            if (response?.HealthCheckTimeSpan > Utilities.Constants.HealthCheckTimeOutSeconds && MicroserviceHealthCheckRetries <= Utilities.Constants.MicroserviceHealthCheckRetriesCount)//Retry logic to check microservice health for 3 times
             {
                 MicroserviceHealthCheckRetries++;
                 return await PingMicroserviceHealthCheck(MicroserviceHealthCheckRetries);
@@ -51,12 +51,12 @@ namespace DALSALIN.Mobile.Services
         {
             if (response.HealthCheckStatusCode == HttpStatusCode.OK)
             {
-                if (response.HealthCheckTimeSpan >= 3 &&
-                    response.HealthCheckTimeSpan <= 10)
+                if (response.HealthCheckTimeSpan >= Utilities.Constants.SlowNetworkThresholdSeconds &&
+                    response.HealthCheckTimeSpan <= Utilities.Constants.HealthCheckTimeOutSeconds)
                 {
                     return new ErrorResponse { Code = -1, Message = "Please check your network connection!" };
                 }
-                else if (response.HealthCheckTimeSpan > 10)
+                else if (response.HealthCheckTimeSpan > Utilities.Constants.HealthCheckTimeOutSeconds)
                 {
                     return new ErrorResponse { Code = -1, Message = "We’re experiencing system issues. Please try again later." };
                 }

@@ -57,7 +57,7 @@ namespace DALSALIN.Mobile.Services
 
             Helper _helper = new Helper();
             string today = _helper.GetTodayDate();
-            var uri = new UriBuilder(string.Format("{0}/{1}/{2}{3}{4}{5}", GlobalSetting.Instance.StatementHistoryEndpoint_MicroAPI, accountNumber, "statement/history/?startDate=", today, "&monthsBack=", 24));
+            var uri = new UriBuilder(string.Format("{0}/{1}/{2}{3}{4}{5}", GlobalSetting.Instance.StatementHistoryEndpoint_MicroAPI, accountNumber, "statement/history/?startDate=", today, "&monthsBack=", Constants.MonthsBack));
             var microResponse = await requestProvider.GetAsync<StatementHistoryResponse>(uri.ToString(), useCache);
             if (microResponse != null)
             {

@@ -460,7 +460,7 @@ namespace DALSALIN.Mobile.Services
 			try
 			{
                 // output stream to file
-                var stream = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 8 * 1024 * 1024, true);
+                var stream = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, Utilities.Constants.LargeBufferSize, true);
 
                 var tempContentStr = await response.Content.ReadAsStringAsync();
 

@@ -121,7 +121,7 @@ namespace DALSALIN.Mobile.ViewModels
                 Set(ref displayedAccountHistory, value);
                 if (displayedAccountHistory != null)
                 {
-                    ListViewHeight = displayedAccountHistory.Count * 61;
+                    ListViewHeight = displayedAccountHistory.Count * Utilities.Constants.AccountHistoryListViewCellHeight;
                 }
                 else
                 {

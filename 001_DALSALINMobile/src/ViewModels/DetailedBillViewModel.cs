@@ -697,7 +697,7 @@ namespace DALSALIN.Mobile.ViewModels
         void CurrentCharges()
         {
             UpdateCurrentCharges();
-            BillChargesListViewHeight = CurrentChargesList.Count * 20;
+            BillChargesListViewHeight = CurrentChargesList.Count * Constants.BillSummaryChargesListViewCellHeight;
             IsCurrentChargesVisible = CurrentChargesList.Count > 0;
 
             TotalCurrentChargesString = GetAmountString(billSummary.totalCurrentChargesAmount);

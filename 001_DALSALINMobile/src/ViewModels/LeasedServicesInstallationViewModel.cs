@@ -60,7 +60,7 @@ namespace DALSALIN.Mobile.ViewModels
                 Set(ref installations, value);
                 if (installations != null)
                 {
-                   ListViewHeight = installations.Count * 70;
+                   ListViewHeight = installations.Count * Constants.ServicesListViewRowHeight;
                 }
                 else
                 {

@@ -39,7 +39,7 @@ namespace DALSALIN.Mobile.ViewModels
                 Set(ref displayApplications, value);
                 if (displayApplications != null)
                 {
-                    ListViewHeight = (displayApplications.Count * 50);
+                    ListViewHeight = (displayApplications.Count * Constants.ManageApplicationListViewCellHeight);
                     
                 }
                 else

@@ -86,7 +86,7 @@ namespace DALSALIN.Mobile.ViewModels
                 Set(ref installments, value);
                 if (installments != null)
                 {
-                    ListViewHeight = installments.Count * 50;
+                    ListViewHeight = installments.Count * Constants.PaymentArrangementListRowHeight;
                     if (installments.Count > 0)
                         ListViewHeight += 50 + 50;
                 }

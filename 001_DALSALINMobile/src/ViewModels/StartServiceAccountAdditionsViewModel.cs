@@ -1523,7 +1523,7 @@ namespace DALSALIN.Mobile.ViewModels
         {
             try
             {
-                this.ListViewHeight = this.AddedContactCustomerList.Count * 60;
+                this.ListViewHeight = this.AddedContactCustomerList.Count * Constants.AddedContactsListViewHeight;
             }
             catch (Exception e)
             {

@@ -69,7 +69,7 @@ namespace DALSALIN.Mobile.ViewModels
             this.OnFallOutOfStartServiceCommand = new RelayCommand(async () => await this.ExecuteFallOutOfStartServiceAsync().ConfigureAwait(false));
             this.ServicesList = new ObservableCollection<ServiceName>();
             this.interactionRecord = interactionRecord;
-            this.ListViewHeight = this.ServicesList.Count * 70;
+            this.ListViewHeight = this.ServicesList.Count * Constants.ServicesListViewRowHeight;
             this.IsFlowMove = false;
         }
 

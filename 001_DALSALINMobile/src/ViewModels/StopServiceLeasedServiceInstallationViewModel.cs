@@ -153,7 +153,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 if(Installations.Count > 0)
                 {
-                    ListViewHeight = Installations.Count * 70;
+                    ListViewHeight = Installations.Count * Constants.ServicesListViewRowHeight;
                 }
             }
             else

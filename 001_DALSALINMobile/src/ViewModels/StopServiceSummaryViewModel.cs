@@ -529,7 +529,7 @@ namespace DALSALIN.Mobile.ViewModels
                                 }
 
                                 IsPaymentArrangementAvailable = true;
-                                ListViewHeight = Installments.Count * 40;
+                                ListViewHeight = Installments.Count * Constants.ListHeightPA;
                             }
                         }
                         else if (item.ArrangementDetails != null && item.ArrangementDetails.ArrangementType != "05" && item.ArrangementDetails.ArrangementType != "04")
@@ -549,7 +549,7 @@ namespace DALSALIN.Mobile.ViewModels
                                 }
 
                                 IsBillingPaymentArrangementAvailable = true;
-                                BillingListViewHeight = BillingInstallments.Count * 40;
+                                BillingListViewHeight = BillingInstallments.Count * Constants.ListHeightPA;
                             }
                         }
                     }

@@ -61,7 +61,7 @@ namespace DALSALIN.Mobile.ViewModels
             this.helper = helper;
             ServicesList = new ObservableCollection<ServiceName>();
 
-            ListViewHeight = ServicesList.Count * 70;
+            ListViewHeight = ServicesList.Count * Constants.ServicesListViewRowHeight;
 
             IsFlowMove = true;
 

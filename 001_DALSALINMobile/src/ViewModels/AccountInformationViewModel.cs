@@ -557,7 +557,7 @@ namespace DALSALIN.Mobile.ViewModels
         {
             this.newPassword.Validations.Clear();
             this.helper.AddIsNullOrEmptyRule(this.NewPassword, Constants.PasswordRequiredMessage);
-            this.helper.AddRangeValidationRule(this.NewPassword, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            this.helper.AddRangeValidationRule(this.NewPassword, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         private void AddValidationRuleToConfirmPassword()
@@ -591,8 +591,8 @@ namespace DALSALIN.Mobile.ViewModels
         {
             currentuserName.Validations.Add(new RangeValidationRule<string>()
             {
-                MinimumLength = 6,
-                MaxLength = 50,
+                MinimumLength = Constants.UserNameMinimumLength,
+                MaxLength = Constants.UserNameMaxLength,
                 ValidationMessage = Constants.UserNameRangeValidationErrorMessage
             });
             this.AddValidationRulesToUserName();
@@ -1465,7 +1465,7 @@ namespace DALSALIN.Mobile.ViewModels
             // We need to check for the length of the current username value entered by the user, If it reaches 6. 
             // The range validation should be added as an Additional Rule and the validation needs to be performed
 
-            if (this.currentuserName.Value.Length >= 6 && !IsUserNameLengthValidationRuleAdded())
+            if (this.currentuserName.Value.Length >= Constants.UserNameMinimumLength && !IsUserNameLengthValidationRuleAdded())
             {
                 AddCurrentUserNameRangeValidationRule();
             }
@@ -1493,7 +1493,7 @@ namespace DALSALIN.Mobile.ViewModels
             // We need to check for the length of the current password value entered by the user, If it reaches 8. 
             // The range validation should be added as an Additional Rule and the validation needs to be performed
 
-            if (this.currentPassword.Value.Length == 8 && !IsCurrentPasswordRangeValidationRuleAdded())
+            if (this.currentPassword.Value.Length == Constants.PasswordMinimumLength && !IsCurrentPasswordRangeValidationRuleAdded())
             {
                 AddCurrentPasswordRangeValidationRule();
             }
@@ -1541,7 +1541,7 @@ namespace DALSALIN.Mobile.ViewModels
             // We need to check for the length of the current password value entered by the user, If it reaches 8. 
             // The range validation should be added as an Additional Rule and the validation needs to be performed
 
-            if (this.currentPassword.Value.Length == 8 && !IsCurrentPasswordRangeValidationRuleAdded())
+            if (this.currentPassword.Value.Length == Constants.PasswordMinimumLength && !IsCurrentPasswordRangeValidationRuleAdded())
             {
                 AddCurrentPasswordRangeValidationRule();
             }
@@ -1579,7 +1579,7 @@ namespace DALSALIN.Mobile.ViewModels
             // We need to check for the length of the new password value entered by the user, If it reaches 8. 
             // The range validation should be added as an Additional Rule and the validation needs to be performed
 
-            if (this.newPassword.Value.Length == 8 && !IsNewPasswordRangeValidationRuleAdded())
+            if (this.newPassword.Value.Length == Constants.PasswordMinimumLength && !IsNewPasswordRangeValidationRuleAdded())
             {
                 AddNewPasswordRangeValidationRule();
             }
@@ -1621,7 +1621,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddNewPasswordRangeValidationRule()
         {
-            this.helper.AddRangeValidationRule(this.NewPassword, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            this.helper.AddRangeValidationRule(this.NewPassword, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         public void OnConfirmPasswordEditing()
@@ -1656,7 +1656,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddCurrentPasswordRangeValidationRule()
         {
-            this.helper.AddRangeValidationRule(this.CurrentPassword, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            this.helper.AddRangeValidationRule(this.CurrentPassword, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         public void UpdateStatusOfUpdateCurrentUserButton()

@@ -1150,7 +1150,7 @@ namespace DALSALIN.Mobile.ViewModels
             // away.
             newPassword.Validations.Clear();
             helper.AddIsNullOrEmptyRule(NewPassword, Constants.PasswordRequiredMessage);
-            helper.AddRangeValidationRule(NewPassword, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            helper.AddRangeValidationRule(NewPassword, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         private void AddValidationRuleToConfirmPassword()
@@ -1168,8 +1168,8 @@ namespace DALSALIN.Mobile.ViewModels
             // Appends to the existing list without clearing it first. Length is 6 to 50.
             currentuserName.Validations.Add(new RangeValidationRule<string>()
             {
-                MinimumLength = 6,
-                MaxLength = 50,
+                MinimumLength = Constants.UserNameMinimumLength,
+                MaxLength = Constants.UserNameMaxLength,
                 ValidationMessage = Constants.UserNameRangeValidationErrorMessage
             });
             AddValidationRulesToUserName();
@@ -1252,7 +1252,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddCurrentPasswordRangeValidationRule()
         {
-            helper.AddRangeValidationRule(CurrentPassword, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            helper.AddRangeValidationRule(CurrentPassword, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         public void OnCurrentUserNameEditing()
@@ -1264,7 +1264,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             // The username rules are added once the entry reaches 6 characters and the range,
             // required and pattern rules are not all present yet.
-            if (currentuserName.Value.Length >= 6 && !IsUserNameLengthValidationRuleAdded())
+            if (currentuserName.Value.Length >= Constants.UserNameMinimumLength && !IsUserNameLengthValidationRuleAdded())
             {
                 AddCurrentUserNameRangeValidationRule();
             }
@@ -1293,7 +1293,7 @@ namespace DALSALIN.Mobile.ViewModels
             // The range rule is added when the typed length is exactly 8. Until then only the
             // required-field rule is checked, so a short, half-typed password shows no length
             // error.
-            if (currentPassword.Value.Length == 8 && !IsCurrentPasswordRangeValidationRuleAdded())
+            if (currentPassword.Value.Length == Constants.PasswordMinimumLength && !IsCurrentPasswordRangeValidationRuleAdded())
             {
                 AddCurrentPasswordRangeValidationRule();
             }
@@ -1414,7 +1414,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             // Same deferred range rule as in ValidateCurrentPassword. This handler belongs to the
             // password form.
-            if (currentPassword.Value.Length == 8 && !IsCurrentPasswordRangeValidationRuleAdded())
+            if (currentPassword.Value.Length == Constants.PasswordMinimumLength && !IsCurrentPasswordRangeValidationRuleAdded())
             {
                 AddCurrentPasswordRangeValidationRule();
             }
@@ -1454,7 +1454,7 @@ namespace DALSALIN.Mobile.ViewModels
         public void AddNewPasswordRangeValidationRule()
         {
 
-            helper.AddRangeValidationRule(NewPassword, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            helper.AddRangeValidationRule(NewPassword, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         public void OnNewPasswordEditing()
@@ -1464,7 +1464,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (newPassword.Value.Length == 8 && !IsNewPasswordRangeValidationRuleAdded())
+            if (newPassword.Value.Length == Constants.PasswordMinimumLength && !IsNewPasswordRangeValidationRuleAdded())
             {
                 AddNewPasswordRangeValidationRule();
             }

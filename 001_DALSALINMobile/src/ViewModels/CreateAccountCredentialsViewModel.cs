@@ -86,13 +86,13 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddUserNameLengthValidationRule()
         {
-            userName.Validations.Add(new MinimumLengthValidationRule<string>() { MinimumLength = 6, ValidationMessage = Constants.UserNameMinimumLengthValidationErrorMessage });
+            userName.Validations.Add(new MinimumLengthValidationRule<string>() { MinimumLength = Constants.UserNameMinimumLength, ValidationMessage = Constants.UserNameMinimumLengthValidationErrorMessage });
         }
 
         public void AddValidationRulesToPassword()
         {
             AddIsNullOrEmptyRule(password, Constants.PasswordRequiredMessage);
-            AddRangeValidationRule(password, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            AddRangeValidationRule(password, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         public bool IsPasswordRangeValidationRuleAdded()
@@ -101,7 +101,7 @@ namespace DALSALIN.Mobile.ViewModels
         }
         public void AddPasswordRangeValidationRule()
         {
-            AddRangeValidationRule(password, 8, 64, Constants.PasswordRangeValidationErrorMessage);
+            AddRangeValidationRule(password, Constants.PasswordMinimumLength, Constants.PasswordMaxLength, Constants.PasswordRangeValidationErrorMessage);
         }
 
         public void AddValidationRuleToConfirmPassword()
@@ -161,7 +161,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void OnUserNameEditing()
         {
-            if (userName.Value?.Length == 6 && !IsUserNameLengthValidationRuleAdded())
+            if (userName.Value?.Length == Constants.UserNameMinimumLength && !IsUserNameLengthValidationRuleAdded())
             {
                  AddUserNameLengthValidationRule();
             }
@@ -186,7 +186,7 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 return;
             }
-            if (password.Value.Length == 8 && !IsPasswordRangeValidationRuleAdded())
+            if (password.Value.Length == Constants.PasswordMinimumLength && !IsPasswordRangeValidationRuleAdded())
             {
                 AddPasswordRangeValidationRule();
             }

@@ -1181,8 +1181,8 @@ namespace DALSALIN.Mobile.ViewModels
             // handlers also send the trimmed answer.
             answerQuestionOne.Validations.Add(new RangeValidationRuleWithTrim<string>()
             {
-                MinimumLength = 5,
-                MaxLength = 50,
+                MinimumLength = Constants.AnswerMinimumLength,
+                MaxLength = Constants.AnswerMaxLength,
                 ValidationMessage = Constants.SelectedAnsweValidationErrorMessage
             });
 
@@ -1191,8 +1191,8 @@ namespace DALSALIN.Mobile.ViewModels
         {
             answerQuestionTwo.Validations.Add(new RangeValidationRuleWithTrim<string>()
             {
-                MinimumLength = 5,
-                MaxLength = 50,
+                MinimumLength = Constants.AnswerMinimumLength,
+                MaxLength = Constants.AnswerMaxLength,
                 ValidationMessage = Constants.SelectedAnsweValidationErrorMessage
             });
         }
@@ -1201,8 +1201,8 @@ namespace DALSALIN.Mobile.ViewModels
         {
             answerQuestionThree.Validations.Add(new RangeValidationRuleWithTrim<string>()
             {
-                MinimumLength = 5,
-                MaxLength = 50,
+                MinimumLength = Constants.AnswerMinimumLength,
+                MaxLength = Constants.AnswerMaxLength,
                 ValidationMessage = Constants.SelectedAnsweValidationErrorMessage
             });
         }
@@ -1211,8 +1211,8 @@ namespace DALSALIN.Mobile.ViewModels
         {
             answerQuestionFour.Validations.Add(new RangeValidationRuleWithTrim<string>()
             {
-                MinimumLength = 5,
-                MaxLength = 50,
+                MinimumLength = Constants.AnswerMinimumLength,
+                MaxLength = Constants.AnswerMaxLength,
                 ValidationMessage = Constants.SelectedAnsweValidationErrorMessage
             });
         }
@@ -1318,7 +1318,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionOne.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionOne))
+            if (answerQuestionOne.Value.Length >= Constants.AnswerMinimumLength && !IsAnswerLengthValidationRuleAdded(answerQuestionOne))
             {
                 AddAnswerOneRangeValidationRule();
             }
@@ -1343,7 +1343,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionTwo.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionTwo))
+            if (answerQuestionTwo.Value.Length >= Constants.AnswerMinimumLength && !IsAnswerLengthValidationRuleAdded(answerQuestionTwo))
             {
                 AddAnswerTwoRangeValidationRule();
             }
@@ -1366,7 +1366,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionThree.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionThree))
+            if (answerQuestionThree.Value.Length >= Constants.AnswerMinimumLength && !IsAnswerLengthValidationRuleAdded(answerQuestionThree))
             {
                 AddAnswerThreeRangeValidationRule();
             }
@@ -1389,7 +1389,7 @@ namespace DALSALIN.Mobile.ViewModels
                 return;
             }
 
-            if (answerQuestionFour.Value.Length >= 5 && !IsAnswerLengthValidationRuleAdded(answerQuestionFour))
+            if (answerQuestionFour.Value.Length >= Constants.AnswerMinimumLength && !IsAnswerLengthValidationRuleAdded(answerQuestionFour))
             {
                 AddAnswerFourRangeValidationRule();
             }

@@ -963,7 +963,7 @@ namespace DALSALIN.Mobile.ViewModels
 
             this.contactformaccountNumber.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = Constants.AccountNumberRequiredMessage });
             this.contactformaccountNumber.Validations.Add(new RegexPatternMatchRule<string> { RegexPatternTobeMatched = "^[0-9]+$", ValidationMessage = Constants.AccountNumberValidationErrorMessage });
-            this.contactformaccountNumber.Validations.Add(new RangeValidationRule<string> { MinimumLength = 12, MaxLength = 12, ValidationMessage = Constants.AccountNumberValidationErrorMessage });
+            this.contactformaccountNumber.Validations.Add(new RangeValidationRule<string> { MinimumLength = Constants.AccountNumberLength, MaxLength = Constants.AccountNumberLength, ValidationMessage = Constants.AccountNumberValidationErrorMessage });
         }
 
         private void OnValidateAddress1Editing()

@@ -122,8 +122,8 @@ namespace DALSALIN.Mobile.ViewModels
             });
             accountNumber.Validations.Add(new RangeValidationRule<string>
             {
-                MinimumLength = 12,
-                MaxLength = 12,
+                MinimumLength = Constants.AccountNumberLength,
+                MaxLength = Constants.AccountNumberLength,
                 ValidationMessage = Constants.AccountNumberValidationErrorMessage
             });
         }

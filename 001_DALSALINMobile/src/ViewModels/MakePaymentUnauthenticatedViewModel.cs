@@ -225,7 +225,7 @@ namespace DALSALIN.Mobile.ViewModels
             this.helper.AddRegexPatternMatchRule(this.accountNumber, Constants.AccountNumberValidationErrorMessage, "^[0-9]+$");
 
             // Char Limit
-            this.helper.AddRangeValidationRule(this.accountNumber, 12, 12, Constants.AccountNumberValidationErrorMessage);
+            this.helper.AddRangeValidationRule(this.accountNumber, Constants.AccountNumberLength, Constants.AccountNumberLength, Constants.AccountNumberValidationErrorMessage);
         }
 
         /// <summary>

@@ -2358,8 +2358,8 @@ namespace DALSALIN.Mobile.ViewModels
             this.zipcode.Validations.Add(new RangeValidationRule<string>
             {
                 ValidationMessage = Constants.ServiceAddZipCodeLengthErrorMessage,
-                MaxLength = 10,
-                MinimumLength = 5
+                MaxLength = Constants.ServiceAddZipCodeMaxLength,
+                MinimumLength = Constants.ServiceAddZipCodeMinimumLength
             });
         }
 
@@ -2376,8 +2376,8 @@ namespace DALSALIN.Mobile.ViewModels
             this.zipcode.Validations.Add(new RangeValidationRule<string>
             {
                 ValidationMessage = Constants.ServiceAddZipCodeLengthErrorMessage,
-                MaxLength = 10,
-                MinimumLength = 5
+                MaxLength = Constants.ServiceAddZipCodeMaxLength,
+                MinimumLength = Constants.ServiceAddZipCodeMinimumLength
             });
         }
 

@@ -1016,7 +1016,7 @@ namespace DALSALIN.Mobile.ViewModels
         {
             AddIsNullOrEmptyRule(this.zipCode, Constants.ZipCodeRequiredMessage);
             zipCode.Validations.Add(new RegexPatternMatchRule<string> { ValidationMessage = Constants.ZipCodeInvalidMessage, RegexPatternTobeMatched = "^[0-9]*$" });
-            zipCode.Validations.Add(new RangeValidationRule<string> { ValidationMessage = Constants.ServiceAddZipCodeLengthErrorMessage, MaxLength = 10, MinimumLength= 5 });
+            zipCode.Validations.Add(new RangeValidationRule<string> { ValidationMessage = Constants.ServiceAddZipCodeLengthErrorMessage, MaxLength = Constants.ServiceAddZipCodeMaxLength, MinimumLength= Constants.ServiceAddZipCodeMinimumLength });
         }
         private void OnPersonNameEditing()
         {

@@ -825,8 +825,8 @@ namespace DALSALIN.Mobile.ViewModels
             zipcode.Validations.Add(new RangeValidationRule<string>
             {
                 ValidationMessage = Constants.ServiceAddZipCodeLengthErrorMessage,
-                MaxLength = 10,
-                MinimumLength = 5
+                MaxLength = Constants.ServiceAddZipCodeMaxLength,
+                MinimumLength = Constants.ServiceAddZipCodeMinimumLength
             });
         }
 
@@ -841,8 +841,8 @@ namespace DALSALIN.Mobile.ViewModels
             zipcode.Validations.Add(new RangeValidationRule<string>
             {
                 ValidationMessage = Constants.ServiceAddZipCodeLengthErrorMessage,
-                MaxLength = 10,
-                MinimumLength = 5
+                MaxLength = Constants.ServiceAddZipCodeMaxLength,
+                MinimumLength = Constants.ServiceAddZipCodeMinimumLength
             });
         }
 

@@ -1289,7 +1289,7 @@ namespace DALSALIN.Mobile.ViewModels
         public void AddValidationRulesToPersonPhoneNumber()
         {
             AddIsNullOrEmptyRule(this.PersonPhoneNumber, Constants.PhoneNumberRequiredMessage);
-            this.personPhoneNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = 10, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
+            this.personPhoneNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = Constants.PhoneNumberLength, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
         }
 
         public void AddIsNullOrEmptyRule(ValidatableObject<string> fieldToBeValidated, string validationMessage)

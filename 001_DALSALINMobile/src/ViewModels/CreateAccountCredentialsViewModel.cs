@@ -125,7 +125,7 @@ namespace DALSALIN.Mobile.ViewModels
         public void AddValidationRulesToPhoneNumber()
         {
             AddIsNullOrEmptyRule(phoneNumber, Constants.PhoneNumberRequiredMessage);
-            phoneNumber.Validations.Add(new PhoneNumberValidatonRule<string>() { PhoneNumberLength = 10, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
+            phoneNumber.Validations.Add(new PhoneNumberValidatonRule<string>() { PhoneNumberLength = Constants.PhoneNumberLength, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
         }
 
         public void AddValidationRulesToPhoneType()

@@ -438,7 +438,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddValidationRulesToPhoneNumber()
         {
-            phoneNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = 10, ValidationMessage = Constants.SubscribeNotificationPhoneNumErrorMsg });
+            phoneNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = Constants.PhoneNumberLength, ValidationMessage = Constants.SubscribeNotificationPhoneNumErrorMsg });
         }
 
         public void AddRegexPatternMatchRule(ValidatableObject<string> fieldToBeValidated, string validationMessage, string regexPatternToBeMatched)

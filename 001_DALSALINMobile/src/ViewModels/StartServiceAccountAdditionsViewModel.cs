@@ -1213,7 +1213,7 @@ namespace DALSALIN.Mobile.ViewModels
             this.AddIsNullOrEmptyRule(this.PhoneNumber, Constants.PhoneNumberRequiredMessage);
             this.PhoneNumber.Validations.Add(new PhoneNumberValidatonRule<string>
             {
-                PhoneNumberLength = 10,
+                PhoneNumberLength = Constants.PhoneNumberLength,
                 ValidationMessage = Constants.PhoneNumberValidationErrorMessage
             });
         }
@@ -1246,8 +1246,8 @@ namespace DALSALIN.Mobile.ViewModels
             this.PhoneNumberExtension.Validations.Add(new RangeValidationRule<string>
             {
                 ValidationMessage = Constants.PhoneNumberExtensionRangeValidationErrorMessage,
-                MinimumLength = 0,
-                MaxLength = 10
+                MinimumLength = Constants.PhoneExtenionMinLength,
+                MaxLength = Constants.PhoneExtensionMaxLength
             });
         }
 

@@ -313,7 +313,7 @@ namespace DALSALIN.Mobile.ViewModels
         public void AddValidationRulesToExtension()
         {
             Extension.Validations.Add(new WorkExtensionValidationRule<string> { ValidationMessage = "Extension must be a number", RegexPatternTobeMatched = "^[\\d\\s]*$" });
-            Extension.Validations.Add(new RangeValidationRule<string> { ValidationMessage = Constants.PhoneNumberExtensionRangeValidationErrorMessage, MinimumLength = 0, MaxLength = 10 });
+            Extension.Validations.Add(new RangeValidationRule<string> { ValidationMessage = Constants.PhoneNumberExtensionRangeValidationErrorMessage, MinimumLength = Constants.PhoneExtenionMinLength, MaxLength = Constants.PhoneExtensionMaxLength });
         }
         public void AddValidationRulesToEmail()
         {
@@ -330,19 +330,19 @@ namespace DALSALIN.Mobile.ViewModels
         public void AddValidationRulesToHomePhoneNumber()
         {
             HomeNumber.Validations.Clear();
-            this.HomeNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = 10, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
+            this.HomeNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = Constants.PhoneNumberLength, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
         }
 
         public void AddValidationRulesToMobileNumber()
         {
             MobileNumber.Validations.Clear();
-            this.MobileNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = 10, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
+            this.MobileNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = Constants.PhoneNumberLength, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
         }
 
         public void AddValidationRulesToPhoneNumber()
         {
             PhoneNumber.Validations.Clear();
-            this.PhoneNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = 10, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
+            this.PhoneNumber.Validations.Add(new PhoneNumberValidatonRule<string> { PhoneNumberLength = Constants.PhoneNumberLength, ValidationMessage = Constants.PhoneNumberValidationErrorMessage });
         }
 
         public void AddIsNullOrEmptyRule(ValidatableObject<string> fieldToBeValidated, string validationMessage)

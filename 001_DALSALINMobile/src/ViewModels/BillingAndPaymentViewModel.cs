@@ -1070,7 +1070,7 @@ namespace DALSALIN.Mobile.ViewModels
                 BillInfoMapper billInfoObject = new BillInfoMapper();
                 billInfoObject.AccountNumber = AccountNumber;
                 billInfoObject.BillType = Enums.BillViewType.HistoryBillView;
-                var billHistory = await accountService.GetBillingHistoryAsync(AccountNumber, 500, App.Locator.CredentialsService.AuthToken, true);
+                var billHistory = await accountService.GetBillingHistoryAsync(AccountNumber, GlobalSetting.MaxRecordsForBillingAndPaymentHistory, App.Locator.CredentialsService.AuthToken, true);
                 var bill = billHistory?.Where(x => x.StatementToken == SaveSelectedBillingAndPaymentItem.Id)?.FirstOrDefault();
                 if (bill != null)
                 {
@@ -1097,7 +1097,7 @@ namespace DALSALIN.Mobile.ViewModels
                 billInfoObject.AccountNumber = AccountNumber;
                 billInfoObject.BillType = Enums.BillViewType.HistoryBillInsertView;
                 billInfoObject.BillInfo = SaveSelectedBillingAndPaymentItem.BillInfo;
-                var billHistory = await accountService.GetBillingHistoryAsync(AccountNumber, 500, App.Locator.CredentialsService.AuthToken, true);
+                var billHistory = await accountService.GetBillingHistoryAsync(AccountNumber, GlobalSetting.MaxRecordsForBillingAndPaymentHistory, App.Locator.CredentialsService.AuthToken, true);
                 var bill = billHistory?.Where(x => x.StatementToken == SaveSelectedBillingAndPaymentItem.Id)?.FirstOrDefault();
                 if (bill != null)
                 {

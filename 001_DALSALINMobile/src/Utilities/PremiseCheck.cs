@@ -26,8 +26,8 @@ namespace DALSALIN.Mobile.Utilities
             (x.AllowMODteFrom == DateTime.MinValue
             || x.AllowMODteTo == DateTime.MinValue)).Any();
             bool hasFraudExists = installations.Where(x => !string.IsNullOrEmpty(x.Fraud)).Any();
-            bool has35Dunning = string.Equals(account.DunningStatus, "35");
-            bool hasFullDisconnect = installations.Where(x => x.DisconnectStatus == "21").Any();
+            bool has35Dunning = string.Equals(account.DunningStatus, GlobalSetting.DunningDisconnectLevel);
+            bool hasFullDisconnect = installations.Where(x => x.DisconnectStatus == GlobalSetting.FullyDisconnectedStatus).Any();
             if (hasPremiseEligibility)
                 failures.Add(PremiseCheckFailureType.PremiseIneligible);
             if (hasFraudExists)
@@ -60,8 +60,8 @@ namespace DALSALIN.Mobile.Utilities
                 {
                     if (isDALSALINInStormMode)
                     {
-                        bool hasElectric = disconnectedInstallations.Any(p => p.DivisionId == "10");
-                        bool hasGas = disconnectedInstallations.Any(p => p.DivisionId == "20");
+                        bool hasElectric = disconnectedInstallations.Any(p => p.DivisionId == GlobalSetting.ElectricTypeInstallationDivisionId);
+                        bool hasGas = disconnectedInstallations.Any(p => p.DivisionId == GlobalSetting.GasTypeInstallationDivisionId);
                         if (hasElectric && hasGas)
                         {
                             return PremiseCheckFailureType.StormMode_DualFuelDisconnect;
@@ -77,16 +77,16 @@ namespace DALSALIN.Mobile.Utilities
                         return PremiseCheckFailureType.None;
                     }
 
-                    bool hasGasDisconnect = disconnectedInstallations.Any(q => q.DivisionId == "20");
-                    bool hasElectricDisconnect = disconnectedInstallations.Any(q => q.DivisionId == "10");
-                    bool hasElectricDisconnectLessthanFiveBussDays = disconnectedInstallations.Any(q => q.DisconnectBusinessDays <= 5);
+                    bool hasGasDisconnect = disconnectedInstallations.Any(q => q.DivisionId == GlobalSetting.GasTypeInstallationDivisionId);
+                    bool hasElectricDisconnect = disconnectedInstallations.Any(q => q.DivisionId == GlobalSetting.ElectricTypeInstallationDivisionId);
+                    bool hasElectricDisconnectLessthanFiveBussDays = disconnectedInstallations.Any(q => q.DisconnectBusinessDays <= GlobalSetting.DisconnBusinessDays);
 
                     if (hasGasDisconnect && hasElectricDisconnect)
                     {
                         return PremiseCheckFailureType.DualFuelDisconnect;
                     }
 
-                    if (disconnectedInstallations.Any(q => q.DisconnectSource == "X"))
+                    if (disconnectedInstallations.Any(q => q.DisconnectSource == GlobalSetting.InstallationDisconnectedSource))
                     {
                         return PremiseCheckFailureType.DisconnectedAtSource;
                     }
@@ -97,14 +97,14 @@ namespace DALSALIN.Mobile.Utilities
                     }
 
                     if (hasElectricDisconnect
-                        && (disconnectedInstallations.Any(p => p.ProcessVariant.Equals("DUNN")))
+                        && (disconnectedInstallations.Any(p => p.ProcessVariant.Equals(GlobalSetting.DunningProcessVariant)))
                         && (disconnectedInstallations.Any(q => q.BusinessPartnerId.ToString() == App.Locator.CredentialsService.BPID)))
                     {
                         return PremiseCheckFailureType.ElectricDunnDisconnSameBP;
                     }
 
                     if (hasElectricDisconnect
-                        && (disconnectedInstallations.Any(p => p.ProcessVariant.Equals("DUNN")))
+                        && (disconnectedInstallations.Any(p => p.ProcessVariant.Equals(GlobalSetting.DunningProcessVariant)))
                         && (disconnectedInstallations.Any(q => q.BusinessPartnerId.ToString() != App.Locator.CredentialsService.BPID)))
                     {
                         if (hasElectricDisconnectLessthanFiveBussDays)

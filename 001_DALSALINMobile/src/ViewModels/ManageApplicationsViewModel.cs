@@ -265,11 +265,11 @@ namespace DALSALIN.Mobile.ViewModels
             {
                 return Applications;
             }
-            else if (Applications.Count - currentApplicationList.Count < 10) 
+            else if (Applications.Count - currentApplicationList.Count < ApplicationDraftsHandler.MAXApplicationToLoad) 
             {
                 return Applications;
             }
-            return Applications.GetRange(0, currentApplicationList.Count + 10);
+            return Applications.GetRange(0, currentApplicationList.Count + ApplicationDraftsHandler.MAXApplicationToLoad);
         }
 
         public async Task<CustomerNameResponse> FetchingUserName(bool useCache = true)

@@ -338,7 +338,7 @@ namespace DALSALIN.Mobile.ViewModels
                 }
                 else
                 {
-                    MaxDisplayedPayments = PaymentInstallments.Count > 4 ? DefaultInstallmentDisplayCount : PaymentInstallments.Count;
+                    MaxDisplayedPayments = PaymentInstallments.Count > DefaultInstallmentDisplayCount ? DefaultInstallmentDisplayCount : PaymentInstallments.Count;
                 }
             }
             else
@@ -661,13 +661,13 @@ namespace DALSALIN.Mobile.ViewModels
         }
         public ObservableCollection<PaymentArrangementDetails> PaymentInstallments { get { return paymentInstallments; }
             set { this.Set(ref this.paymentInstallments, value);
-                MaxDisplayedPayments = paymentInstallments.Count > 4 ? DefaultInstallmentDisplayCount : paymentInstallments.Count;
+                MaxDisplayedPayments = paymentInstallments.Count > DefaultInstallmentDisplayCount ? DefaultInstallmentDisplayCount : paymentInstallments.Count;
                 this.RaisePropertyChanged(() => this.ListViewHeight);
             } }
 
         public ObservableCollection<PaymentArrangementDetails> LastUnmodifiedPaymentInstallments
         { get { return lastUnmodifiedPaymentInstallments; } set { this.Set(ref this.lastUnmodifiedPaymentInstallments, value);
-                MaxDisplayedPayments = lastUnmodifiedPaymentInstallments.Count > 4 ? DefaultInstallmentDisplayCount : lastUnmodifiedPaymentInstallments.Count;
+                MaxDisplayedPayments = lastUnmodifiedPaymentInstallments.Count > DefaultInstallmentDisplayCount ? DefaultInstallmentDisplayCount : lastUnmodifiedPaymentInstallments.Count;
                 this.RaisePropertyChanged(() => this.ListViewHeight);
             } }
 

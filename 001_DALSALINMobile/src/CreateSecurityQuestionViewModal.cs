@@ -761,13 +761,13 @@ namespace DALSALIN.Mobile
         public void AddValidationRulesToAnswer()
         {
             helper.AddIsNullOrEmptyRule(securityQuestionAnswer, Constants.SecurityQuestionAnswerRequiredValidationMessage);
-            helper.AddRangeValidationWithTrimRule(securityQuestionAnswer, 5, 50, Constants.SelectedAnsweValidationErrorMessage);
+            helper.AddRangeValidationWithTrimRule(securityQuestionAnswer, Constants.AnswerMinimumLength, Constants.AnswerMaxLength, Constants.SelectedAnsweValidationErrorMessage);
             helper.AddIsNullOrEmptyRule(securityQuestionTwoAnswer, Constants.SecurityQuestionAnswerRequiredValidationMessage);
-            helper.AddRangeValidationWithTrimRule(securityQuestionTwoAnswer, 5, 50, Constants.SelectedAnsweValidationErrorMessage);
+            helper.AddRangeValidationWithTrimRule(securityQuestionTwoAnswer, Constants.AnswerMinimumLength, Constants.AnswerMaxLength, Constants.SelectedAnsweValidationErrorMessage);
             helper.AddIsNullOrEmptyRule(securityQuestionThreeAnswer, Constants.SecurityQuestionAnswerRequiredValidationMessage);
-            helper.AddRangeValidationWithTrimRule(securityQuestionThreeAnswer, 5, 50, Constants.SelectedAnsweValidationErrorMessage);
+            helper.AddRangeValidationWithTrimRule(securityQuestionThreeAnswer, Constants.AnswerMinimumLength, Constants.AnswerMaxLength, Constants.SelectedAnsweValidationErrorMessage);
             helper.AddIsNullOrEmptyRule(securityQuestionFourAnswer, Constants.SecurityQuestionAnswerRequiredValidationMessage);
-            helper.AddRangeValidationWithTrimRule(securityQuestionFourAnswer, 5, 50, Constants.SelectedAnsweValidationErrorMessage);
+            helper.AddRangeValidationWithTrimRule(securityQuestionFourAnswer, Constants.AnswerMinimumLength, Constants.AnswerMaxLength, Constants.SelectedAnsweValidationErrorMessage);
         }
 
         public bool IsAllFieldsValid() => (selectedSecurityQuestion.IsValid.GetValueOrDefault() && securityQuestionAnswer.IsValid.GetValueOrDefault() && selectedSecurityQuestionTwo.IsValid.GetValueOrDefault() && securityQuestionTwoAnswer.IsValid.GetValueOrDefault() && selectedSecurityQuestionThree.IsValid.GetValueOrDefault() && securityQuestionThreeAnswer.IsValid.GetValueOrDefault() && selectedSecurityQuestionFour.IsValid.GetValueOrDefault() && securityQuestionFourAnswer.IsValid.GetValueOrDefault());

@@ -1,4 +1,4 @@
-// Stand-in for Android's MainActivity (002_DALSALINMobileDroidRenderers): Forms.Init's and MainActivity's set-up on the desktop, then the app.
+// Stand-in for Android's MainActivity (DALSALIN.Mobile.Droid): Forms.Init's and MainActivity's set-up on the desktop, then the app.
 using System;
 using System.Linq;
 using System.Reflection;

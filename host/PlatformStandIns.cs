@@ -1,4 +1,4 @@
-// Stand-ins, on the desktop, of the Android platform services that 002_DALSALINMobileDroidRenderers implements.
+// Stand-ins, on the desktop, of the Android platform services that DALSALIN.Mobile.Droid implements.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

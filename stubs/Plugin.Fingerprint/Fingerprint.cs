@@ -1,6 +1,6 @@
 // Stand-in for the Plugin.Fingerprint package (not served here): a device with no biometric sensor,
 // unless a host sets CrossFingerprint.Availability / AuthenticationType / AuthenticationStatus.
-// Enum members and values follow the real package, which the app's own enums in src/Enums mirror
+// Enum members and values follow the real package, which the app's own enums in DALSALIN.Mobile/Enums mirror
 // (the app casts between them).
 using System.Threading;
 using System.Threading.Tasks;

@@ -736,14 +736,14 @@ namespace DALSALIN.Mobile.ViewModels
                     try
                     {
                         // The name is fetched from the service only when none is cached or the
-                        // username was just changed. Otherwise both name and username come from
-                        // Settings.
+                        // username was just changed. Otherwise the name comes from Settings. The
+                        // username always comes from Settings.
                         if (string.IsNullOrEmpty(Settings.UserFullName) || Settings.IsUserNameUpdated)
                         {
                             var customerName =  await customerService.GetCustomerNameAsync(App.Locator.CredentialsService.AuthToken, useCache);
                             AccountName = customerName?.FullName;
                             Settings.UserFullName = AccountName;
-                            Settings.UserName = CurrentUserName.Value;
+                            CurrentUserName.Value = Settings.UserName;
                         }
                         else
                         {

@@ -191,9 +191,13 @@ namespace DALSALIN.Mobile.Tests
         [Fact]
         public async Task AccountSecurityChangesUsernameAndPasswordAndTheOldPasswordNoLongerSignsIn()
         {
+            // A profile with no name on it: no name is kept, so the page asks for it again.
+            var sam = Store.CustomerByUsername("sam.okafor");
+            (sam.FirstName, sam.MiddleName, sam.LastName) = (null, null, null);
             await OpenFromMyAccountAsync<AccountSecurityPage>("sam.okafor", "AccountSecurity_AutoId");
             var model = ViewModel<AccountSecurityViewModel>();
             await Until(() => !model.IsActivityInProgress && model.AccountNumber == "200000000011", "the page loaded");
+            Assert.Equal(("sam.okafor", "sam.okafor"), (model.CurrentUserName.Value, App.Locator.Settings.UserName));
 
             Tap("UserNameEdit_AutoId");
             Type("newUserNameEntry", "sam.okafor.home");

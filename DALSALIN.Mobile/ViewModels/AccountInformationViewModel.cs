@@ -687,8 +687,9 @@ namespace DALSALIN.Mobile.ViewModels
                     {
                         Number = RegexPatternChecker.GetDigitsFromString(this.cellPhoneNumber.Value),
                         LocationCode = PhoneType.CELL.ToString(),
+                        Extension = cellPhonenumberExistingDetails?.Extension,
                         IsModified = isMobileNumberChanged,
-                        PreviousNumber = string.Empty
+                        PreviousNumber = oldMobilePhoneNumber ?? string.Empty
                     });
                 }
 

@@ -137,6 +137,7 @@ namespace DALSALIN.Mobile.Tests
         [Fact]
         public async Task AccountInformationSavesEmailPhonesAndMailingAddressAndShowsThemAgain()
         {
+            Store.CustomerByUsername("pat.rivera").Phones.Single(p => p.Type == "cell").Extension = "12";
             await OpenFromMyAccountAsync<AccountInformationPage>("pat.rivera", "MyAccountInfo_AutoId");
             var model = ViewModel<AccountInformationViewModel>();
             await Until(() => !model.IsActivityInProgress && model.States.Count > 1 && model.Email.Value == "pat.rivera@mail.test" && model.CellPhoneNumber.Value == "(425) 555-0101", "the profile's email and phone");
@@ -151,6 +152,7 @@ namespace DALSALIN.Mobile.Tests
 
             Tap("PhoneNumbersEdit_AutoId");
             Type("landLinePhoneNumberEntry", "4255550199");
+            Type("mobilePhoneNumberEntry", "4255550177");
             Tap("PhoneNumbersUpdate_AutoId");
             await Alerted("Your phone number has been updated");
 
@@ -174,6 +176,7 @@ namespace DALSALIN.Mobile.Tests
             var pat = Store.CustomerByUsername("pat.rivera");
             Assert.Equal(("pat.r@mail.test", true), (pat.Email, pat.RequiresEmailVerification));
             Assert.Equal("4255550199", pat.Phones.Single(p => p.Type == "home").Number);
+            Assert.Equal(("4255550177", "12"), (pat.Phones.Single(p => p.Type == "cell").Number, pat.Phones.Single(p => p.Type == "cell").Extension));
             Assert.Subset(Store.Interactions[pat.BpId].Select(r => (string)r["InteractionRecordReasonID"]).ToHashSet(), new HashSet<string> { "A1-ZMNT-EMIL", "A1-ZMNT-LAND" });
             var mailing = Store.Account("200000000001").MailingAddress;
             Assert.Equal(("77 SPRUCE ST", "UNIT 5", "BOTHELL", "WA", "98011"), (mailing.Line1, mailing.Line2, mailing.City, mailing.State, mailing.PostalCode));

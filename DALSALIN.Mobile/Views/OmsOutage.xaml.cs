@@ -11,7 +11,7 @@ namespace DALSALIN.Mobile.Views
     {
         OmsOutageViewModel omsOutageViewModel;
 
-        IDalsalinNavigationService _nav;
+        IDalsalinNavigationService _nav = App.Locator.Navigation;
 
         const string DALSALIN_CUSTOMER_SERVICE_CALL = "tel:1-555-010-0199";
 
@@ -37,6 +37,8 @@ namespace DALSALIN.Mobile.Views
                 await App.Locator.Helper.OpenUrlAsync(DALSALIN_CUSTOMER_SERVICE_CALL);
             };
 
+            lblTab2Call.GestureRecognizers.Clear();
+            lblTab2Call2.GestureRecognizers.Clear();
             lblTab2Call.GestureRecognizers.Add(tapGestureRecognizer);
             lblTab2Call2.GestureRecognizers.Add(tapGestureRecognizer);
         }

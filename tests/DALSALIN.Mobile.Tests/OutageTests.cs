@@ -143,10 +143,24 @@ namespace DALSALIN.Mobile.Tests
 
             var call = DesktopHost.Run(() => Current.FindByName<Span>("lblTab2Call"));
             await Until(() => call.GestureRecognizers.Count > 0, "the number callable");
+            var label = DesktopHost.Run(() => Descendants(Current).OfType<Label>().Single(l => l.FormattedText?.Spans.Contains(call) == true));
+            // A tap runs each recognizer the number has.
+            void TapCall() => OnMain(() => call.GestureRecognizers.OfType<TapGestureRecognizer>().ToList().ForEach(r => r.SendTapped(label)));
             var opened = Launcher.OpenedUris.Count;
-            OnMain(() => ((TapGestureRecognizer)call.GestureRecognizers[0]).SendTapped(Descendants(Current).OfType<Label>().Single(l => l.FormattedText?.Spans.Contains(call) == true)));
+            TapCall();
             await Until(() => Launcher.OpenedUris.Count > opened, "the call");
             Assert.Equal("tel:1-555-010-0199", Launcher.OpenedUris.Last().OriginalString);
+
+            // Shown again after another page, the number still calls once a tap.
+            OnMain(() => Current.Navigation.PushAsync(new ContentPage()));
+            await Until(() => !(Current is OmsOutage), "another page");
+            OnMain(() => Current.Navigation.PopAsync());
+            await WaitFor<OmsOutage>();
+            await Task.Delay(500);
+            opened = Launcher.OpenedUris.Count;
+            TapCall();
+            await Task.Delay(500);
+            Assert.Equal(opened + 1, Launcher.OpenedUris.Count);
         }
 
         [Fact]

@@ -312,9 +312,17 @@ namespace DALSALIN.Mobile.ViewModels
         {
             var appInfo = await applicationDraftsHandler.GetApplicationDetails(application.PremiseId);
 
-            var profileInfo = await customerService.GetProfileInfoAsync(App.Locator.CredentialsService.AuthToken, false);
+            ProfileInfo profileInfo = null;
+            try
+            {
+                profileInfo = await customerService.GetProfileInfoAsync(App.Locator.CredentialsService.AuthToken, false);
+            }
+            catch (Exception error)
+            {
+                App.Telemetry.Error(error, GetType());
+            }
 
-            if (appInfo != null)
+            if (appInfo != null && profileInfo != null)
             {
                 if (!appInfo.CanResumeApplicationOnMobile || profileInfo.IsBusinessCustomer)
                 {

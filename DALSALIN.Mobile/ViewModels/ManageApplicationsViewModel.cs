@@ -422,9 +422,17 @@ namespace DALSALIN.Mobile.ViewModels
 
             ApplicationDraftDetailsResponse applicationInfo = await applicationDraftsHandler.GetApplicationDetails(application.PremiseId);
 
-            ProfileInfo profileInfo = await customerService.GetProfileInfoAsync(App.Locator.CredentialsService.AuthToken, false);
+            ProfileInfo profileInfo = null;
+            try
+            {
+                profileInfo = await customerService.GetProfileInfoAsync(App.Locator.CredentialsService.AuthToken, false);
+            }
+            catch (Exception ex)
+            {
+                App.Telemetry.Error(ex, GetType(), nameof(ExecuteTapResumeApplication));
+            }
 
-            if (applicationInfo != null)
+            if (applicationInfo != null && profileInfo != null)
             {
                 if (!applicationInfo.CanResumeApplicationOnMobile || profileInfo.IsBusinessCustomer)
                 {
@@ -472,7 +480,10 @@ namespace DALSALIN.Mobile.ViewModels
                                   "Alert",
                                   async (isNavigatingToBrowser) =>
                                   {
-                                      await NavigateToApplicationWebAsync(premiseId);
+                                      if (isNavigatingToBrowser)
+                                      {
+                                          await NavigateToApplicationWebAsync(premiseId);
+                                      }
                                   }
                                  );
         }

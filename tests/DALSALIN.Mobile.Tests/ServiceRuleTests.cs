@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading.Tasks;
 using DALSALIN.Mobile.Enums;
 using DALSALIN.Mobile.Interfaces;
@@ -95,6 +96,30 @@ namespace DALSALIN.Mobile.Tests
             vm.Password.Value = "Passw0rd!";
             await OnMain(vm.UserSignInAsync);
             Assert.Equal(shown, dialogs.Calls.Single());
+        }
+
+        [Fact]
+        public void ResumingAnApplicationWhileTheProfileFailsToLoadShowsTheErrorAlert()
+        {
+            var resumes = new Action<ICustomerService, IDialogService>[]
+            {
+                (customers, dialogs) => Make<ManageApplicationsViewModel>(customers, dialogs).ExecuteTapResumeApplication(new ApplicationDraft()),
+                (customers, dialogs) =>
+                {
+                    var vm = Make<ManageApplicationInfoViewModel>(customers, dialogs);
+                    vm.Application = new ApplicationDraft();
+                    vm.ExecuteTapResumeApplication();
+                },
+            };
+            foreach (var resume in resumes)
+            {
+                // The drafts handler takes the services of the page that builds it first, as on a new start.
+                typeof(ApplicationDraftsHandler).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                var requests = Fake<IRequestProvider>.New(() => throw new HttpRequestExceptionEx(HttpStatusCode.InternalServerError, null, "{}"));
+                var dialogs = Fake<IDialogService>.New();
+                OnMain(() => resume(new CustomerService(requests.Object), dialogs.Object));
+                Assert.Single(dialogs.Calls);
+            }
         }
 
         [Theory]

@@ -816,6 +816,7 @@ namespace DALSALIN.Mobile.ViewModels
         /// </summary>
         public void AddValidationRulesToZipCode()
         {
+            zipcode.Validations.Clear();
             AddIsNullOrEmptyRule(zipcode, Constants.ZipCodeRequiredMessage);
             zipcode.Validations.Add(new RegexPatternMatchRule<string>
             {
@@ -832,6 +833,7 @@ namespace DALSALIN.Mobile.ViewModels
 
         public void AddValidationRulesToZipCodeForeign()
         {
+            zipcode.Validations.Clear();
             AddIsNullOrEmptyRule(zipcode, Constants.ZipCodeRequiredMessage);
             zipcode.Validations.Add(new RegexPatternMatchRule<string>
             {
@@ -1392,29 +1394,36 @@ namespace DALSALIN.Mobile.ViewModels
         public async void IsApplicationResumed()
         {
             
-            if (StartServiceManager.Instance != null && StartServiceManager.Instance.MailingAddress != null)
+            try
             {
-                await this.GetCountries(true);
-                DeliveryRegions = DeliveryRegionLoad.LoadDeliveryRegionTypes();
-                if (StartServiceManager.Instance.MailingAddress.DeliveryRegion != null)
+                if (StartServiceManager.Instance != null && StartServiceManager.Instance.MailingAddress != null)
                 {
-                    DeliverySelectedItem = DeliveryRegions.Where(x => x.Equals(StartServiceManager.Instance.MailingAddress.DeliveryRegion)).First().ToString();
+                    await this.GetCountries(true);
+                    DeliveryRegions = DeliveryRegionLoad.LoadDeliveryRegionTypes();
+                    if (StartServiceManager.Instance.MailingAddress.DeliveryRegion != null)
+                    {
+                        DeliverySelectedItem = DeliveryRegions.Where(x => x.Equals(StartServiceManager.Instance.MailingAddress.DeliveryRegion)).First().ToString();
+                    }
+                    this.CareOf.Value = StartServiceManager.Instance.MailingAddress.care_of;
+                    this.Line1.Value = StartServiceManager.Instance.MailingAddress.line_1;
+                    this.Line2.Value = StartServiceManager.Instance.MailingAddress.line_2;
+                    this.City.Value = StartServiceManager.Instance.MailingAddress.city;
+                    this.ZipCode.Value = StartServiceManager.Instance.MailingAddress.postal_code;
+                    if (StartServiceManager.Instance.MailingAddress.state != null)
+                    {
+                        StateSelectedItem.Value = States.Where(x => x.Equals(StartServiceManager.Instance.MailingAddress.state)).First().ToString();
+                    }
+                    else
+                    {
+                        StateSelectedItem.Value = States.Where(x => x.Equals(("WA"))).First().ToString();
+                    }
+                    this.IsSameAsServiceAddress = StartServiceManager.Instance.MailingAddress.IsSameAsServiceAddress;
+                    this.IsSameForAllAccounts = StartServiceManager.Instance.MailingAddress.IsSameAddressForAllAccounts;
                 }
-                this.CareOf.Value = StartServiceManager.Instance.MailingAddress.care_of;
-                this.Line1.Value = StartServiceManager.Instance.MailingAddress.line_1;
-                this.Line2.Value = StartServiceManager.Instance.MailingAddress.line_2;
-                this.City.Value = StartServiceManager.Instance.MailingAddress.city;
-                this.ZipCode.Value = StartServiceManager.Instance.MailingAddress.postal_code;
-                if (StartServiceManager.Instance.MailingAddress.state != null)
-                {
-                    StateSelectedItem.Value = States.Where(x => x.Equals(StartServiceManager.Instance.MailingAddress.state)).First().ToString();
-                }
-                else
-                {
-                    StateSelectedItem.Value = States.Where(x => x.Equals(("WA"))).First().ToString();
-                }
-                this.IsSameAsServiceAddress = StartServiceManager.Instance.MailingAddress.IsSameAsServiceAddress;
-                this.IsSameForAllAccounts = StartServiceManager.Instance.MailingAddress.IsSameAddressForAllAccounts;
+            }
+            catch (Exception ex)
+            {
+                App.Telemetry.Error(ex, this.GetType(), "IsApplicationResumed");
             }
         }
 

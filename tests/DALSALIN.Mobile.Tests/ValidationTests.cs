@@ -151,6 +151,18 @@ namespace DALSALIN.Mobile.Tests
         }
 
         [Fact]
+        public void StartServiceMailingZipFollowsTheLastRegionPicked()
+        {
+            var vm = Fresh<StartServiceMailingAddressViewModel>();
+            vm.DeliveryRegions = DeliveryRegionLoad.LoadDeliveryRegionTypes();
+            vm.DeliverySelectedItem = vm.DeliveryRegions[0];
+            vm.DeliverySelectedItem = vm.DeliveryRegions[3];
+            vm.ZipCode.Value = "SW1A1AA";
+            vm.ValidateZipCodeEditingCommand.Execute(null);
+            Check(vm.ZipCode, null);
+        }
+
+        [Fact]
         public void SecurityUsernameFormIsNotValidatedWhileItsFieldsAreCleared()
         {
             AppFixture.OnMain(() =>

@@ -433,7 +433,7 @@ namespace DALSALIN.Mobile.Services
 				request.Headers.Add("Authorization", authToken);
 			}
 
-			var response = _httpClient.SendAsync(request).Result;
+			var response = await _httpClient.SendAsync(request);
             await HandleResponseAsync(response, uri);
             serialized = await response.Content.ReadAsStringAsync();
 

@@ -14,7 +14,7 @@ namespace DALSALIN.Mobile.Converters.ValueConverters
             {
                 var errorMessages = (List<string>)value;
                 var entryView = parameter as Entry;
-                if (errorMessages.Contains(Constants.PasswordRangeValidationErrorMessage))
+                if (errorMessages.Contains(Constants.UserNameRangeValidationErrorMessage))
                 {
                     if (entryView?.Text?.Length < 6)
                     {

@@ -151,21 +151,28 @@ namespace DALSALIN.Mobile.Utilities
 
         public void SetUsagePointInSession(string accountNumber, System.Collections.Generic.List<LegacyUsagePoint> usagePoints)
         {
-            if (AppSession.UsagePoints.ContainsKey(accountNumber))
+            // The outage timer's background runs, the sign-in's first fetch and the pages all fill this one dictionary.
+            lock (AppSession.UsagePoints)
             {
-                AppSession.UsagePoints[accountNumber] = usagePoints;
-            }
-            else
-            {
-                AppSession.UsagePoints.Add(accountNumber, usagePoints);
+                if (AppSession.UsagePoints.ContainsKey(accountNumber))
+                {
+                    AppSession.UsagePoints[accountNumber] = usagePoints;
+                }
+                else
+                {
+                    AppSession.UsagePoints.Add(accountNumber, usagePoints);
+                }
             }
         }
 
         public System.Collections.Generic.List<LegacyUsagePoint> GetUsagePointsFromSession(string accountNumber)
         {
-            if (AppSession.UsagePoints.ContainsKey(accountNumber))
+            lock (AppSession.UsagePoints)
             {
-                return AppSession.UsagePoints[accountNumber];
+                if (AppSession.UsagePoints.ContainsKey(accountNumber))
+                {
+                    return AppSession.UsagePoints[accountNumber];
+                }
             }
 
             return null; // value not in AppSession

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DALSALIN.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StopServiceConfirmSummaryPage : BaseContentPage
     {
         public StopServiceConfirmSummaryPage()
